@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public sealed class SkillRootObject : SkillSystem.srObject
+{
+    
+}

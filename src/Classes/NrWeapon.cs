@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Weapon {
+		
+	public enum grabTypes {
+		Empty = -1,
+		RightHand,
+		LeftHand
+	}
+	
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+using System.Collections;
+using BlastBreaker.Logic;
+
+public class AudioSFXFadeOut : MonoBehaviour {
+	
+	public Vector2 fade = Vector3.one;
+	private AudioSource myAudio;
+	
+	// Use this for initialization
+	void Start () {
+		myAudio = GetComponent<AudioSource>();
+	}
+	
+	void FixedUpdate () 
+	{
+
+		fade = MathX.Fade01(fade,4);
+		if(Config.userConfig.sfxEnabled)
+		{
+			myAudio.mute = false;
+			myAudio.volume = fade.x * Config.userConfig.sfxVolume * Process.globalSoundSFXFade.x;
+		}
+		else
+			myAudio.mute = true;
+		
+	}
+	
+	public IEnumerator Play(float delayTime)
+	{
+		yield return new WaitForSeconds(delayTime);
+		myAudio.Play();
+		yield return new WaitForSeconds(myAudio.clip.length);
+	}
+	
+	private void fadeOut()
+	{
+		fade.y = 0;
+		Destroy(gameObject,2);
+	}
+}
