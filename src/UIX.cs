@@ -291,7 +291,7 @@ public class UIX
 			{
 				//장비 가지고오기
 				bool isMatched = false;
-				if (CategoryGroup == ConfigUpgrade.CategoryGroup.Custom)
+				if (CategoryGroup == ConfigUpgrade.CategoryGroup.Weapon)
 				{
 					isMatched = ((int)data.type < 50) ? true : false;
 				}

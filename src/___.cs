@@ -536,7 +536,7 @@ public partial class UICustomize : MonoBehaviour
 
     private void questUnlockUpdate()
     {
-        if (DataManager.dataAccount.accountType != DataStateAccount.AccountTypes.None)
+        if (DataManager.dataAccount.accountType != DataStateAccount.AccountTypes.Guest)
         {
             DataStateCharacter data = DataManager.dataAccount.getCurrentCharacter();
             if (data.isQuestAvailable())
@@ -888,12 +888,12 @@ public partial class UICustomize : MonoBehaviour
             Application.Quit();
 
             // DO NOT USE QUIT AND RESTART GAME PROCESS !
-            Process.GetCurrentProcess().Kill();
+            System.Diagnostics.Process.GetCurrentProcess().Kill();
         }
     }
     public void optionMenuInitialize()
     {
-        if (DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.None)
+        if (DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.Guest)
         {
             optionTexts[0].gameObject.SetActive(true);
             optionTexts[1].gameObject.SetActive(false);
@@ -910,7 +910,7 @@ public partial class UICustomize : MonoBehaviour
     // Button
     public void optionRegister()
     {
-        if (DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.None)
+        if (DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.Guest)
         {
             ClientManager.main.registerEnter();
         }

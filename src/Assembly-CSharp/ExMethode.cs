@@ -240,16 +240,7 @@ public static class ExMethode
 		{
 			return default(T);
 		}
-		IFormatter formatter = new BinaryFormatter();
-		Stream stream = new MemoryStream();
-		T result;
-		using (stream)
-		{
-			formatter.Serialize(stream, source);
-			stream.Seek(0L, SeekOrigin.Begin);
-			result = (T)((object)formatter.Deserialize(stream));
-		}
-		return result;
+		return source.exDeepClone();
 	}
 
 	public static T exDeepClone<T>(this T obj)
@@ -278,7 +269,7 @@ public static class ExMethode
 			Array array = obj as Array;
 			if (type2 == null)
 			{
-				type2 = Types.GetType(obj.ToString().Replace("[]", string.Empty), "UnityEngine");
+				type2 = type.GetElementType();
 			}
 			Array array2 = Array.CreateInstance(type2, array.Length);
 			for (int i = 0; i < array.Length; i++)

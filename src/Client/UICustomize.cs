@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Advertisements;
 
-using UIX;
+using static UIX;
 
 public partial class UICustomize : MonoBehaviour {
 	public static UICustomize main;

@@ -41,7 +41,7 @@ public class Cutscene : MonoBehaviour
 					
 					if(rTrack.loadObjectEnabled) {
 						GameObject objSrc = Instantiate(rTrack.loadObjectSource) as GameObject;
-						if(rTrack.loadObjectSpace == dbCutsceneData.TrackActor.TrackActorSpaces.RelativeToWorld) {
+						if(rTrack.loadObjectSpace == dbCutsceneData.TrackActor.TrackActorSpaces.World) {
 							objSrc.transform.position = rTrack.loadObjectPosition;
 							objSrc.transform.rotation = Quaternion.Euler(rTrack.loadObjectRotation);
 						}
@@ -310,12 +310,12 @@ public class Cutscene : MonoBehaviour
 		transform.rotation = Quaternion.Euler(data.originRotation);
 		
 		for(int i=0; i<data.timelineActors.Count; i++) {
-			if(data.timelineActors[i].actorSource == dbCutsceneData.TimelineObjSources.Hierarchy) {
+			if(data.timelineActors[i].actorSource == dbCutsceneData.TimelineSources.Tag) {
 				data.timelineActors[i].target = Unit.timelineActors[data.timelineActors[i].sourceTag];
 			}
 			else {
 				GameObject objSrc = Instantiate(data.timelineActors[i].sourceGameObject) as GameObject;
-				if(data.timelineActors[i].sourceGameObjectSpace == dbCutsceneData.TimelineSpaces.RelativeToWorld) {
+				if(data.timelineActors[i].sourceGameObjectSpace == dbCutsceneData.TimelineSpaces.World) {
 					objSrc.transform.position = data.timelineActors[i].sourceGameObjectPosition;
 					objSrc.transform.rotation = Quaternion.Euler(data.timelineActors[i].sourceGameObjectRotation);
 				}

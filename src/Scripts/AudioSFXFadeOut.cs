@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using BlastBreaker.Logic;
 
 public class AudioSFXFadeOut : MonoBehaviour {
 	

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BlastBreaker.Logic;
 
 public class AudioSFXLaunch : MonoBehaviour {
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using BlastBreaker.Logic;
-using BlastBreaker.Gameplay;
 
 public class BGMControl : MonoBehaviour {
 	

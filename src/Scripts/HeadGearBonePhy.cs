@@ -1,5 +1,4 @@
 using UnityEngine;
-using BlastBreaker.Logic;
 
 [RequireComponent(typeof(Rigidbody))]
 [RequireComponent(typeof(ConfigurableJoint))]

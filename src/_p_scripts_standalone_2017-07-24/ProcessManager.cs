@@ -67,14 +67,14 @@ public class ProcessManager
         if (Application.isEditor) { damageResult *= testDmgMultiplier_Mon; }
 
         //ajust and apply
-        ClientManager.main.characterDamage(monsterUniqueId, actionID, damageScrollDirection, Element.types.Physical, damageResult, processor.isCriticalDamage ? ClientManager.damagePointTypes.Critical : ClientManager.damagePointTypes.None, true, 0);
+        ClientManager.main.characterDamage(monsterUniqueId, actionID, damageScrollDirection, Element.types.Physical, damageResult, processor.isCriticalDamage ? ClientManager.damagePointTypes.playerCriticalDamage : ClientManager.damagePointTypes.playerDamage, true, 0);
         if ((DataManager.characterBattleParameter.HP - damageResult) <= 0)
         {
             DataManager.characterBattleParameter.HP = 0;
 
             if (!ChaDirector.main.isDead)
             {
-                ClientManager.main.recCharacterKnock(true, true);
+                ClientManager.main.recCharacterKnock(true, true, 1);
             }
         }
         else { DataManager.characterBattleParameter.HP -= damageResult; }
@@ -415,7 +415,7 @@ public class ProcessManager
             if (currentMon.Value != null) {
                 Vector3 cha_pos = ChaDirector.main.thisTransform.position;
                 if ((cha_pos.x + 3f) >= currentMon.Value.thisTransform.position.x) {
-                    currentMon.Value.recBounce(1f, false, false);
+                    currentMon.Value.recBounce(1f, false, false, 1);
                 }
             }
         }
@@ -511,7 +511,7 @@ public class ProcessManager
 
         //ajust and apply
         ClientManager.main.monsterDamage(monsterUniqueId, actionID, characterUniqueId, Element.types.Physical, damageResult,
-            processor.isCriticalDamage ? ClientManager.damagePointTypes.NormalCritical : ClientManager.damagePointTypes.Normal,
+            processor.isCriticalDamage ? ClientManager.damagePointTypes.monsterCriticalDamage : ClientManager.damagePointTypes.monsterDamage,
             damageScrollDirection, 1, damageOnPartIndex, enableHurt, enableRaise);
 
         // score keeper //
@@ -605,7 +605,7 @@ public class ProcessManager
     }
     public static void monsterStopAll() {
         foreach (KeyValuePair<int, MonDirector> currentMon in ClientManager.monsters) {
-            currentMon.Value.monAI.reqStopMove();
+            currentMon.Value.monAI.reqStopMove("");
             currentMon.Value.monAI.EnableAI = false;
         }
     }

@@ -164,7 +164,7 @@ public class Unit : MonoBehaviour
             string message = !criticalFlag ? "startNormal" : "startCritical";
             if (overrideDamageSFX) {
                 message = message + "SFX";
-            } else if ((element != Element.types.none) && (overrideDamageSFXOnElement != false)) {
+            } else if ((element != Element.types.None) && (overrideDamageSFXOnElement != false)) {
                 message = message + "SFX";
             } else if ((attackerDirector != null) && (attackerDirector.sfxAttackHits.Length > 0)) {
                 this.playSFXUnitDamage(attackerDirector);
@@ -185,7 +185,7 @@ public class Unit : MonoBehaviour
             bool flag = false;
             if (overrideDamageSFX) {
                 flag = true;
-            } else if ((element != Element.types.none) && (overrideDamageSFXOnElement != false)) {
+            } else if ((element != Element.types.None) && (overrideDamageSFXOnElement != false)) {
                 flag = true;
             } else {
                 flag = false;

@@ -420,7 +420,7 @@ public class Client{
 
 	#region updateCharacter_LocalizeClassName
 	public static void updateCharacter_LocalizeClassName(DataBaseCharacter.types newChaType){
-		if((int)newChaType != (int)DataBaseCharacter.types.none){
+		if((int)newChaType != (int)DataBaseCharacter.types.None){
 			if(!dataCharacter_LocalizeClassName.ContainsKey((int)newChaType)){
 				// Add to Character Class Dictionary
 				Hashtable cData = getCharacterLocalizeData(DataBaseCharacter.getPersonByType(newChaType));

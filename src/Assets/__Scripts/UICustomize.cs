@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
@@ -141,6 +142,23 @@ public partial class UICustomize : MonoBehaviour
     {
         upgradeUP_Image[3].gameObject.SetActive(success);
         StartCoroutine(upgradeUP_ProcessEfx());
+    }
+
+    // Upgrade result effect: show the effect group (faded in by upgradeUpdate), hold it, hide it, then refresh the upgrade panel.
+    private IEnumerator upgradeUP_ProcessEfx()
+    {
+        upgradeUP_EfxGroupControl.toggle(true);
+
+        float timer = 0;
+        while (timer < 1.5f)
+        {
+            timer += Time.deltaTime;
+            yield return null;
+        }
+
+        upgradeUP_EfxGroupControl.toggle(false);
+
+        recUpgradeUP_UpdateUI();
     }
 
     public void groupEnter()

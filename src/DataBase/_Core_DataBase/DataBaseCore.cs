@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 [Serializable]
 public class DataBase : ScriptableObject

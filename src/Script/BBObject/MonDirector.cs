@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using pbGameData;
 using System.IO;
 
 [AddComponentMenu("BlastBreaker/Unit/Monster/Director")]
@@ -1295,7 +1294,7 @@ public class MonDirector : UnitDirector
     }
     protected void actLoadEfx_GetAura(SkillAura auraNode)
     {
-        if (auraNode.Type == SkillAura.AuraTypes.skill)
+        if (auraNode.Type == SkillAura.AuraTypes.skillActive)
         {
             if (isActing)
             {
@@ -1800,7 +1799,7 @@ public class MonDirector : UnitDirector
                     BounceBlend = new Vector2(0, 1);
 
                     BouncemoveScrollDirection = (float)bounceDirection;
-                    monAnimation.actBounce(Vector3.Dot(thisTransform.forward, (float)bounceDirection * moveWorldDirection) >= 0 ? MonAnimation.bounceDirections.Forward : MonAnimation.bounceDirections.Backward);
+                    monAnimation.actBounce(Vector3.Dot(thisTransform.forward, (float)bounceDirection * moveWorldDirection) >= 0 ? MonAnimation.bounceDirections.Forward : MonAnimation.bounceDirections.Back);
                     isBounceForward = Vector3.Dot(thisTransform.forward, (float)bounceDirection * moveWorldDirection) >= 0 ? true : false;
                 }
 
@@ -2551,7 +2550,7 @@ public class MonDirector : UnitDirector
                 return Unit.monsters[attkerID].transform;
             case UnitDirector.types.Character:
                 return Unit.characters[attkerID].transform;
-            case UnitDirector.types.Others:
+            case UnitDirector.types.Prop:
                 return null;
             default:
                 return null;

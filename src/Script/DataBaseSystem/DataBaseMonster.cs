@@ -714,12 +714,12 @@ this.combo[k] = new ComboData();
 if (getData.Length > 3) {
 this.combo[k].ActionID = getData[1];
 this.combo[k].chance = Convert.ToInt32(getData[3]);
-this.combo[k].Type = (getData[0] == "0")? Action.comboType.Normal : Action.comboType.Interval;
+this.combo[k].Type = (getData[0] == "0")? Action.comboType.Normal : Action.comboType.Reaction;
 this.combo[k].ForceCombo = Convert.ToInt32(getData[2]) == 1;
 } else {
 this.combo[k].ActionID = getData[1];
 this.combo[k].chance = Convert.ToInt32(getData[2]);
-this.combo[k].Type = (getData[0] == "0")? Action.comboType.Normal : Action.comboType.Interval;
+this.combo[k].Type = (getData[0] == "0")? Action.comboType.Normal : Action.comboType.Reaction;
 }
 }
 }

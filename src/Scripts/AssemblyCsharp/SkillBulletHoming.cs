@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SkillControl = SkillSystem.SkillSystemScript;
 [AddComponentMenu("BlastBreaker/Skill/Bullet Homing")]
 public class SkillBulletHoming : SkillBullet {
 	public Vector3 Acceleration;

@@ -67,7 +67,7 @@ public class ConfigUpgrade
         {
             return result.costWeapon[upCount];
         }
-        else if (equipmentType >= DataBaseItemEquipment.Types.Armor && equipmentType < DataBaseItemEquipment.Types.NONE)//equipment
+        else if (equipmentType >= DataBaseItemEquipment.Types.Armor && equipmentType < DataBaseItemEquipment.Types.Headgear)//equipment
         {
             return result.costArmor[upCount];
         }

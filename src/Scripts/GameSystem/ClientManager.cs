@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Re.UI;
 
 public class ClientManager : MonoBehaviour
 {
@@ -264,7 +263,7 @@ public class ClientManager : MonoBehaviour
             "/Nakeds/" + string.Format("{0:0000}", (int)type) + "/Textures/tex" + DataBaseCharacter.shortNames[(int)person]
             + string.Format("{0:0000}", (int)type) + "_NkdHead";
 
-        string var = emotion != DataBaseCharacter.emotions.normal ?
+        string var = emotion != DataBaseCharacter.emotions.Normal ?
             string.Format("{0:000}", (int)emotion) : string.Empty;
 
         return DataManager.assetLoad<Texture2D>("asb_cha" + DataBaseCharacter.shortNames[(int)person].ToLower() + ".unity3d",
@@ -443,7 +442,7 @@ public class ClientManager : MonoBehaviour
                 CameraControl.main.shakeEfxStart(0.048F, 0.18F);
             }
             //끊기는 현상 제거, 번갈아가면서 작동해서 중첩되는 현상 해소.
-            if (attackerActionData.onDamageCameraView != DataBaseCharacter.OnDamageCameraView.none
+            if (attackerActionData.onDamageCameraView != CameraControl.OnDamageCameraViews.None
                 && !attackerActionData.applyCameraViewByTime)
             {
                 CameraControl.main.StartCoroutine(CameraControl.main.startOnDamageCameraView(attackerActionData.onDamageCameraView, attackerActionData.onDamageCameraViewDuration));
@@ -649,7 +648,7 @@ public class ClientManager : MonoBehaviour
         }
         UILoading.main.loadText_Status.text = "Waiting...";
 
-        if (DataManager.dataAccount.accountType == AccountTypes.guest) DataManager.SaveGuestData();
+        if (DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.Guest) DataManager.SaveGuestData();
 
         if (GameManager.connectedToServer)
         {
@@ -949,11 +948,11 @@ public class ClientManager : MonoBehaviour
     {
         foreach (var monPoolData in monPool)
         {
-            monPoolData.Value.deletePoolAll();
+            monPoolData.Value.clearPool();
         }
         foreach (var effect in SkillSystem.ObjPool)
         {
-            DestroyObject(effect.Value.gameObject);
+            effect.Value.ClearPool();
         }
         yield return new WaitForEndOfFrame();
         Debug.Log(monPool.Count);
@@ -1201,12 +1200,12 @@ public class ClientManager : MonoBehaviour
 
     public IEnumerator threadItem_HPRegeneration(DataBaseItemUsable.Effect itemEfx)
     {
-        if (itemEfx.effectType == DataBaseItemUsable.Effect.Types.Heal && itemEfx.timeDefine == DataBaseItemUsable.Effect.Times.PerSecond)
+        if (itemEfx.effectType == DataBaseItemUsable.Effect.Types.HPRecovery && itemEfx.timeDefine == DataBaseItemUsable.Effect.Times.PerSecond)
         {
             int loopCount = 0;
             while (DataManager.battleProgress.phase == DataManager.BattleProgress.Phases.Play)
             {
-                if (itemEfx.valueDefine == DataBaseItemUsable.Effect.ValueDefines.Fixed)
+                if (itemEfx.valueDefine == DataBaseItemUsable.Effect.Values.Point)
                 {
                     generateHPItem = Mathf.FloorToInt(itemEfx.value);
                 }
@@ -1241,7 +1240,7 @@ public class ClientManager : MonoBehaviour
             {
                 overrideDamageSFXFlag = true;
             }
-            else if (element != Element.types.none && overrideDamageSFXOnElement == true)
+            else if (element != Element.types.None && overrideDamageSFXOnElement == true)
             {
                 overrideDamageSFXFlag = true;
             }

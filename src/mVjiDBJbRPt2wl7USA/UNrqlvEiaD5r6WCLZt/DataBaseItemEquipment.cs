@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DataBase;
 
 /// <summary>
 /// Class for item equipment-type database

@@ -184,7 +184,7 @@ public class SkillSystem : ScriptableObject
 				if(info.OwnerDirector.extendMon.monAnimation.myAnimation[prc.casterAnimation] != null){
 					prc.AnimationEndTime = info.OwnerDirector.extendMon.monAnimation.myAnimation[prc.casterAnimation].length;
 				}
-			}else if(info.OwnerType == UnitDirector.types.Player){
+			}else if(info.OwnerType == UnitDirector.types.Character){
 				prc.AnimationPreTime = 0f;
 				info.OwnerDirector.extendCha.chaAnimation.actChainTriggerTime.ContainKeyDo(prc.casterAnimation,(d,key)=>{prc.AnimationPosTime = d[key];});
 				if(info.OwnerDirector.extendCha.chaAnimation.myAnimation[prc.casterAnimation] != null){
@@ -405,7 +405,7 @@ public class SkillSystem : ScriptableObject
 						if(info.OwnerDirector.isDead)return;
 						if(chkSrl(info.OwnerDirector.extendMon.monAnimation.skillSystemActSrl,info.ActSerieal.ToString()))info.OwnerDirector.extendMon.monAnimation.Atk(casterAnimation,skipPreAnim,false,info.ActSerieal.ToString(),Serial);
 						break;
-					case UnitDirector.types.Player :
+					case UnitDirector.types.Character :
 						break;
 				}				
 			}
@@ -672,7 +672,7 @@ public class SkillSystem : ScriptableObject
 					return true;				
 			}else{
 				if((collisionTag & simpleTag.Allie) ==  simpleTag.Allie){
-					if(ownerDir.unitType == UnitDirector.types.Player){
+					if(ownerDir.unitType == UnitDirector.types.Character){
 						if(hit.CompareTag("Player") || hit.CompareTag("Character"))
 							return true;
 					}else if(ownerDir.unitType == UnitDirector.types.Monster){
@@ -681,7 +681,7 @@ public class SkillSystem : ScriptableObject
 					}
 				}
 				if((collisionTag & simpleTag.Enemy) ==  simpleTag.Enemy){
-					if(ownerDir.unitType == UnitDirector.types.Player){
+					if(ownerDir.unitType == UnitDirector.types.Character){
 						if(hit.CompareTag("Monster") || hit.CompareTag("Creature"))
 							return true;
 					}else if(ownerDir.unitType == UnitDirector.types.Monster){						

@@ -56,6 +56,7 @@ public class AbnormalState
         FlowSpark           = 304,
         MagicalAffinity     = 305,
         WitchSpecialSkill   = 306,
+        bleedStop,
     }
     public states state;
 

@@ -37,12 +37,12 @@ public class MonWeaponControl : MonoBehaviour
 			if(targetCollider.CompareTag("Player") || targetCollider.CompareTag("Character")){
 				if(!monDirector.damageControlList.Contains(targetInstID)){
                     callbackId++;
-					targetCollider.SendMessage("recReaction_Unit", new Action.ReactionInfo(callbackId, monDirector.transform, transform, targetCollider.transform,true,0,targetInstID,CollisionFlags.None,true), SendMessageOptions.DontRequireReceiver);
+					targetCollider.SendMessage("recReaction_Unit", new Action.ReactionInfo(callbackId, monDirector.transform, transform, targetCollider.transform,true,0,targetInstID,CollisionFlags.None,true,-1), SendMessageOptions.DontRequireReceiver);
 				}
 			}
 			else if(targetCollider.CompareTag("Prop")){
                 callbackId++;
-				targetCollider.SendMessage("recReaction_Prop", new Action.ReactionInfo(callbackId, monDirector.transform, transform, targetCollider.transform, true, 0, targetInstID, CollisionFlags.None, true), SendMessageOptions.DontRequireReceiver);
+				targetCollider.SendMessage("recReaction_Prop", new Action.ReactionInfo(callbackId, monDirector.transform, transform, targetCollider.transform, true, 0, targetInstID, CollisionFlags.None, true, -1), SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}
@@ -115,7 +115,7 @@ public class MonWeaponControl : MonoBehaviour
                 monDirector.monStats.MonAtk[monDirector.actCurrent_Key].DoHitCount = 1;
                 monDirector.monStats.MonAtk[monDirector.actCurrent_Key].DoHitLastime = Time.time;
             }
-            if (monDirector.actData.Reaction_Type != Action.reactionTypes.None)
+            if (monDirector.actData.Reaction_Type != Action.reactionType.None)
             {
                 if (monDirector.actData.Reaction_Event == Action.reactionEvent.OnHit)
                 {

@@ -1077,7 +1077,7 @@ public class UILobby : MonoBehaviour
     }
 
     public static bool ChkAccountVerifiedUnlockFeature(Component callbackComponent){
-        if((int)DataManager.dataAccount.accountType == (int)DataBasePlayer.types.NonRegistered){
+        if((int)DataManager.dataAccount.accountType == (int)DataStateAccount.AccountTypes.Guest){
             if(UICustomize.main != null){
                 UINotice.Open(UICustomize.main.canvas, "Notice", "Unable to use feature as Guest Account" + "\n" + "Please verify your account first.",
                     callbackComponent, new bool[3] { true, false, false }, new string[3] { "OK", string.Empty, string.Empty }, new string[3] { string.Empty, string.Empty, string.Empty }, new object[3]);

@@ -227,7 +227,7 @@ public class UnitDirector : MonoBehaviour {
 
 	protected	bool	reactionSideCheck(Action.ReactionInfo reactInfo, Action.reactionSide reactionSide)
 	{
-		if( reactionSide == Action.reactionSide.Both ) return true;
+		if( reactionSide == Action.reactionSide.All ) return true;
 		
 		if( Vector3.Angle(actScrollDirection * moveWorldDirection, reactInfo.attackerNode.position - thisTransform.position) < 90 )
 		{	//	ダメージ方向を判別

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Effect = Action.ReactionInfo.effectInfo;
 
 [AddComponentMenu("BlastBreaker/Unit/Character/Director")]
 public class ChaDirector : UnitDirector {
@@ -24,6 +23,7 @@ public class ChaDirector : UnitDirector {
 		CostumeStage = 5,
 		Play = 10,
 		Guest = 11,
+		Indivisual, Lobby, Preview,
 	}
 	
 	public ChaDirector.modes mode = ChaDirector.modes.Play;
@@ -1986,19 +1986,19 @@ public class ChaDirector : UnitDirector {
 		
 		if (this.isJumping || (this.actCurrent_CollisionFlags != CollisionFlags.CollidedBelow && this.actCurrent_CollisionFlags != (CollisionFlags.CollidedBelow | CollisionFlags.CollidedSides)) || overrideFlag) {
 			if (isPressDirection_Max) {
-				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Air_MaxMove_Fast : InputX.GetCmdUp_KeyHold() ? Action.combineTypes.Air_MaxMove_Slow : Action.combineTypes.Air_MaxMove;
+				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Jump_Dash_Hold_Down : InputX.GetCmdUp_KeyHold() ? Action.combineTypes.Jump_Dash_Hold_Up : Action.combineTypes.Jump_Dash;
 			} else if (isPressDirection) {
-				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Air_Move_Fast : InputX.GetCmdUp_KeyHold() ? Action.combineTypes.Air_Move_Slow : Action.combineTypes.Air_Move;
+				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Jump_Move_Hold_Down : InputX.GetCmdUp_KeyHold() ? Action.combineTypes.Jump_Move_Hold_Up : Action.combineTypes.Jump_Move;
 			} else {
-				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Air_Move0_Fast : InputX.GetCmdUp_KeyHold() ? Action.combineTypes.Air_Move0_Slow : Action.combineTypes.Air_Move0;
+				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Jump_Hold_Down : InputX.GetCmdUp_KeyHold() ? Action.combineTypes.Jump_Hold_Up : Action.combineTypes.Jump;
 			}
 		} else if (actCurrent_CollisionFlags == CollisionFlags.CollidedBelow || actCurrent_CollisionFlags == (CollisionFlags.CollidedBelow | CollisionFlags.CollidedSides)) {
 			if (isPressDirection_Max) {
-				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Ground_MaxMove_Fast : Action.combineTypes.Ground_MaxMove;
+				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Dash_Hold_Down : Action.combineTypes.Dash;
 			} else if (isPressDirection) {
-				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Ground_Move_Fast : Action.combineTypes.Ground_Move;
+				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Move_Hold_Down : Action.combineTypes.Move;
 			} else {
-				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Ground_Move0_Fast : Action.combineTypes.Ground_Move0;
+				return InputX.GetCmdDown_KeyHold() ? Action.combineTypes.Stand_Hold_Down : Action.combineTypes.Stand;
 			}
 		}
         return Action.combineTypes.None;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class DataStateCharacter {
 	public enum States {
 		Empty = 0,
-		Active
+		Active, Invalid, Unknown, Locked
 	}
 	
 	

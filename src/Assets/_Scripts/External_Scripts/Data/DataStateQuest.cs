@@ -11,6 +11,7 @@ public class DataStateQuest {
 		UseXceed,
 		UseBooster
 	}
+	public enum Types {GOAL = 1, CURRENT = 2, REWARD = 3, RESET = 4}
 	
 	public int[] param;
 	

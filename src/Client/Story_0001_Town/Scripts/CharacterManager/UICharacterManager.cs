@@ -78,7 +78,7 @@ public class UICharacterManager : MonoBehaviour
             // Enable avatar character prefab object.
             for (int j = 0; j < 3; j++)
             {
-                bool result = DataManager.dataAccount.dataCharacters[i].classType == (j + 1) * 100;
+                bool result = (int)DataManager.dataAccount.dataCharacters[i].classType == (j + 1) * 100;
                 this.avpCharacter[j].gameObject.SetActive(result);
                 if (result)
                 {
@@ -286,7 +286,7 @@ public class UICharacterManager : MonoBehaviour
             // Change avatar depend on selected chaData.
             for (int i = 0; i < 3; i++)
             {
-                bool result = DataManager.dataAccount.dataCharacters[selectCharacter_SelectedIndex].classType == (i + 1) * 100;
+                bool result = (int)DataManager.dataAccount.dataCharacters[selectCharacter_SelectedIndex].classType == (i + 1) * 100;
                 this.avpCharacter[i].gameObject.SetActive(result);
                 if (result)
                 {
@@ -661,7 +661,7 @@ public class UICharacterManager : MonoBehaviour
             ChaDirector avpCharacter = null;
             for (int i = 0; i < 3; i++)
             {
-                bool result = DataManager.dataAccount.dataCharacters[slot].classType == (i + 1) * 100;
+                bool result = (int)DataManager.dataAccount.dataCharacters[slot].classType == (i + 1) * 100;
                 this.avpCharacter[i].gameObject.SetActive(result);
                 if (result)
                 {

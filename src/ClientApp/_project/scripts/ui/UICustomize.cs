@@ -199,12 +199,12 @@ public partial class UICustomize : MonoBehaviour
             DataManager.dataAccount.getItemEquipment(chaState.equipmentSet[5])
         };
 
-        playerParamValue_Base[0] = ProcessManager.characterGetParameter_HPMax(false, chaBase, chaState, itemEquipment);
+        playerParamValue_Base[0] = ProcessManager.characterGetParameter_HPMax(false, chaBase, chaState, itemEquipment, new int[0]);
         playerParamText[0].text = playerParamValue_Base[0].ToString();
 
-        playerParamValue_Base[1] = ProcessManager.characterGetParameter_Attack(false, chaBase, chaState, itemEquipment);
-        playerParamValue_Base[2] = ProcessManager.characterGetParameter_Defend(false, chaBase, chaState, itemEquipment);
-        playerParamValue_Base[3] = ProcessManager.characterGetParameter_CriticalRate(false, chaBase, chaState, itemEquipment);
+        playerParamValue_Base[1] = ProcessManager.characterGetParameter_Attack(false, chaBase, chaState, itemEquipment, new int[0]);
+        playerParamValue_Base[2] = ProcessManager.characterGetParameter_Defend(false, chaBase, chaState, itemEquipment, new int[0]);
+        playerParamValue_Base[3] = ProcessManager.characterGetParameter_CriticalRate(false, chaBase, chaState, itemEquipment, new int[0]);
         playerParamText[2].text = playerParamValue_Base[1].ToString() + "\n" + playerParamValue_Base[2].ToString() + "\n" + playerParamValue_Base[3].ToString();
         
         playerParamText[4].text = "<color=#ffffbbff>" + chaState.Name + "</color>";
@@ -303,10 +303,10 @@ public partial class UICustomize : MonoBehaviour
             DataManager.dataAccount.getItemEquipment(equipmentSet[5])
         };
 
-        playerParamValue_Compare[0] = ProcessManager.characterGetParameter_HPMax(false, chaBase, chaState, itemEquipment, equipmentSet, equipmentSetBase, skillPassiveSet);
-        playerParamValue_Compare[1] = ProcessManager.characterGetParameter_Attack(false, chaBase, chaState, itemEquipment, equipmentSet, equipmentSetBase, skillPassiveSet);
-        playerParamValue_Compare[2] = ProcessManager.characterGetParameter_Defend(false, chaBase, chaState, itemEquipment, equipmentSet, equipmentSetBase, skillPassiveSet);
-        playerParamValue_Compare[3] = ProcessManager.characterGetParameter_CriticalRate(false, chaBase, chaState, itemEquipment, equipmentSet, equipmentSetBase, skillPassiveSet);
+        playerParamValue_Compare[0] = ProcessManager.characterGetParameter_HPMax(false, chaBase, chaState, itemEquipment, equipmentSet, equipmentSetBase, skillPassiveSet, new int[0]);
+        playerParamValue_Compare[1] = ProcessManager.characterGetParameter_Attack(false, chaBase, chaState, itemEquipment, equipmentSet, equipmentSetBase, skillPassiveSet, new int[0]);
+        playerParamValue_Compare[2] = ProcessManager.characterGetParameter_Defend(false, chaBase, chaState, itemEquipment, equipmentSet, equipmentSetBase, skillPassiveSet, new int[0]);
+        playerParamValue_Compare[3] = ProcessManager.characterGetParameter_CriticalRate(false, chaBase, chaState, itemEquipment, equipmentSet, equipmentSetBase, skillPassiveSet, new int[0]);
         
         if (playerParamValue_Base[0] != playerParamValue_Compare[0])
         {

@@ -621,7 +621,7 @@ public class ChaAnimation : MonoBehaviour
 		{
 			this.myAnimation.AddClip(this.currentEmotionData.loopAnimation, this.currentEmotionData.loopAnimation.name);
 		}
-		if(this.currentEmotionData.animationMode == dbEmotionElement.animationModes.PreToNormal)
+		if(this.currentEmotionData.animationMode == Emotion.Modes.Once)
 		{
 			this.currentClip = this.currentEmotionData.preAnimation.name;
 			this.currentCallbackId = Callback.GenerateId(this.currentCallbackId, 1000000);

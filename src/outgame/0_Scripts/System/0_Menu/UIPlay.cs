@@ -481,7 +481,7 @@ public class UIPlay : MonoBehaviour
 
         DataStateCharacter currentCharacter = DataManager.dataAccount.getCurrentCharacter();
 
-        UIX.groupPlayStatus.initial(groupStatus);
+        UIX.groupPlayStatus.initial(groupStatus, false);
 
         if (currentCharacter != null)
         {
@@ -490,11 +490,11 @@ public class UIPlay : MonoBehaviour
 
         infoHP_Gauge_Rect           = infoHP_Gauge.rectTransform;
 
-        UIX.groupPlayProgress.initial(groupProgress);
+        UIX.groupPlayProgress.initial(groupProgress, false);
 
         textHUD_HitCount_Rect       = textHUD_HitCount.rectTransform;
 
-        UIX.groupPlayController.initial(groupController);
+        UIX.groupPlayController.initial(groupController, false);
 
             // ------------------------
             // Auto Play
@@ -502,8 +502,8 @@ public class UIPlay : MonoBehaviour
             // ------------------------
             // Battle Info
 
-        battleInfoGroupControl.initial(battleInfoGroup);
-        battleInfoBossGaugeGroupControl.initial(battleInfoBossGaugeGroup);
+        battleInfoGroupControl.initial(battleInfoGroup, false);
+        battleInfoBossGaugeGroupControl.initial(battleInfoBossGaugeGroup, false);
 
             // ------------------------
             // Input
@@ -513,12 +513,12 @@ public class UIPlay : MonoBehaviour
         skillInitialize();
         itemInitialize();
 
-        UIX.groupMissionEventStart.initial(eventMissionStart);
-        UIX.groupMissionEventComplete.initial(eventMissionComplete);
-        UIX.groupBattleEventStart.initial(eventBattleStart);
-        UIX.groupBattleEventEnd.initial(eventBattleEnd);
-        UIX.groupStageEventBG.initial(eventMissionBG);
-        cutInGroupControl.initial(cutInGroup);
+        UIX.groupMissionEventStart.initial(eventMissionStart, false);
+        UIX.groupMissionEventComplete.initial(eventMissionComplete, false);
+        UIX.groupBattleEventStart.initial(eventBattleStart, false);
+        UIX.groupBattleEventEnd.initial(eventBattleEnd, false);
+        UIX.groupStageEventBG.initial(eventMissionBG, false);
+        cutInGroupControl.initial(cutInGroup, false);
 
         textHUD_HitCount.color = Color.clear;
         imageHUD_Hits.color = Color.clear;
@@ -527,7 +527,7 @@ public class UIPlay : MonoBehaviour
             // ------------------------
             // Damage Charge
 
-        dmgChargeGroupControl.initial(dmgChargeGroup);
+        dmgChargeGroupControl.initial(dmgChargeGroup, false);
 
         dmgChargeGaugeFade = new Vector2[dmgChargeGauge.Length];
 
@@ -539,20 +539,20 @@ public class UIPlay : MonoBehaviour
             // --------------------------
             // Damage Effect
 
-        UIX.groupMissionDamageEfxHard.initial(groupDamageEfx[0]);
-        UIX.groupMissionDamageEfxSoft.initial(groupDamageEfx[1]);
-        UIX.groupMissionDamageEfxDead.initial(groupDamageEfx[2]);
-        UIX.groupMissionDamageEfxVictory.initial(groupDamageEfx[3]);
+        UIX.groupMissionDamageEfxHard.initial(groupDamageEfx[0], false);
+        UIX.groupMissionDamageEfxSoft.initial(groupDamageEfx[1], false);
+        UIX.groupMissionDamageEfxDead.initial(groupDamageEfx[2], false);
+        UIX.groupMissionDamageEfxVictory.initial(groupDamageEfx[3], false);
 
             // ------------------------
             // Story
 
-        UIX.groupStory.initial(storyGroup);
+        UIX.groupStory.initial(storyGroup, false);
 
             // ------------------------
             // Pause
 
-        pauseGroupControl.initial(pauseGroup);
+        pauseGroupControl.initial(pauseGroup, false);
         pauseObjects[0].SetActive(false);
         pauseObjects[1].SetActive(false);
         pauseObjects[2].SetActive(false);
@@ -590,7 +590,7 @@ public class UIPlay : MonoBehaviour
         shop.nodeCheckout.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 1280.00000f);
         shop.nodeCheckout.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 720.00000f);
 
-        shopMenuGroupControl.initial(shopMenuGroup);
+        shopMenuGroupControl.initial(shopMenuGroup, false);
 
             // ------------------------
             // Danger
@@ -601,38 +601,38 @@ public class UIPlay : MonoBehaviour
             // ------------------------
             // Warning
 
-        UIX.groupMissionWarn.initial(warnGroup);
-        UIX.groupMissionEnemyStronger.initial(enemyStrongerGroup);
+        UIX.groupMissionWarn.initial(warnGroup, false);
+        UIX.groupMissionEnemyStronger.initial(enemyStrongerGroup, false);
             // ------------------------
             // Continue
 
-        continueGroupControl.initial(continueGroup);
-        gameoverGroupControl.initial(gameoverGroup);
+        continueGroupControl.initial(continueGroup, false);
+        gameoverGroupControl.initial(gameoverGroup, false);
 
             // ------------------------
             // Wave Report
 
-        waveReportGroupControl.initial(waveReportGroup);
+        waveReportGroupControl.initial(waveReportGroup, false);
 
             // ------------------------
             // Reward
 
-        rewardGroupControl.initial(rewardGroup);
+        rewardGroupControl.initial(rewardGroup, false);
 
             // ------------------------
             // Notice
 
-            noticeCanvasGroupControl.initial(noticeCanvasGroup);
+            noticeCanvasGroupControl.initial(noticeCanvasGroup, false);
 
             // ----------------
             // Xceed Group
 
-        xceedGroupControl.initial(xceedGroup);
+        xceedGroupControl.initial(xceedGroup, false);
 
             // ------------------------
             // Connecting
 
-        hudConnectingControl.initial(hudConnecting);
+        hudConnectingControl.initial(hudConnecting, false);
     }
 
     // ------------------------------------------
@@ -1513,11 +1513,11 @@ public class UIPlay : MonoBehaviour
                     DataBaseItemUsable data = DataBase.AccessData<DataBaseItemUsable>(DataManager.characterBattleParameter.ItemID);
                     for (int index = 0; index < data.effects.Count; index++)
                     {
-                        if (data.effects[index].effectType == DataBaseItemUsable.Effect.Types.HPRegeneration)
+                        if (data.effects[index].effectType == DataBaseItemUsable.Effect.Types.HPRecovery)
                         {
-                            if (data.effects[index].timeDefine == DataBaseParametric<bool>.defines.T)
+                            if (data.effects[index].timeDefine == DataBaseItemUsable.Effect.Times.Once)
                             {
-                                if (data.effects[index].valueDefine == DataBaseParametric<bool>.defines.T)
+                                if (data.effects[index].valueDefine == DataBaseItemUsable.Effect.Values.Point)
                                 {
                                     chaItemHeal = Mathf.FloorToInt(data.effects[index].value);
                                 }

@@ -32,7 +32,7 @@ public class NpcCustom : MonoBehaviour
             NpcAnimation npcAnimation = npcObj.transform.GetComponent(typeof(NpcAnimation)) as NpcAnimation;
             npcAnimation.npcDirector = npcDirector;
             npcDirector.npcAnimation = npcAnimation;
-            transform.SendMessage("getNpcAnimation", npcAnimation, SendMessageOptions.DontRequireReceiver);
+            transform.SendMessage("getMonAnimation", npcAnimation, SendMessageOptions.DontRequireReceiver);
             npcAnimation.TalkAmount = preObj.TalkAnimCount;
             npcAnimation.RelaxAmount = preObj.RelaxAnimCount;
             npcRenderer = preObj.Renderer;

@@ -55,7 +55,7 @@ public class NpcDirector : MonoBehaviour
             Vector3 to = ChaDirector.main.transform.position - base.transform.position;
             to.y = 0f;
 
-            if ((double)Vector3.Angle(a, to) < (double)NpcDirector.reactLookAt_AngleLimit && this.npcAnimation.state.Equals(NpcAnimation.State.IDEL))
+            if ((double)Vector3.Angle(a, to) < (double)NpcDirector.reactLookAt_AngleLimit && this.npcAnimation.state.Equals(NpcAnimation.states.Idle))
             {
                 this.reactLookAt_Weight.y = 1f;
                 this.reactLookAt_Quaternion = Quaternion.LookRotation(Vector3.Cross(ChaDirector.main.transform.position - base.transform.position, Vector3.up), base.transform.forward);
@@ -78,7 +78,7 @@ public class NpcDirector : MonoBehaviour
 
     private void Talk()
     {
-        if (this.npcAnimation.state.Equals(NpcAnimation.State.IDEL))
+        if (this.npcAnimation.state.Equals(NpcAnimation.states.Idle))
         {
             this.npcAnimation.actTalk();
         }
@@ -94,7 +94,7 @@ public class NpcDirector : MonoBehaviour
 
     public void Relax()
     {
-        if (this.npcAnimation.state.Equals(NpcAnimation.State.IDEL))
+        if (this.npcAnimation.state.Equals(NpcAnimation.states.Idle))
         {
             this.npcAnimation.actRelax();
         }

@@ -944,7 +944,7 @@ public class DataManager : MonoBehaviour
 			characterBattleParameter.continueCredit = 3;
 			battleProgress.resetTimeForNextGroup();
 		}
-		int num = (characterBattleParameter.HPMax = ProcessManager.characterGetParameter_HPMax(isSelf: true, dataBaseCharacter, currentCharacter, array, characterBattleParameter.boosterList.ToArray()));
+		int num = (characterBattleParameter.HPMax = ProcessManager.characterGetParameter_HPMax(includeMercPassive: true, dataBaseCharacter, currentCharacter, array, characterBattleParameter.boosterList.ToArray()));
 		characterBattleParameter.HP = num;
 		characterBattleParameter.HPRegenerationRate = (float)dataBaseCharacter.statusBaseHPRegeneration * 0.01f;
 		characterBattleParameter.Attack = ProcessManager.characterGetParameter_Attack(true, dataBaseCharacter, currentCharacter, array, characterBattleParameter.boosterList.ToArray());
