@@ -35,7 +35,6 @@ public class NetworkManager : MonoBehaviour
 					UIInitialize.main.loginAuthenticationFail();
 				}
 				Debug.Log("transferData succeed");
-					UIInitialize.main.loginAuthenticationComplete();
 			}else{
 				Debug.Log("transferData failed" + (res!=null ? res.DataAsText : ""));
 				UIInitialize.main.loginAuthenticationFail();

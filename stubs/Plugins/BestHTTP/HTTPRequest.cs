@@ -61,6 +61,7 @@ namespace BestHTTP
             HttpClient client = HTTPManager.GetClient();
             TimeSpan requestTimeout = HTTPManager.RequestTimeout;
             State = HTTPRequestStates.Processing;
+            PlayerLoop.BeginOutside();
             Task.Run(() => RunAsync(client, message, requestTimeout));
             return this;
         }
@@ -161,6 +162,7 @@ namespace BestHTTP
                 }
             }
             PlayerLoop.Post(() => Finish(endState, response, error));
+            PlayerLoop.EndOutside();
         }
 
         // Runs on the main thread.

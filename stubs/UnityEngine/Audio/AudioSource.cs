@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's AudioSource and AudioListener (engine stand-in; no Unity here): nothing is heard; a clip plays for its length (unless it loops), then stops. As in Unity, audio runs on real time, not on timeScale.
+// Stand-in for UnityEngine's AudioSource and AudioListener (engine stand-in; no Unity here): nothing is heard (Play logs a line); a clip plays for its length (unless it loops), then stops. As in Unity, audio runs on real time, not on timeScale.
 namespace UnityEngine
 {
     public enum AudioRolloffMode
@@ -79,10 +79,15 @@ namespace UnityEngine
             }
         }
 
+        // Nothing is heard; a line says what starts to play.
         public void Play()
         {
             playing = true;
             startClock = Now;
+            if (clip != null)
+            {
+                Debug.Log("AudioSource " + name + ": plays " + clip.name);
+            }
         }
 
         public void Stop()

@@ -19,6 +19,7 @@ namespace UnityEngine
                 for (Type t = objectType; t != null && t != typeof(object) && t != typeof(Object)
                     && t != typeof(ScriptableObject) && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
+                    List<MemberInfo> declared = new List<MemberInfo>();
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !Serializable(f.FieldType, true))
@@ -27,9 +28,10 @@ namespace UnityEngine
                         }
                         if (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
                         {
-                            members.Insert(0, f);
+                            declared.Add(f);
                         }
                     }
+                    members.InsertRange(0, declared);
                 }
                 return members;
             }

@@ -19,6 +19,7 @@ namespace UnityEngine
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         static float fixedTime;
+        static int outside;
 
         public static bool quitRequested { get; internal set; }
 
@@ -29,6 +30,18 @@ namespace UnityEngine
         public static void Post(Action action)
         {
             posted.Enqueue(action);
+        }
+
+        // Work off the main thread that will Post its answer (a web request in flight). Run lets it
+        // finish before each frame, so game time does not outrun the answer.
+        public static void BeginOutside()
+        {
+            System.Threading.Interlocked.Increment(ref outside);
+        }
+
+        public static void EndOutside()
+        {
+            System.Threading.Interlocked.Decrement(ref outside);
         }
 
         internal static void Register(GameObject go)
@@ -67,6 +80,7 @@ namespace UnityEngine
             int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameTime));
             for (int i = 0; i < frames && !quitRequested; i++)
             {
+                System.Threading.SpinWait.SpinUntil(() => System.Threading.Volatile.Read(ref outside) <= 0, 60000);
                 Step();
             }
         }

@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.Resources, TextAsset and ScriptableObject (engine stand-in; no Unity
 // here). Load finds, under the Resources folder beside the game: a prefab the host registered; a
-// ScriptableObject from a JSON file (.json or .asset), filled by JsonUtility; a TextAsset from any
-// other file. Anything else
-// (Material, Texture, AudioClip, an unregistered prefab…) is a blank placeholder named after its path.
+// ScriptableObject from a JSON file (.json or .asset), filled by JsonUtility; a blank Material from a
+// .mat file; a TextAsset from any other file. Anything else
+// (Material, Texture, AudioClip, an unregistered prefab…) is a blank placeholder named after its path,
+// but for a path in a folder that is shipped here: that asset is missing, and Load gives null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -118,6 +119,11 @@ namespace UnityEngine
                     so.name = Path.GetFileName(path);
                     return so;
                 }
+                // As in Unity, a material's file (.mat) makes a Material, even for an untyped Load.
+                if (file.EndsWith(".mat") && type.IsAssignableFrom(typeof(Material)))
+                {
+                    return Placeholder(path, typeof(Material));
+                }
                 if (type.IsAssignableFrom(typeof(TextAsset)))
                 {
                     TextAsset text = new TextAsset(File.ReadAllBytes(file));
@@ -186,6 +192,11 @@ namespace UnityEngine
             }
             if (type == typeof(Object) || type == typeof(GameObject))
             {
+                // A folder shipped under Resources holds all its assets: what it lacks is missing, as in Unity.
+                if (path.Contains("/") && Directory.Exists(Path.GetDirectoryName(Path.Combine(root, path))))
+                {
+                    return null;
+                }
                 return PlayerLoop.BuildAsset(() => new GameObject(name));
             }
             if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)

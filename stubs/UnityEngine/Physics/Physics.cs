@@ -71,7 +71,48 @@ namespace UnityEngine
 
         internal static bool Ignored(Collider a, Collider b)
         {
-            return ignoredPairs.Contains(PairKey(a, b));
+            return ignoredPairs.Contains(PairKey(a, b)) || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer);
+        }
+
+        // The project's layer collision matrix (Unity's DynamicsManager): the layer pairs that never
+        // meet, from ProjectSettings/LayerCollisions.txt beside the game ("name name" a line).
+        static readonly HashSet<int> ignoredLayers = LoadIgnoredLayers();
+
+        static HashSet<int> LoadIgnoredLayers()
+        {
+            HashSet<int> set = new HashSet<int>();
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "LayerCollisions.txt");
+            foreach (string line in System.IO.File.Exists(file) ? System.IO.File.ReadAllLines(file) : new string[0])
+            {
+                string[] names = line.Trim().Split(' ');
+                if (names.Length == 2 && LayerMask.NameToLayer(names[0]) >= 0 && LayerMask.NameToLayer(names[1]) >= 0)
+                {
+                    set.Add(LayerPair(LayerMask.NameToLayer(names[0]), LayerMask.NameToLayer(names[1])));
+                }
+            }
+            return set;
+        }
+
+        static int LayerPair(int a, int b)
+        {
+            return Math.Min(a, b) * 32 + Math.Max(a, b);
+        }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+        {
+            if (ignore)
+            {
+                ignoredLayers.Add(LayerPair(layer1, layer2));
+            }
+            else
+            {
+                ignoredLayers.Remove(LayerPair(layer1, layer2));
+            }
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            return ignoredLayers.Contains(LayerPair(layer1, layer2));
         }
 
         static bool InMask(Collider c, int layerMask)

@@ -17,14 +17,19 @@ public class EffectBillboard : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
+		faceCamera(transform, customCamera);
+	}
+
+	public static void faceCamera(Transform target, Camera customCamera)
+	{
 		Camera viewCamera = (customCamera != null) ? customCamera : Camera.main;
 		if(viewCamera == null)
 			return;
 
-		Vector3 camDelta = viewCamera.transform.position - transform.position;
+		Vector3 camDelta = viewCamera.transform.position - target.position;
 		if(camDelta != Vector3.zero)
 		{
-			transform.rotation = Quaternion.LookRotation(camDelta.normalized, viewCamera.transform.up);
+			target.rotation = Quaternion.LookRotation(camDelta.normalized, viewCamera.transform.up);
 		}
 	}
 }

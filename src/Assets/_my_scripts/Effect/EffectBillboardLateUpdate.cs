@@ -17,14 +17,6 @@ public class EffectBillboardLateUpdate : MonoBehaviour
 	// LateUpdate is called once per frame, after every Update
 	void LateUpdate () 
 	{
-		Camera viewCamera = (customCamera != null) ? customCamera : Camera.main;
-		if(viewCamera == null)
-			return;
-
-		Vector3 camDelta = viewCamera.transform.position - transform.position;
-		if(camDelta != Vector3.zero)
-		{
-			transform.rotation = Quaternion.LookRotation(camDelta.normalized, viewCamera.transform.up);
-		}
+		EffectBillboard.faceCamera(transform, customCamera);
 	}
 }

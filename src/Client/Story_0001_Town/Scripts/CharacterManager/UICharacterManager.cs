@@ -183,7 +183,7 @@ public class UICharacterManager : MonoBehaviour
 
     private void selectListSetContent(DataStateCharacter character, UIElementCollector element)
     {
-        if (character.State == DataStateCharacter.States.Invalid)
+        if (character.State == DataStateCharacter.States.Empty)
         {
             element.uiRawImage[0].gameObject.SetActive(false);
             element.uiGameObject[0].SetActive(false);
