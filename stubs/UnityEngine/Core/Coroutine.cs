@@ -134,7 +134,5 @@ namespace UnityEngine
         {
             get { return isDone ? 1f : 0f; }
         }
-
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

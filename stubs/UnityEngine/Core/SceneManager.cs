@@ -6,28 +6,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-    }
-
     public static class SceneManager
     {
         static readonly List<KeyValuePair<string, Action>> builders = new List<KeyValuePair<string, Action>>();
         static string pending;
         static AsyncOperation pendingOperation;
-        static Scene active;
 
         public static void Register(string sceneName, Action build)
         {
             builders.RemoveAll(b => b.Key == sceneName);
             builders.Add(new KeyValuePair<string, Action>(sceneName, build));
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return active;
         }
 
         public static void LoadScene(string sceneName)
@@ -76,7 +64,6 @@ namespace UnityEngine.SceneManagement
                     go.DestroyNow();
                 }
             }
-            active = new Scene { name = sceneName, buildIndex = index };
             builders[index].Value();
             foreach (GameObject go in PlayerLoop.LiveObjects())
             {

@@ -5,12 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World = 0,
-        Self = 1
-    }
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();
@@ -125,11 +119,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentValue == null ? 0 : parentValue.children.IndexOf(this);
         }
 
         // A child by name, or a path of names split by '/'.
@@ -272,53 +261,17 @@ namespace UnityEngine
 
         // ---- motion ----
 
-        public void Translate(Vector3 translation)
+        public void LookAt(Transform target)
         {
-            Translate(translation, Space.Self);
+            LookAt(target.position);
         }
 
-        public void Translate(Vector3 translation, Space relativeTo)
+        public void LookAt(Vector3 worldPosition)
         {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion turn = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
+            Vector3 direction = worldPosition - position;
+            if (direction.sqrMagnitude > 1e-10f)
             {
-                localRotationValue = localRotationValue * turn;
-            }
-            else
-            {
-                rotation = turn * rotation;
-            }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(Vector3 axis, float angle)
-        {
-            Rotate(axis, angle, Space.Self);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-            {
-                localRotationValue = localRotationValue * Quaternion.AngleAxis(angle, axis);
-            }
-            else
-            {
-                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+                rotation = Quaternion.LookRotation(direction, Vector3.up);
             }
         }
 
@@ -327,30 +280,6 @@ namespace UnityEngine
             Quaternion turn = Quaternion.AngleAxis(angle, axis);
             position = point + turn * (position - point);
             rotation = turn * rotation;
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
-        }
-
-        public void LookAt(Transform target, Vector3 worldUp)
-        {
-            LookAt(target.position, worldUp);
-        }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 direction = worldPosition - position;
-            if (direction.sqrMagnitude > 1e-10f)
-            {
-                rotation = Quaternion.LookRotation(direction, worldUp);
-            }
         }
     }
 }
