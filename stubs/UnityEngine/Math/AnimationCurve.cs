@@ -125,11 +125,6 @@ namespace UnityEngine
             return index;
         }
 
-        public void RemoveKey(int index)
-        {
-            m_Keys.RemoveAt(index);
-        }
-
         public float Evaluate(float time)
         {
             int count = m_Keys.Count;

@@ -159,11 +159,6 @@ namespace UnityEngine
             return (int)Math.Floor(f);
         }
 
-        public static float Ceil(float f)
-        {
-            return (float)Math.Ceiling(f);
-        }
-
         public static int CeilToInt(float f)
         {
             return (int)Math.Ceiling(f);
@@ -211,19 +206,9 @@ namespace UnityEngine
             return (float)Math.Tan(f);
         }
 
-        public static float Asin(float f)
-        {
-            return (float)Math.Asin(f);
-        }
-
         public static float Acos(float f)
         {
             return (float)Math.Acos(f);
-        }
-
-        public static float Atan(float f)
-        {
-            return (float)Math.Atan(f);
         }
 
         public static float Atan2(float y, float x)
@@ -246,11 +231,6 @@ namespace UnityEngine
             return (float)Math.Log(f, p);
         }
 
-        public static float Log10(float f)
-        {
-            return (float)Math.Log10(f);
-        }
-
         public static float Lerp(float a, float b, float t)
         {
             return a + (b - a) * Clamp01(t);
@@ -259,11 +239,6 @@ namespace UnityEngine
         public static float LerpUnclamped(float a, float b, float t)
         {
             return a + (b - a) * t;
-        }
-
-        public static float LerpAngle(float a, float b, float t)
-        {
-            return a + DeltaAngle(a, b) * Clamp01(t);
         }
 
         public static float InverseLerp(float a, float b, float value)
@@ -332,22 +307,6 @@ namespace UnityEngine
             return result;
         }
 
-        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
-        {
-            return SmoothDampAngle(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-
-        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDampAngle(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-
-        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            target = current + DeltaAngle(current, target);
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, deltaTime);
-        }
-
         public static float MoveTowards(float current, float target, float maxDelta)
         {
             if (Abs(target - current) <= maxDelta)
@@ -357,55 +316,5 @@ namespace UnityEngine
             return current + Sign(target - current) * maxDelta;
         }
 
-        public static float MoveTowardsAngle(float current, float target, float maxDelta)
-        {
-            float delta = DeltaAngle(current, target);
-            if (-maxDelta < delta && delta < maxDelta)
-            {
-                return target;
-            }
-            return MoveTowards(current, current + delta, maxDelta);
-        }
-
-        // Shortest signed difference from current to target, in (-180, 180].
-        public static float DeltaAngle(float current, float target)
-        {
-            float delta = Repeat(target - current, 360f);
-            if (delta > 180f)
-            {
-                delta -= 360f;
-            }
-            return delta;
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            float tolerance = Max(0.000001f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-            return Abs(b - a) < tolerance;
-        }
-
-        public static bool IsPowerOfTwo(int value)
-        {
-            return value > 0 && (value & (value - 1)) == 0;
-        }
-
-        public static int ClosestPowerOfTwo(int value)
-        {
-            if (value <= 1)
-            {
-                return 1;
-            }
-            int lower = 1;
-            while (lower <= value / 2)
-            {
-                lower *= 2;
-            }
-            if (lower == value || lower > int.MaxValue / 2)
-            {
-                return lower;
-            }
-            int upper = lower * 2;
-            return (value - lower) < (upper - value) ? lower : upper;
-        }
     }
 }

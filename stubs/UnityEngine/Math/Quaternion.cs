@@ -170,27 +170,6 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
 
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            if (q.w < 0f)
-            {
-                q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-            }
-            float halfAngle = (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f));
-            angle = 2f * halfAngle * Mathf.Rad2Deg;
-            float s = (float)Math.Sin(halfAngle);
-            if (s < 1e-6f)
-            {
-                axis = Vector3.right;
-                angle = 0f;
-            }
-            else
-            {
-                axis = new Vector3(q.x / s, q.y / s, q.z / s);
-            }
-        }
-
         public static Quaternion Inverse(Quaternion rotation)
         {
             float sqr = Dot(rotation, rotation);

@@ -41,11 +41,6 @@ namespace UnityEngine
             get { return new Rect(0f, 0f, 0f, 0f); }
         }
 
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-        {
-            return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-        }
-
         public void Set(float x, float y, float width, float height)
         {
             m_XMin = x;
@@ -181,20 +176,6 @@ namespace UnityEngine
                 return Contains(point);
             }
             return OrderMinMax(this).Contains(point);
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
-        public bool Overlaps(Rect other, bool allowInverse)
-        {
-            if (!allowInverse)
-            {
-                return Overlaps(other);
-            }
-            return OrderMinMax(this).Overlaps(OrderMinMax(other));
         }
 
         private static Rect OrderMinMax(Rect rect)
