@@ -15,20 +15,10 @@ public class EventHitBuilder
         return this;
     }
 
-    public string GetEventCategory()
-    {
-        return eventCategory;
-    }
-
     public EventHitBuilder SetEventAction(string eventAction)
     {
         this.eventAction = eventAction ?? string.Empty;
         return this;
-    }
-
-    public string GetEventAction()
-    {
-        return eventAction;
     }
 
     public EventHitBuilder SetCustomDimension(int dimensionNumber, string value)

@@ -173,11 +173,6 @@ namespace UnityEngine
         }
 
         [Obsolete("use Object.Destroy instead.")]
-        public static void DestroyObject(Object obj)
-        {
-            Destroy(obj);
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             DestroyImmediate(obj, false);

@@ -18,12 +18,6 @@ namespace UnityEngine.SceneManagement
             builders.Add(new KeyValuePair<string, Action>(sceneName, build));
         }
 
-        public static void LoadScene(string sceneName)
-        {
-            pending = sceneName;
-            pendingOperation = null;
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             pending = sceneName;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.TouchScreenKeyboard (engine stand-in; no Unity here): an opened keyboard holds its text until the player submits one (TouchScreenKeyboard.Submit).
+// Stand-in for UnityEngine.TouchScreenKeyboard (engine stand-in; no Unity here): an opened keyboard holds the text it was opened with; nobody types into it here.
 namespace UnityEngine
 {
     public enum TouchScreenKeyboardType
@@ -15,8 +15,6 @@ namespace UnityEngine
 
     public class TouchScreenKeyboard
     {
-        static TouchScreenKeyboard opened;
-
         TouchScreenKeyboard(string text)
         {
             this.text = text;
@@ -24,26 +22,14 @@ namespace UnityEngine
 
         public string text { get; set; }
 
-        public bool done { get; private set; }
+        public bool done
+        {
+            get { return false; }
+        }
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default)
         {
-            opened = new TouchScreenKeyboard(text ?? "");
-            return opened;
-        }
-
-        // For the player and tests: the user types TEXT on the open keyboard and presses Done.
-        // False when no keyboard is open.
-        public static bool Submit(string text)
-        {
-            if (opened == null)
-            {
-                return false;
-            }
-            opened.text = text;
-            opened.done = true;
-            opened = null;
-            return true;
+            return new TouchScreenKeyboard(text ?? "");
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input, Touch and TouchPhase (engine stand-in; no Unity here): keys, mouse and touches as the player and tests feed them.
+// Stand-in for UnityEngine.Input, Touch and TouchPhase (engine stand-in; no Unity here): keys as the player presses them (`key` command); no pointer or touch.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -29,8 +29,6 @@ namespace UnityEngine
         }
 
         static readonly Dictionary<KeyCode, KeyState> keys = new Dictionary<KeyCode, KeyState>();
-        static Vector3 mousePositionValue;
-        static Touch[] touchesValue = new Touch[0];
 
         // ---- fed by the player and tests ----
 
@@ -39,42 +37,6 @@ namespace UnityEngine
         {
             int next = Time.frameCount + 1;
             keys[key] = new KeyState { down = next, up = next + 1 };
-        }
-
-        // Holds the key down from the next frame on, or lets it go from the next frame on (mouse buttons are KeyCode.Mouse0…6).
-        public static void SetKey(KeyCode key, bool down)
-        {
-            int next = Time.frameCount + 1;
-            KeyState state;
-            bool known = keys.TryGetValue(key, out state);
-            bool held = known && state.down <= next && next < state.up;
-            if (down && !held)
-            {
-                keys[key] = new KeyState { down = next, up = int.MaxValue };
-            }
-            else if (!down && held)
-            {
-                state.up = state.down == next ? next + 1 : next;
-                keys[key] = state;
-            }
-        }
-
-        public static void SetMousePosition(Vector3 position)
-        {
-            mousePositionValue = position;
-        }
-
-        public static void SetTouches(params Touch[] touches)
-        {
-            touchesValue = touches == null ? new Touch[0] : (Touch[])touches.Clone();
-        }
-
-        // Lets go of everything: for a fresh start in tests.
-        public static void Reset()
-        {
-            keys.Clear();
-            mousePositionValue = Vector3.zero;
-            touchesValue = new Touch[0];
         }
 
         // ---- read by the game ----
@@ -98,9 +60,10 @@ namespace UnityEngine
             return keys.TryGetValue(key, out state) && state.up == Time.frameCount;
         }
 
+        // No pointer or touch is fed here.
         public static Vector3 mousePosition
         {
-            get { return mousePositionValue; }
+            get { return Vector3.zero; }
         }
 
         public static bool GetMouseButton(int button)
@@ -120,12 +83,7 @@ namespace UnityEngine
 
         public static Touch[] touches
         {
-            get { return (Touch[])touchesValue.Clone(); }
-        }
-
-        public static int touchCount
-        {
-            get { return touchesValue.Length; }
+            get { return new Touch[0]; }
         }
     }
 }

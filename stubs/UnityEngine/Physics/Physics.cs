@@ -98,18 +98,6 @@ namespace UnityEngine
             return Math.Min(a, b) * 32 + Math.Max(a, b);
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-        {
-            if (ignore)
-            {
-                ignoredLayers.Add(LayerPair(layer1, layer2));
-            }
-            else
-            {
-                ignoredLayers.Remove(LayerPair(layer1, layer2));
-            }
-        }
-
         public static bool GetIgnoreLayerCollision(int layer1, int layer2)
         {
             return ignoredLayers.Contains(LayerPair(layer1, layer2));

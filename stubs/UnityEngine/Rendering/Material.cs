@@ -192,20 +192,9 @@ namespace UnityEngine
             globals[PropertyToID(name)] = value;
         }
 
-        public static float GetGlobalFloat(string name)
-        {
-            object v;
-            return globals.TryGetValue(PropertyToID(name), out v) && v is float ? (float)v : 0f;
-        }
-
         public static void SetGlobalColor(string name, Color value)
         {
             globals[PropertyToID(name)] = (Vector4)value;
-        }
-
-        public static Color GetGlobalColor(string name)
-        {
-            return GetGlobalVector(name);
         }
 
         public static void SetGlobalVector(string name, Vector4 value)
@@ -213,21 +202,9 @@ namespace UnityEngine
             globals[PropertyToID(name)] = value;
         }
 
-        public static Vector4 GetGlobalVector(string name)
-        {
-            object v;
-            return globals.TryGetValue(PropertyToID(name), out v) && v is Vector4 ? (Vector4)v : Vector4.zero;
-        }
-
         public static void SetGlobalTexture(string name, Texture value)
         {
             globals[PropertyToID(name)] = value;
-        }
-
-        public static Texture GetGlobalTexture(string name)
-        {
-            object v;
-            return globals.TryGetValue(PropertyToID(name), out v) ? v as Texture : null;
         }
     }
 }

@@ -22,8 +22,6 @@ namespace UnityEngine
         }
 
         public bool interactable { get; set; } = true;
-
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public sealed class CanvasRenderer : Component
@@ -33,11 +31,6 @@ namespace UnityEngine
         public void SetAlpha(float alpha)
         {
             alphaValue = alpha;
-        }
-
-        public float GetAlpha()
-        {
-            return alphaValue;
         }
     }
 }

@@ -8,25 +8,16 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    // Persistent listeners are what a scene wires in the inspector: an object and a method name, so that
-    // Instantiate points them at the copy. RemoveAllListeners keeps them and GetPersistentEventCount counts them.
-    // Runtime listeners (AddListener) are not copied by Instantiate.
+    // The listeners, called in order. Persistent listeners are what a scene wires in the inspector;
+    // there are no scene files here, so an event has none.
     [Serializable]
     public abstract class UnityEventBase
     {
-        [Serializable]
-        class PersistentCall
-        {
-            public Object target;
-            public string methodName;
-        }
-
-        List<PersistentCall> persistentCalls = new List<PersistentCall>();
         readonly List<Delegate> runtimeCalls = new List<Delegate>();
 
         public int GetPersistentEventCount()
         {
-            return persistentCalls.Count;
+            return 0;
         }
 
         public void RemoveAllListeners()
@@ -34,38 +25,14 @@ namespace UnityEngine.Events
             runtimeCalls.Clear();
         }
 
-        internal void AddPersistentCall(Delegate call)
-        {
-            Object target = call.Target as Object;
-            if (target == null)
-            {
-                throw new ArgumentException("A persistent listener must be a method of a UnityEngine.Object.");
-            }
-            persistentCalls.Add(new PersistentCall { target = target, methodName = call.Method.Name });
-        }
-
         internal void AddCall(Delegate call)
         {
             runtimeCalls.Add(call);
         }
 
-        internal void RemoveCall(Delegate call)
+        internal List<Delegate> Calls()
         {
-            runtimeCalls.Remove(call);
-        }
-
-        internal List<Delegate> Calls(Type delegateType)
-        {
-            List<Delegate> calls = new List<Delegate>();
-            foreach (PersistentCall p in persistentCalls)
-            {
-                if (p.target != null)
-                {
-                    calls.Add(Delegate.CreateDelegate(delegateType, p.target, p.methodName));
-                }
-            }
-            calls.AddRange(runtimeCalls);
-            return calls;
+            return new List<Delegate>(runtimeCalls);
         }
     }
 
@@ -77,20 +44,9 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
-        }
-
-        // For the host and tests: a listener wired as the inspector does (call must be a method of an Object).
-        public void AddPersistentListener(UnityAction call)
-        {
-            AddPersistentCall(call);
-        }
-
         public void Invoke()
         {
-            foreach (UnityAction call in Calls(typeof(UnityAction)))
+            foreach (UnityAction call in Calls())
             {
                 call();
             }
@@ -105,20 +61,9 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
-        }
-
-        // For the host and tests: a listener wired as the inspector does (call must be a method of an Object).
-        public void AddPersistentListener(UnityAction<T0> call)
-        {
-            AddPersistentCall(call);
-        }
-
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> call in Calls(typeof(UnityAction<T0>)))
+            foreach (UnityAction<T0> call in Calls())
             {
                 call(arg0);
             }

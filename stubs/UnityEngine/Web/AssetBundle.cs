@@ -45,12 +45,6 @@ namespace UnityEngine
         {
             return new string[0];
         }
-
-        // The bundle is gone after this, as in Unity; its loaded assets stay.
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            destroyed = true;
-        }
     }
 
     public static class Caching
