@@ -17,14 +17,58 @@ static class Program
             typeof(StoreManager), typeof(AdsManager), typeof(BGMControl), typeof(GoogleAnalyticsV4));
         Prefab("System/objGlobal", typeof(Process));
         Prefab("GUI/Prefabs/objUIGroup_Notice", typeof(UINotice));
-        Prefab("GUI/Prefabs/objUIPlay", typeof(UIPlay));
+        Resources.RegisterPrefab("GUI/Prefabs/objUIPlay", () =>
+        {
+            GameObject play = Build("objUIPlay", new[] { typeof(UIPlay) });
+            Set(play.GetComponent<UIPlay>(), "shopObject", Shop());
+            return play;
+        });
         Prefab("GUI/Efx/Prefabs/objGUIEfx_Damage", typeof(DamageRenderer));
-        Prefab("Efx/Defeat/objEfx_MonsterDefeatGold", typeof(EffectMonsterDefeat));
+        Resources.RegisterPrefab("Efx/Defeat/objEfx_MonsterDefeatGold", () =>
+        {
+            GameObject crystal = Build("objEfx_MonsterDefeatGold", new[] { typeof(EffectMonsterDefeat) });
+            EffectMonsterDefeat defeat = crystal.GetComponent<EffectMonsterDefeat>();
+            defeat.crystalBlend = Curve(0f, 0f, 1f, 1f);
+            defeat.crystalBounce = new[] { Curve(0f, 0f, 0.5f, 1f, 1f, 0f), Curve(0f, 0f, 0.3f, 1f, 1f, 0f) };
+            return crystal;
+        });
         Prefab("Efx/AbnormalState/Prefabs/objEfxAbn_032", typeof(EffectAbnormalState));
-        Prefab("Units/Prefabs/objCharacterController", typeof(ChaDirector), typeof(CharacterController),
-            typeof(ChaCustom), typeof(ChaEffect));
-        Prefab("Units/Prefabs/objMonsterController", typeof(MonDirector), typeof(CharacterController), typeof(MonCustom),
-            typeof(MonStats), typeof(MonEffect), typeof(MonAI), typeof(MonDamageControl));
+        Resources.RegisterPrefab("Units/Prefabs/objCharacterController", () =>
+        {
+            GameObject controller = Build("objCharacterController", new[] { typeof(ChaDirector), typeof(CharacterController), typeof(ChaCustom), typeof(ChaEffect) });
+            // The renderers and flares ChaCustom collects itself from the parts it puts on.
+            ChaCustom custom = controller.GetComponent<ChaCustom>();
+            custom.headRenderers = custom.wprRenderers = custom.wplRenderers = custom.faceUpperRenderers = custom.faceLowerRenderers = new Renderer[0];
+            custom.headLensFlare = custom.wprLensFlare = custom.wplLensFlare = new LensFlare[0];
+            return controller;
+        });
+        Resources.RegisterPrefab("Units/Prefabs/objMonsterController", () =>
+        {
+            GameObject controller = Build("objMonsterController", new[] { typeof(MonDirector), typeof(CharacterController), typeof(MonCustom),
+                typeof(MonStats), typeof(MonEffect), typeof(MonAI), typeof(MonDamageControl) });
+            controller.layer = LayerMask.NameToLayer("Monster");
+            MonDirector director = controller.GetComponent<MonDirector>();
+            director.monEvent = null;
+            director.AttachCoreNode = null;
+            director.LabelNode = director.DropItemNode = director._coreParent = null;
+            controller.GetComponent<MonCustom>().monMaterial = controller.GetComponent<MonCustom>().monCoreMaterial = null;
+            return controller;
+        });
+        // The monsters' bundle prefabs (asb_mon{id}): a model with its clips and motion curves, and a right-hand weapon trigger.
+        foreach (int mon in new[] { 10001, 10002, 10003 })
+        {
+            string name = string.Format("objMon{0:000000}", mon);
+            Resources.RegisterPrefab(name, () => Monster(Build(name, new[] { typeof(Animation), typeof(MonAnimation), typeof(PreSetupMonster), typeof(SkinnedMeshRenderer) })));
+        }
+        for (int i = 1; i <= 3; i++)
+        {
+            Resources.RegisterPrefab(string.Format("Efx/Skill/Character/Shared/Prefabs/objEfxSkill_S_XceedBG_{0:0000}", i * 100), () =>
+            {
+                GameObject background = Build("objEfxSkill_S_XceedBG/BG", new[] { typeof(MeshRenderer) });
+                background.GetComponentsInChildren<MeshRenderer>(true)[0].material = new Material();
+                return background;
+            });
+        }
 
         // The bundles' assets the code loads by name (a bundle's asset loads as Resources does): the
         // three characters' templates and naked parts, and the default weapons and outfits.
@@ -60,7 +104,11 @@ static class Program
         });
         foreach (string mission in new[] { "104", "108", "109", "112", "120", "128", "131", "132", "136", "140" })
         {
-            Scene("scn" + mission + "_Mission", () => Root("Pathfinder", typeof(Pathfinder)));
+            Scene("scn" + mission + "_Mission", () =>
+            {
+                Root("_01_Camera/Main Camera", typeof(Camera), typeof(CameraControl));
+                Root("Pathfinder", typeof(Pathfinder));
+            });
         }
 
         SceneManager.LoadNow("scn000_Initialize");
@@ -116,35 +164,119 @@ static class Program
         return root;
     }
 
-    // The shop panel both the character select and the lobby make from a prefab they point at.
+    // The shop panel the character select, the lobby and the battle make from a prefab they point at.
     static GameObject Shop()
     {
         return PlayerLoop.BuildAsset(() => Build("objUIShop", new[] { typeof(UIShop) }));
     }
 
     // A character template's skeleton (the bones the code looks up by name) and the clips
-    // ChaAnimation plays by name (in the lobby with a "_" before), each one second long.
+    // ChaAnimation plays by name (in the lobby with a "_" before), each one second long; the battle's
+    // clips with their motion curves, the attacks' chain and effect times.
     static GameObject Skeleton(GameObject template)
     {
         string[] clips = { "ActIdle", "ActRelax0", "ActRelax1", "ActRelax2", "ActRelax3", "MoveRunMax", "MoveBreak", "MoveFloat",
             "JumpUpMax", "JumpUp2", "JumpMidMax", "JumpDownMax", "JumpLand", "LobbySSIdle", "LobbySSSelected", "LobbyOSIdle",
             "LobbyOSRelax", "LobbyOSInspect", "CostumeIdlePS", "CostumeRelax", "CostumeIdleMerc" };
+        string[] battle = { "ActIdle", "ActRelax0", "ActRelax1", "ActRelax2", "ActRelax3", "MoveRunMin", "MoveRunMax", "MoveBreak",
+            "MoveSprint", "MoveFloat", "JumpUpMax", "JumpUp2", "JumpMidMax", "JumpDownMax", "JumpLand", "Atk00", "Atk01", "Skill00",
+            "ActHurtGround", "ActHurtAir", "ActBounceForward", "ActBounceBackward", "ActBounceForwardEnd", "ActBounceBackwardEnd",
+            "ActFallForward", "ActFallBackward", "ActAwakeForward", "ActAwakeBackward", "ActBlockGround", "ActBlockAir", "ActDodge",
+            "ActMercDashForward", "ActMercDashBackward" };
         foreach (string clip in clips)
         {
-            foreach (string name in new[] { clip, "_" + clip })
-            {
-                AnimationClip blank = new AnimationClip();
-                blank.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 0f)));
-                template.GetComponent<Animation>().AddClip(blank, name);
-            }
+            Clips(template.GetComponent<Animation>(), clip, "_" + clip);
         }
+        Clips(template.GetComponent<Animation>(), battle);
+        PreSetupCharacter setup = template.GetComponent<PreSetupCharacter>();
+        setup.animationName = battle;
+        setup.animationMontionCurve = Array.ConvertAll(battle, Motion);
+        setup.atkAnimationName = new[] { "Atk00", "Atk01", "Skill00" };
+        setup.atkAnimationChainTriggerTime = new[] { 0.5f, 0.5f, 0.6f };
+        setup.atkAnimationEfxTriggerTime = new[] { 0.3f, 0.3f, 0.3f };
         Transform[] bones = template.GetComponent<PreSetupCharacter>().bones;
         string[] names = { "B_Head", "B_Spine2", "B_R_Weapon", "B_L_Weapon" };
         for (int i = 0; i < names.Length; i++)
         {
             bones[i].name = names[i];
         }
+        bones[2].localPosition = new Vector3(0f, 1f, 0.5f); // the right hand, held out in front
         return template;
+    }
+
+    // A monster's model: its clips and motion curves, the attacks' times, and the weapon trigger its attacks hit with.
+    static GameObject Monster(GameObject model)
+    {
+        string[] clips = { "ActIdle", "MoveRunMin", "MoveRunMax", "JumpStart", "JumpUp", "JumpMid", "JumpDown", "JumpLand", "ActHurtGround",
+            "ActHurtAir", "ActBounceForward", "ActBounceBack", "ActFallForward", "ActFallBack", "ActFallLoop", "ActAwakeForward", "ActAwakeBack",
+            "ActDead", "Turn_L", "Turn_R", "Ambush", "OpenAct", "Atk01" };
+        Clips(model.GetComponent<Animation>(), clips);
+        PreSetupMonster setup = model.GetComponent<PreSetupMonster>();
+        setup.Height = 1.5f;
+        setup.Radius = 0.5f;
+        setup.objCore = setup.overrideDeadEfx = setup.efxCoreBreake = null;
+        setup.AttachCoreNode = null;
+        setup.coreMaterial = null;
+        setup.DisplayDamagePoint.ShowPoint = setup.centerNode;
+        setup.AnimationName = clips;
+        setup.AnimationMontionCurve = Array.ConvertAll(clips, Motion);
+        setup.atkAnimationName = new[] { "Atk01" };
+        setup.atkAnimationChainTriggerTime = new[] { 0.6f };
+        setup.atkAnimationBulletTriggerTime = new[] { 0.4f };
+        setup.atkAnimationPreAtkTriggerTime = new[] { 0.1f };
+        GameObject weapon = new GameObject("R_Weapon");
+        weapon.layer = LayerMask.NameToLayer("Damage");
+        weapon.transform.SetParent(model.transform, false);
+        weapon.transform.localPosition = new Vector3(0f, 0.75f, 0.8f);
+        CapsuleCollider trigger = weapon.AddComponent<CapsuleCollider>();
+        trigger.isTrigger = true;
+        trigger.radius = 0.5f;
+        trigger.height = 1.5f;
+        weapon.AddComponent<Rigidbody>().isKinematic = true;
+        MonWeaponControl hand = weapon.AddComponent<MonWeaponControl>();
+        hand.grabType = Weapon.grabTypes.RightHand;
+        setup.AtkNode = new[] { hand };
+        return model;
+    }
+
+    // Clips one second long, played by name.
+    static void Clips(Animation animation, params string[] names)
+    {
+        foreach (string name in names)
+        {
+            AnimationClip blank = new AnimationClip();
+            blank.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 0f)));
+            animation.AddClip(blank, name);
+        }
+    }
+
+    // A clip's motion curves: no motion; an attack's damage switch is on from 0.2 s to 0.6 s.
+    static UnitMotionCurve Motion(string clip)
+    {
+        UnitMotionCurve motion = new UnitMotionCurve();
+        foreach (FieldInfo f in typeof(UnitMotionCurve).GetFields())
+        {
+            if (f.FieldType == typeof(AnimationCurve))
+            {
+                f.SetValue(motion, Curve(0f, f.Name == "Motion_Wrotate" ? 1f : 0f));
+            }
+        }
+        if (clip.StartsWith("Atk") || clip.StartsWith("Skill"))
+        {
+            motion.SwitchRDamage = Curve(0f, 0f, 0.19f, 0f, 0.2f, 1f, 0.6f, 1f, 0.61f, 0f);
+        }
+        return motion;
+    }
+
+    // A curve through (time, value) pairs.
+    static AnimationCurve Curve(params float[] points)
+    {
+        Keyframe[] keys = new Keyframe[points.Length / 2];
+        for (int i = 0; i < keys.Length; i++)
+        {
+            keys[i] = new Keyframe(points[2 * i], points[2 * i + 1]);
+        }
+        return new AnimationCurve(keys);
     }
 
     static GameObject[] Characters(int count)
@@ -203,6 +335,29 @@ static class Program
         }
     }
 
+    // A serializable object inside a script, as Unity's serializer gives it: its strings, curves, lists and
+    // serializable objects are never null (its references are).
+    static object Plain(object value, int depth)
+    {
+        if (value is IList || value.GetType().Namespace == "UnityEngine" || depth > 6)
+        {
+            return value;
+        }
+        for (Type t = value.GetType(); t != null && t != typeof(object); t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(Fields))
+            {
+                if (f.GetValue(value) == null && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized
+                    && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
+                {
+                    f.SetValue(value, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0)
+                        : f.FieldType == typeof(string) ? "" : Blank(f.FieldType, f.Name, null, null, depth + 1));
+                }
+            }
+        }
+        return value;
+    }
+
     static object Blank(Type type, string name, Component owner, Transform parent, int depth)
     {
         if (type == typeof(string))
@@ -225,7 +380,7 @@ static class Program
         if (!typeof(UnityEngine.Object).IsAssignableFrom(type))
         {
             bool serializable = type.IsSerializable || type.Namespace == "UnityEngine" || typeof(IList).IsAssignableFrom(type);
-            return serializable && type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : null;
+            return serializable && type.GetConstructor(Type.EmptyTypes) != null ? Plain(Activator.CreateInstance(type), depth) : null;
         }
         if (type.IsAbstract || depth > 2)
         {

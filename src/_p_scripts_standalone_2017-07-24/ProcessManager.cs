@@ -624,6 +624,7 @@ public class ProcessManager
 
     public static void battleCheckProgress(bool bossDefeated, int addScore, float addTime) {
         if (DataManager.battleProgress.battleEnd) { return; }
+        DataManager.battleProgress.AddTimeStock(addTime);
 
         if (bossDefeated) {
             monsterEliminateAll();

@@ -26,7 +26,7 @@ public class ClientManager : MonoBehaviour
     Vector2 scroll = Vector2.zero;
     /*Monsters-------------------------------------------------------------------------------------------------------*/
     public static MonDirector bossMonster;
-    public static Dictionary<int, MonDirector> monsters = new Dictionary<int, MonDirector>();
+    public static Dictionary<int, MonDirector> monsters = Unit.monsters;
     public Dictionary<int, MonsterPool> monPool = new Dictionary<int, MonsterPool>();//객체 풀링
     /*Guests-------------------------------------------------------------------------------------------------------*/
     public static Dictionary<long, ChaDirector> guests = new Dictionary<long, ChaDirector>();
@@ -172,6 +172,7 @@ public class ClientManager : MonoBehaviour
             chaPrefab.layer = LayerMask.NameToLayer("Character");
         }
         newCharacter.recCreateCharacter(mode, isPlayer, chaViewScale, nId, nName, nPerson, nType, nHairStyle, nHairCol, nWeapon, nArmor, nHeadgear);
+        Unit.characters[nId] = newCharacter;
         return newCharacter;
     }
 
@@ -398,7 +399,7 @@ public class ClientManager : MonoBehaviour
     void monsterClear()
     {
         monsters.Clear();
-        monsters = new Dictionary<int, MonDirector>();
+        monsters = Unit.monsters = new Dictionary<int, MonDirector>();
         DataManager.monsterState.Clear();
         DataManager.monsterState = new Dictionary<int, DataStateMonster>();
 

@@ -23,7 +23,7 @@ public class ChaWeaponControl : MonoBehaviour
     {
         if (chaDirector.isReady)
         {
-            if (grabType == Weapon.grabTypes.Empty)
+            if (grabType == Weapon.grabTypes.RightHand)
             {
                 if (applyDamage)
                 {

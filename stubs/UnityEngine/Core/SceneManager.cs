@@ -18,6 +18,11 @@ namespace UnityEngine.SceneManagement
             builders.Add(new KeyValuePair<string, Action>(sceneName, build));
         }
 
+        internal static List<string> RegisteredNames()
+        {
+            return builders.ConvertAll(b => b.Key);
+        }
+
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             pending = sceneName;

@@ -40,10 +40,11 @@ namespace UnityEngine
             return Resources.Load<T>(name);
         }
 
-        // No scenes are packed in bundles here.
+        // The registered scene the bundle is named after (asb_<scene name, lower case>.unity3d), as a project path.
         public string[] GetAllScenePaths()
         {
-            return new string[0];
+            return SceneManagement.SceneManager.RegisteredNames().FindAll(s => ("asb_" + s + ".unity3d").Equals(name, StringComparison.OrdinalIgnoreCase))
+                .ConvertAll(s => "Assets/Scenes/" + s + ".unity").ToArray();
         }
     }
 

@@ -699,7 +699,7 @@ public class UILobby : MonoBehaviour
         UIX.groupLobbyMercenarySelect.toggle(false);
     }
     public void mercenarySelectConfirm() {
-        DataManager.mercenary = DataManager.mercenaryList[mercenarySelect_SelectedIndex];
+        DataManager.mercenary = mercenarySelect_SelectedIndex < 0 ? null : DataManager.mercenaryList[mercenarySelect_SelectedIndex];
         ClientManager.main.stageEnter(4);
     }
 

@@ -203,6 +203,14 @@ public class GameManager {
 			shaPropId_ColorC = Shader.PropertyToID("_ColorC");
 			shaPropId_ColorD = Shader.PropertyToID("_ColorD");
 			shaPropId_SkillAlpha = Shader.PropertyToID("_SkillAlpha");
+
+			// What effects and input read from Client, whose own initialize is not called here
+			Client.shaPropId_Move = Shader.PropertyToID("_Move");
+			Client.shaPropId_Scale = Shader.PropertyToID("_Scale");
+			Client.shaPropId_NumFactorDamage = shaPropId_NumFactorDamage;
+			Client.shaMonster_AlphaTest = shaMonster_AlphaTest;
+			Client.shaMonster_AlphaBlend = (Resources.Load("Units/_Materials/matMonster_AlphaBlend") as Material).shader;
+			InputX.initialize();
 			
 			// Default
 			Shader.SetGlobalFloat("gloOutlineSize", 0.0096f);

@@ -282,7 +282,7 @@ public class MonEffect : MonoBehaviour {
             {
                 Instantiate(efxCoreBreake, monDirector.AttachCoreNode.transform.position, Quaternion.identity);
             }
-            monDirector.AttachCoreNode.transform.position = new Vector3(0, 1000, 0);
+            if (monDirector.AttachCoreNode != null) monDirector.AttachCoreNode.transform.position = new Vector3(0, 1000, 0);
         }
     }
     //	-----------------------------------------------------

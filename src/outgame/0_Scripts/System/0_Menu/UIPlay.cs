@@ -2582,7 +2582,7 @@ public class UIPlay : MonoBehaviour
         }
         else
         {
-            image1_group = DataManager.battleProgress.clearGroupTotal - 2;
+            image1_group = Mathf.Max(DataManager.battleProgress.clearGroupTotal - 2, 1);
             waveReportRects[0].anchoredPosition = waveReportRects[1].anchoredPosition = waveReportRects[2].anchoredPosition = new Vector2(180.00000f, 0.00000f);
         }
 
