@@ -13,8 +13,15 @@ static class Program
     static void Main()
     {
         // Prefabs the code loads by path, with the components it then gets from them.
-        Prefab("System/objProcessManager", typeof(ClientManager), typeof(NetworkManager), typeof(DataManager),
-            typeof(StoreManager), typeof(AdsManager), typeof(BGMControl), typeof(GoogleAnalyticsV4));
+        Resources.RegisterPrefab("System/objProcessManager", () =>
+        {
+            // The scene's ads settings: a game id, in test mode (the ads stand-in then has a test ad ready).
+            GameObject go = Build("objProcessManager", new[] { typeof(ClientManager), typeof(NetworkManager), typeof(DataManager),
+                typeof(StoreManager), typeof(AdsManager), typeof(BGMControl), typeof(GoogleAnalyticsV4) });
+            go.GetComponent<AdsManager>().unityAds_Android_GameID = "1000000";
+            go.GetComponent<AdsManager>().unityAds_TestMode = true;
+            return go;
+        });
         Prefab("System/objGlobal", typeof(Process));
         Prefab("GUI/Prefabs/objUIGroup_Notice", typeof(UINotice));
         Prefab("GUI/Prefabs/objUIPlay", typeof(UIPlay));
@@ -40,6 +47,19 @@ static class Program
             Prefab("objEqm" + DataBaseCharacter.defaultEquipment[i - 1], typeof(SkinnedMeshRenderer), typeof(PreSetupEquipment));
             Prefab("objEqm" + DataBaseCharacter.defaultEquipmentAvatar[i - 1], typeof(SkinnedMeshRenderer), typeof(PreSetupEquipment));
         }
+        // The models of every weapon and outfit the shipped data holds.
+        foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(Resources.root, "DataBase/ItemEquip"), "*.json"))
+        {
+            DataBaseItemEquipment item = DataBase.AccessData<DataBaseItemEquipment>(int.Parse(System.IO.Path.GetFileNameWithoutExtension(file).Substring(11)));
+            if (item.type < DataBaseItemEquipment.Types.Armor)
+            {
+                Prefab("objWpn" + item.accessId, typeof(PreSetupWeapon));
+            }
+            else
+            {
+                Prefab("objEqm" + item.accessId, typeof(SkinnedMeshRenderer), typeof(PreSetupEquipment));
+            }
+        }
 
         // Scenes: their root objects and components; the characters standing in them are the controller prefab.
         Scene("scn000_Initialize", () =>
@@ -57,6 +77,16 @@ static class Program
             Set(path[0], "lobbyPlayer_ChaObject", Characters(1)[0]);
             Set(path[0], "lobbyGuest_ChaObject", Characters(Blanks));
             Set(path[0], "lobbyAvatarPreview_ChaObject", Characters(3));
+            // The 15 spots the lobby's other players stand at, a metre apart, each half a metre either way, in two rows.
+            GuestSpawnPoint[] spots = new GuestSpawnPoint[15];
+            for (int i = 0; i < spots.Length; i++)
+            {
+                spots[i] = Root("GuestSpawnPoint" + i, typeof(GuestSpawnPoint))[0].GetComponent<GuestSpawnPoint>();
+                spots[i].transform.position = new Vector3(i - 7f, 0f, 0f);
+                spots[i].xOffset = 0.5f;
+                spots[i].depthSet = new Vector2(0f, 1f);
+            }
+            Set(path[0], "lobbyGuestSpawnPoint", spots);
         });
         foreach (string mission in new[] { "104", "108", "109", "112", "120", "128", "131", "132", "136", "140" })
         {

@@ -151,7 +151,7 @@ public partial class UICustomize : MonoBehaviour
             mailContentText[2].text = TimeX.GetDateFromUnix(uiMailList_Object[uiMailListData.selectedIndex].time);
             mailContentText[3].text = TimeX.GetTimeFromUnix(uiMailList_Object[uiMailListData.selectedIndex].time);
             mailContentText[4].text = uiMailList_Object[uiMailListData.selectedIndex].content;
-            if (UILobby.modeTabs[(int)UILobby.Modes.Mail] == 0)
+            if (UILobby.modeTabs[5] == 0)
             {
                 if (uiMailList_Object[uiMailListData.selectedIndex].ChkAttachment()) //단순우편
                 {
@@ -218,7 +218,7 @@ public partial class UICustomize : MonoBehaviour
                     }
                 }
             }
-            else if (UILobby.modeTabs[(int)UILobby.Modes.Mail] == 1)
+            else if (UILobby.modeTabs[5] == 1)
             {
                 //함대 보상 메일
 
@@ -242,7 +242,7 @@ public partial class UICustomize : MonoBehaviour
     private void mailContentShow()
     {
         mailContentObject[0].SetActive(true);
-        if (UILobby.modeTabs[(int)UILobby.Modes.Mail] == 0)
+        if (UILobby.modeTabs[5] == 0)
         {
             if (uiMailList_Object[uiMailListData.selectedIndex].ChkAttachment())  //단순우편
             {
@@ -254,7 +254,7 @@ public partial class UICustomize : MonoBehaviour
             }
             mailContentObject[2].SetActive(false);
         }
-        else if (UILobby.modeTabs[(int)UILobby.Modes.Mail] == 1)
+        else if (UILobby.modeTabs[5] == 1)
         {
             mailContentObject[1].SetActive(false);
             mailContentObject[2].SetActive(true);
@@ -336,15 +336,15 @@ public partial class UICustomize : MonoBehaviour
             {
                 uiMailList_Object[uiMailListData.selectedIndex].read = mailData.read;
                 uiMailListUpdate(true);
-                mailUpdateInfo(UILobby.modeTabs[(int)UILobby.Modes.Mail]);
+                mailUpdateInfo(UILobby.modeTabs[5]);
             }
             else
             {
                 mailListReset();
                 mailContentHide();
-                uiMailList_Object = mailCreateList(UILobby.modeTabs[(int)UILobby.Modes.Mail] == 1);
-                uiMailListInitialize(mailScrollArea[UILobby.modeTabs[(int)UILobby.Modes.Mail]], mailListSelect, 80, 5, true);
-                mailUpdateInfo(UILobby.modeTabs[(int)UILobby.Modes.Mail]);
+                uiMailList_Object = mailCreateList(UILobby.modeTabs[5] == 1);
+                uiMailListInitialize(mailScrollArea[UILobby.modeTabs[5]], mailListSelect, 80, 5, true);
+                mailUpdateInfo(UILobby.modeTabs[5]);
             }
         }
     }

@@ -953,7 +953,7 @@ public class NetworkManager : MonoBehaviour
 				}
 				if(UICustomize.main!=null)UICustomize.main.recDeleteItemUsable_UIUpdate_Inven();
 
-				UINotice.Open( UICustomize.main.canvas, "Notice", "Increase stamina to " + chaData.stv, this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, null );
+				UINotice.Open( UICustomize.main.canvas, "Notice", "Increase stamina to " + chaData.stv, this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, new object[3] );
 			}
 		}else if(eventId==10)
 		{
@@ -971,7 +971,7 @@ public class NetworkManager : MonoBehaviour
 		{
 			DataManager.dataAccount.dataItemUsable = JsonUtility.FromJson<DataManager.DataSet<DataStateItemUsable>>(msg["item"].ToString()).data;
 			if(UICustomize.main!=null)UICustomize.main.recDeleteItemUsable_UIUpdate_Inven();
-			UINotice.Open( UICustomize.main.canvas, "Notice", "Increase stamina to " + chaData.stv, this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, null );
+			UINotice.Open( UICustomize.main.canvas, "Notice", "Increase stamina to " + chaData.stv, this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, new object[3] );
 		}
 	}
 	public void recUpdateStaminaFail()
@@ -1570,7 +1570,7 @@ public class NetworkManager : MonoBehaviour
 			if(evt == 0)
 			{
 				//no enough currency
-				UINotice.Open( UICustomize.main.canvas, "Notice", "You don't have enough currency to purchse this item.", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, null );
+				UINotice.Open( UICustomize.main.canvas, "Notice", "You don't have enough currency to purchse this item.", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, new object[3] );
 			}else if(evt == 1)
 			{
 				//purchse complete system.
@@ -1612,14 +1612,14 @@ public class NetworkManager : MonoBehaviour
 						DataManager.characterBattleParameter.applyBooster(boosterUsed.ToArray());
 					}
 					UIPlay.main.shopInfoUpdate();
-					UINotice.Open( UIPlay.main.mainCanvas, "Notice", "Item purchase complete.", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, null );
+					UINotice.Open( UIPlay.main.mainCanvas, "Notice", "Item purchase complete.", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, new object[3] );
 				}else if(UICustomize.main!=null)
 				{
 					if(msg.ContainsKey("mail"))
 					{
-						UINotice.Open( UICustomize.main.canvas, "Notice", "Item purchase complete, the item has been sent into your mailbox.", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, null );
+						UINotice.Open( UICustomize.main.canvas, "Notice", "Item purchase complete, the item has been sent into your mailbox.", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, new object[3] );
 					}else{
-						UINotice.Open( UICustomize.main.canvas, "Notice", "Item purchase complete", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, null );
+						UINotice.Open( UICustomize.main.canvas, "Notice", "Item purchase complete", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, new object[3] );
 					}
 				}
 			}
@@ -1629,10 +1629,10 @@ public class NetworkManager : MonoBehaviour
 	{
 		if(UICustomize.main!=null)
 		{
-			UINotice.Open( UICustomize.main.canvas, "Notice", "Transaction failed, please try again.", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, null );
+			UINotice.Open( UICustomize.main.canvas, "Notice", "Transaction failed, please try again.", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, new object[3] );
 		}else if(UIPlay.main!=null)
 		{
-			UINotice.Open( UIPlay.main.mainCanvas, "Notice", "Transaction failed, please try again.", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, null );
+			UINotice.Open( UIPlay.main.mainCanvas, "Notice", "Transaction failed, please try again.", this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, new object[3] );
 		}
 	}
 	#endregion

@@ -1,4 +1,5 @@
-// Stand-in for Unity Ads 2.x/3.x (UnityEngine.Advertisements): it initialises, but no ad is ever ready and showing one fails.
+// Stand-in for Unity Ads 2.x/3.x (UnityEngine.Advertisements): initialised with a game id in test mode it has a test ad
+// ready, which plays to its end; otherwise no ad is ever ready and showing one fails.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -12,25 +13,29 @@ namespace UnityEngine.Advertisements
 
         public static bool isInitialized { get; private set; }
 
+        // A test ad is ready once initialised with a game id in test mode.
+        static bool testAd;
+
         public static void Initialize(string gameId, bool testMode)
         {
             isInitialized = true;
+            testAd = !string.IsNullOrEmpty(gameId) && testMode;
         }
 
-        // No ad is ever ready.
         public static bool IsReady(string placementId)
         {
-            return false;
+            return testAd;
         }
 
-        // Shows nothing; the result callback gets Failed at the start of the next frame.
+        // Plays the test ad to its end, or shows nothing; the result callback gets Finished or Failed at the start of the next frame.
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            Debug.Log("Advertisement (stand-in): no ad to show for placement " + (placementId ?? "(default)"));
+            Debug.Log("Advertisement (stand-in): " + (testAd ? "plays the test ad" : "no ad to show") + " for placement " + (placementId ?? "(default)"));
             Action<ShowResult> callback = showOptions == null ? null : showOptions.resultCallback;
             if (callback != null)
             {
-                PlayerLoop.Post(() => callback(ShowResult.Failed));
+                ShowResult result = testAd ? ShowResult.Finished : ShowResult.Failed;
+                PlayerLoop.Post(() => callback(result));
             }
         }
     }

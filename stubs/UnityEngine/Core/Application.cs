@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application (engine stand-in; no Unity here): a player on Linux.
+// Stand-in for UnityEngine.Application (engine stand-in; no Unity here): the Android player the game is made for.
 // persistentDataPath comes from the environment variable BB_DATA, else a folder under home.
 using System;
 using System.IO;
@@ -24,7 +24,7 @@ namespace UnityEngine
 
         public static RuntimePlatform platform
         {
-            get { return RuntimePlatform.LinuxPlayer; }
+            get { return RuntimePlatform.Android; }
         }
 
         public static bool runInBackground { get; set; }

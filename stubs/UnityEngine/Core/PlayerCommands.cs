@@ -1,6 +1,6 @@
 // Part of the engine stand-in (no Unity here): the player's command reader. A user's clicks, typing
 // and keys come as commands, one a line: `wait SECONDS`, `click Component.method [arg]`,
-// `type Component.field TEXT`, `key KEYCODE`, `texts`, `quit`. Debug lines and the answers go to
+// `type Component.field TEXT`, `key KEYCODE`, `drag X1 Y1 X2 Y2`, `texts`, `quit`. Debug lines and the answers go to
 // standard output; a command that can't be done answers with a line starting "? ".
 using System;
 using System.Globalization;
@@ -13,6 +13,8 @@ namespace UnityEngine
     public static class PlayerCommands
     {
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        // A drag's finger moves for this many frames (a sixth of a second).
+        const int DragFrames = 10;
 
         // Reads commands until `quit`, the end of the input, or Application.Quit.
         public static void Run(TextReader input)
@@ -53,6 +55,12 @@ namespace UnityEngine
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                     PlayerLoop.Run(PlayerLoop.FrameTime);
                     break;
+                case "drag":
+                    string[] at = (words[1] + " " + rest).Split(' ');
+                    Func<int, float> px = i => float.Parse(at[i], CultureInfo.InvariantCulture);
+                    Input.Drag(new Vector2(px(0), px(1)), new Vector2(px(2), px(3)), DragFrames);
+                    PlayerLoop.Run((DragFrames + 2) * PlayerLoop.FrameTime);
+                    break;
                 case "texts":
                     foreach (GameObject go in PlayerLoop.LiveObjects())
                     {
@@ -66,7 +74,7 @@ namespace UnityEngine
                     }
                     break;
                 default:
-                    throw new ArgumentException("unknown command (wait, click, type, key, texts, quit)");
+                    throw new ArgumentException("unknown command (wait, click, type, key, drag, texts, quit)");
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input, Touch and TouchPhase (engine stand-in; no Unity here): keys as the player presses them (`key` command); no pointer or touch.
+// Stand-in for UnityEngine.Input, Touch and TouchPhase (engine stand-in; no Unity here): keys as the player presses them (`key` command), and one finger's touch as the player drags it (`drag` command).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -30,6 +30,9 @@ namespace UnityEngine
 
         static readonly Dictionary<KeyCode, KeyState> keys = new Dictionary<KeyCode, KeyState>();
 
+        // The finger's touch by frame: Began, Moved, ..., Ended.
+        static readonly Dictionary<int, Touch> fingerByFrame = new Dictionary<int, Touch>();
+
         // ---- fed by the player and tests ----
 
         // Presses the key for one frame, the next: GetKeyDown and GetKey then, GetKeyUp the frame after.
@@ -37,6 +40,19 @@ namespace UnityEngine
         {
             int next = Time.frameCount + 1;
             keys[key] = new KeyState { down = next, up = next + 1 };
+        }
+
+        // Touches at `from` on the next frame, moves in a straight line to `to` over `frames` frames, and lifts there the frame after.
+        public static void Drag(Vector2 from, Vector2 to, int frames)
+        {
+            int next = Time.frameCount + 1;
+            fingerByFrame.Clear();
+            fingerByFrame[next] = new Touch { position = from, phase = TouchPhase.Began };
+            for (int i = 1; i <= frames; i++)
+            {
+                fingerByFrame[next + i] = new Touch { position = Vector2.Lerp(from, to, (float)i / frames), phase = TouchPhase.Moved };
+            }
+            fingerByFrame[next + frames + 1] = new Touch { position = to, phase = TouchPhase.Ended };
         }
 
         // ---- read by the game ----
@@ -60,7 +76,7 @@ namespace UnityEngine
             return keys.TryGetValue(key, out state) && state.up == Time.frameCount;
         }
 
-        // No pointer or touch is fed here.
+        // No mouse is fed here (the player is a phone's).
         public static Vector3 mousePosition
         {
             get { return Vector3.zero; }
@@ -83,7 +99,11 @@ namespace UnityEngine
 
         public static Touch[] touches
         {
-            get { return new Touch[0]; }
+            get
+            {
+                Touch touch;
+                return fingerByFrame.TryGetValue(Time.frameCount, out touch) ? new[] { touch } : new Touch[0];
+            }
         }
     }
 }
