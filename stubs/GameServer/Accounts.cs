@@ -106,7 +106,8 @@ namespace GameServer
         }
 
         // Seeds accounts from a file or a folder of files: {"data":[account, …]} (what DataManager.accBatchSaveData
-        // writes) or one account object.
+        // writes) or one account object. Fields an account leaves out take the new account's defaults (Shapes.Seed);
+        // an account's own `device` links it to that device, as if registered there.
         public int LoadAccounts(string path)
         {
             IEnumerable<string> files = Directory.Exists(path) ? Directory.GetFiles(path).OrderBy(f => f, StringComparer.Ordinal) : new[] { path };
@@ -117,9 +118,18 @@ namespace GameServer
                 JsonArray list = root != null ? root["data"] as JsonArray : null;
                 foreach (JsonNode node in list != null ? list.ToList() : new List<JsonNode> { root })
                 {
-                    if (node is JsonObject account)
+                    if (node is JsonObject given)
                     {
-                        Add((JsonObject)account.DeepClone(), null, null);
+                        JsonObject account = Shapes.Seed(given);
+                        string device = Str(account["device"]);
+                        account.Remove("device");
+                        long id = Add(account, device.Length > 0 ? device : null, null);
+                        int slot = 0;
+                        foreach (JsonObject character in Characters(account))
+                        {
+                            character["markID"] = id;
+                            character["markIndex"] = slot++;
+                        }
                         count++;
                     }
                 }
@@ -182,6 +192,36 @@ namespace GameServer
                 ["dataMails"] = new JsonArray(), ["dataFriend"] = new JsonArray(),
                 ["dataGuild"] = new JsonObject { ["ID"] = -1, ["guildLeader"] = -1L, ["guildName"] = "n/a", ["guildMember"] = new JsonArray() },
             };
+        }
+
+        // A seeded account: the given fields over DefaultAccount's; a given character with a class and no State is a
+        // NewCharacter of that class (its default weapon and armour added to the account) under the given fields.
+        public static JsonObject Seed(JsonObject given)
+        {
+            JsonObject account = DefaultAccount();
+            foreach (KeyValuePair<string, JsonNode> field in given)
+            {
+                account[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+            }
+            JsonArray items = account["dataItemEquipment"] as JsonArray;
+            JsonArray characters = account["dataCharacters"] as JsonArray ?? new JsonArray();
+            for (int slot = 0; slot < characters.Count; slot++)
+            {
+                JsonObject character = characters[slot] as JsonObject;
+                if (character == null || character["State"] != null) continue;
+                int classType = (int)Store.Long(character["classType"], 0);
+                int weaponUid = Lobby.FreeUid(items, -1), armorUid = Lobby.FreeUid(items, weaponUid);
+                items.Add(Equipment(Weapon(classType), weaponUid));
+                items.Add(Equipment(Armor(classType), armorUid));
+                JsonObject made = NewCharacter(classType, Store.Str(character["Name"]), 0, slot, weaponUid, armorUid);
+                foreach (KeyValuePair<string, JsonNode> field in character)
+                {
+                    made[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+                }
+                characters[slot] = made;
+            }
+            account["chaSlotTotal"] = Math.Max(Store.Long(account["chaSlotTotal"], 1), characters.Count);
+            return account;
         }
 
         // ConfigCharacter.defaultEmpty: a DataStateCharacter as its constructor leaves it, State Empty, classType None.

@@ -100,7 +100,7 @@ namespace GameServer
         }
 
         // MathX.GetUniqueId: the lowest item uid from 100 up that the account does not use.
-        static int FreeUid(JsonArray items, int taken)
+        public static int FreeUid(JsonArray items, int taken)
         {
             HashSet<long> used = new HashSet<long>(items.Select(i => Store.Long(i["uid"], -1))) { taken };
             int uid = 100;

@@ -221,6 +221,7 @@ namespace GameServer
                     case "/Lobby": return Lobby.Units(store, request);
                     case "/AccountManager": return Lobby.AccountManager(store, request);
                     case "/Rank": return Rank.Handle(store, request);
+                    case "/ShopManager": return Shop.Handle(store, request);
                     default: return Reply.Error(404, "no such path");
                 }
             }
