@@ -67,6 +67,7 @@ static class Program
             string name = string.Format("objMon{0:000000}", mon);
             Resources.RegisterPrefab(name, () => Monster(Build(name, new[] { typeof(Animation), typeof(MonAnimation), typeof(PreSetupMonster), typeof(SkinnedMeshRenderer) })));
         }
+        Resources.RegisterPrefab("objMonEfx010002_01", Shot);
         for (int i = 1; i <= 3; i++)
         {
             Resources.RegisterPrefab(string.Format("Efx/Skill/Character/Shared/Prefabs/objEfxSkill_S_XceedBG_{0:0000}", i * 100), () =>
@@ -267,6 +268,38 @@ static class Program
         hand.grabType = Weapon.grabTypes.RightHand;
         setup.AtkNode = new[] { hand };
         return model;
+    }
+
+    // A monster's shot (asb_mon010002): a skill that fires one straight bullet, with its sound, at the nearest enemy in front, 8 m/s for 1.5 s.
+    static GameObject Shot()
+    {
+        GameObject shot = Build("objMonEfx010002_01", new[] { typeof(SkillControl) });
+        SkillControl skill = shot.GetComponent<SkillControl>();
+        skill.UserType = UnitDirector.types.Monster;
+        skill.TargetType = Skill.targetTypes.Enemy;
+        skill.MaxDetectRadius = new Vector3(10f, 10f, 0f);
+        skill.haveLifeTime = true;
+        skill.LifeTime = new Vector3(2f, 2f, 0f);
+        GameObject bullet = new GameObject("Bullet");
+        bullet.layer = LayerMask.NameToLayer("Damage");
+        bullet.transform.SetParent(shot.transform, false);
+        bullet.transform.localPosition = new Vector3(0f, 0.8f, 0.5f);
+        bullet.AddComponent<SphereCollider>().isTrigger = true;
+        bullet.GetComponent<SphereCollider>().radius = 0.3f;
+        bullet.AddComponent<Rigidbody>().isKinematic = true;
+        SkillBulletStraight straight = bullet.AddComponent<SkillBulletStraight>();
+        straight.Root = skill;
+        straight.Speed = new Vector3(8f, 8f, 0f);
+        straight.LifeTime = new Vector3(1.5f, 1.5f, 0f);
+        straight.BulletLocalDirection = Vector3.forward;
+        straight.childObj = new Component[0];
+        straight.BulletRenderer = new Renderer[0];
+        straight.BulletAudio = new[] { bullet.AddComponent<AudioSource>() };
+        straight.BulletAudio[0].clip = AudioClip.Create("sfxMon010002_Shot", 22050, 1, 44100, false);
+        straight.BulletAnimation = new Animation[0];
+        straight.BulletParticleSystem = new ParticleSystem[0];
+        skill.ChildData.Add(new SkillControl.SkillChildData { Obj = bullet, StartTime = 0.1f, AutoTargetType = SkillControl.AutoTargetTypes.NearestInFront });
+        return shot;
     }
 
     // Clips one second long, played by name.

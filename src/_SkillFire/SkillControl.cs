@@ -587,7 +587,7 @@ public class SkillControl : MonoBehaviour {
     {
         for (int i = 0; i < ChildData.Count; i++)
         {
-            if (tInfo.Length > 0 && tInfo[i].haveTarget)
+            if (tInfo.Length > i && tInfo[i].haveTarget)
             {
                 if (tInfo[i].UnitType == UnitDirector.types.Character)
                 {
@@ -829,7 +829,7 @@ public class SkillControl : MonoBehaviour {
                 SkillSystem.skillEvent findEv;
                 findEv = temp.Events.Find(ev =>
                     {
-                        return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.startTime == efx.StartTime;
+                        return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.time == efx.StartTime;
                     });
                 Debug.Log(efx.StartTime);
                 SkillSystem.skillAction newAct = new SkillSystem.skillAction();

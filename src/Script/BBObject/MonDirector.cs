@@ -915,7 +915,7 @@ public class MonDirector : UnitDirector
                 Debug.LogWarning("Warning recAtk When Atk " + atkKey);
             }
 
-            if (DataBaseMonster.AccessData(MonId).monAllAtkID[atkKey].FatalAtk)
+            if (DataBaseMonster.AccessData(MonId).monAllAtkID[atkKey % 100].FatalAtk)
             {
                 try
                 {
@@ -1016,7 +1016,7 @@ public class MonDirector : UnitDirector
                 if (actData.haveEfx_trig)
                 {
                     float triggerTime;
-                    if (monAnimation.actEfxTriggerTime.ContainsKey(actData.animation))
+                    if (monAnimation.actEfxTriggerTime.ContainsKey(actAnimationState))
                     {
                         triggerTime = monAnimation.actEfxTriggerTime[actAnimationState];
 
@@ -2822,13 +2822,13 @@ public class MonDirector : UnitDirector
                 }
             case 4:
                 {
-                    monStats.MonAtk[string.Format("0:00", param1)].Delay = param2;
-                    monStats.MonAtk[string.Format("0:00", param1)].CoolDown = param3;
+                    monStats.MonAtk[Action.convertMonsterIdToKey(MonId, param1)].Delay = param2;
+                    monStats.MonAtk[Action.convertMonsterIdToKey(MonId, param1)].CoolDown = param3;
                     break;
                 }
             case 5:
                 {
-                    monStats.MonAtk[string.Format("0:00", param1)].combo[param2].chance = param3;
+                    monStats.MonAtk[Action.convertMonsterIdToKey(MonId, param1)].combo[param2].chance = param3;
                     break;
                 }
             case 6:

@@ -175,7 +175,7 @@ public class SkillBulletHoming : SkillBullet {
 		
 		EfxData.ForEach(
 				delegate (SkillControl.SkillEfxData efx) {
-					SkillSystem.skillEvent trigger = temp.Events.Find(delegate (SkillSystem.skillEvent ev) { return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.startTime == efx.StartTime; } ); 
+					SkillSystem.skillEvent trigger = temp.Events.Find(delegate (SkillSystem.skillEvent ev) { return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.time == efx.StartTime; } ); 
 					SkillSystem.skillAction efxCall = new SkillSystem.skillAction();
 					efxCall.ActionType = SkillSystem.skillAction.aType.callObj;
 					efxCall.callObj = efx.Obj;

@@ -71,6 +71,19 @@ namespace UnityEngine
             loaded.Remove(path + "|" + typeof(GameObject).FullName);
         }
 
+        // A bundle asset's name as the host registered it (a bundle finds its assets by name in any case).
+        internal static string RegisteredName(string name)
+        {
+            foreach (string path in prefabBuilders.Keys)
+            {
+                if (string.Equals(path, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return path;
+                }
+            }
+            return name;
+        }
+
         public static Object Load(string path)
         {
             return Load(path, typeof(Object));

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    // An asset loads as Resources.Load loads it: a file under Resources, a prefab the host registered, else a blank placeholder named after it.
+    // An asset loads as Resources.Load loads it: a file under Resources, a prefab the host registered (its name in any case), else a blank placeholder named after it.
     public sealed class AssetBundle : Object
     {
         internal AssetBundle(string name)
@@ -32,12 +32,12 @@ namespace UnityEngine
 
         public Object LoadAsset(string name, Type type)
         {
-            return Resources.Load(name, type);
+            return Resources.Load(Resources.RegisteredName(name), type);
         }
 
         public T LoadAsset<T>(string name) where T : Object
         {
-            return Resources.Load<T>(name);
+            return Resources.Load<T>(Resources.RegisteredName(name));
         }
 
         // The registered scene the bundle is named after (asb_<scene name, lower case>.unity3d), as a project path.

@@ -366,10 +366,10 @@ public class SkillSystem : ScriptableObject
 			Events.ForEach(ev => s.Events.Add(ev.Clone()));
 			s.EventDict = EventDict;
 			s.SearchRecord = new List<Collider>();
-			UpdateFx = null;
-			FixedUpdateFx = null;
-			LateUpdateFx = null;
-			LateFixed = null;
+			s.UpdateFx = null;
+			s.FixedUpdateFx = null;
+			s.LateUpdateFx = null;
+			s.LateFixed = null;
 			return s;	
 		}
 		public void StartSkill(SkillSystem skillData,skillProcess ProcessData){

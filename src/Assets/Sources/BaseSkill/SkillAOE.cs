@@ -354,7 +354,7 @@ public class SkillAOE : SkillBullet {
         }
         EfxData.ForEach(efx =>
         {
-            SkillSystem.skillEvent SearchSameEvent = temp.Events.Find(ev => { return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.startTime == efx.StartTime; });
+            SkillSystem.skillEvent SearchSameEvent = temp.Events.Find(ev => { return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.time == efx.StartTime; });
             SkillSystem.skillAction tempAction = new SkillSystem.skillAction();
             tempAction.ActionType = SkillSystem.skillAction.aType.callObj;
             tempAction.callObj = efx.Obj;

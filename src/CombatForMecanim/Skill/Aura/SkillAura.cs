@@ -322,7 +322,7 @@ public class SkillAura : SkillBullet
         }
         EfxData.ForEach((efx) =>
         {
-            SkillSystem.skillEvent ev = temp.Events.Find(k => k.EventType == SkillSystem.skillEvent.eType.OnTime && k.startTime == efx.StartTime);
+            SkillSystem.skillEvent ev = temp.Events.Find(k => k.EventType == SkillSystem.skillEvent.eType.OnTime && k.time == efx.StartTime);
             SkillSystem.skillAction a = new SkillSystem.skillAction();
             a.ActionType = SkillSystem.skillAction.aType.callObj;
             a.callObj = efx.Obj;

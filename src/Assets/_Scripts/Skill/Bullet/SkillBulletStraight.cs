@@ -150,7 +150,7 @@ public class SkillBulletStraight : SkillBullet
 
         EfxData.ForEach(efx =>
         {
-            SkillSystem.skillEvent ev = temp.Events.Find(tev => (tev.EventType == SkillSystem.skillEvent.eType.OnTime) && (tev.startTime == efx.StartTime));
+            SkillSystem.skillEvent ev = temp.Events.Find(tev => (tev.EventType == SkillSystem.skillEvent.eType.OnTime) && (tev.time == efx.StartTime));
             SkillSystem.skillAction act = new SkillSystem.skillAction();
             act.ActionType = SkillSystem.skillAction.aType.callObj;
             act.callObj = efx.Obj;
