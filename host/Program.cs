@@ -67,7 +67,8 @@ static class Program
             string name = string.Format("objMon{0:000000}", mon);
             Resources.RegisterPrefab(name, () => Monster(Build(name, new[] { typeof(Animation), typeof(MonAnimation), typeof(PreSetupMonster), typeof(SkinnedMeshRenderer) })));
         }
-        Resources.RegisterPrefab("objMonEfx010002_01", Shot);
+        Resources.RegisterPrefab("objMonEfx010002_01", () => Shot("objMonEfx010002_01"));
+        Resources.RegisterPrefab("objMonEfx010003_01", () => Shot("objMonEfx010003_01"));
         for (int i = 1; i <= 3; i++)
         {
             Resources.RegisterPrefab(string.Format("Efx/Skill/Character/Shared/Prefabs/objEfxSkill_S_XceedBG_{0:0000}", i * 100), () =>
@@ -270,10 +271,11 @@ static class Program
         return model;
     }
 
-    // A monster's shot (asb_mon010002): a skill that fires one straight bullet, with its sound, at the nearest enemy in front, 8 m/s for 1.5 s.
-    static GameObject Shot()
+    // A monster's shot (asb_mon010002, asb_mon010003): a skill that fires one straight bullet, with its sound, at the nearest enemy in
+    // front, 8 m/s for 1.5 s.
+    static GameObject Shot(string name)
     {
-        GameObject shot = Build("objMonEfx010002_01", new[] { typeof(SkillControl) });
+        GameObject shot = Build(name, new[] { typeof(SkillControl) });
         SkillControl skill = shot.GetComponent<SkillControl>();
         skill.UserType = UnitDirector.types.Monster;
         skill.TargetType = Skill.targetTypes.Enemy;
@@ -295,7 +297,7 @@ static class Program
         straight.childObj = new Component[0];
         straight.BulletRenderer = new Renderer[0];
         straight.BulletAudio = new[] { bullet.AddComponent<AudioSource>() };
-        straight.BulletAudio[0].clip = AudioClip.Create("sfxMon010002_Shot", 22050, 1, 44100, false);
+        straight.BulletAudio[0].clip = AudioClip.Create("sfx" + name.Substring(3), 22050, 1, 44100, false);
         straight.BulletAnimation = new Animation[0];
         straight.BulletParticleSystem = new ParticleSystem[0];
         skill.ChildData.Add(new SkillControl.SkillChildData { Obj = bullet, StartTime = 0.1f, AutoTargetType = SkillControl.AutoTargetTypes.NearestInFront });

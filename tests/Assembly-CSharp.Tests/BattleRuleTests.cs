@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace AssemblyCSharp.Tests
+{
+    // The rules a battle rests on: the time stock, the overdrive gauge, a monster's attack pick, the bullets' paths, the pools.
+    public class BattleRuleTests
+    {
+        public BattleRuleTests()
+        {
+            Game.Fresh();
+        }
+
+        [Fact]
+        public void KillsAddTheirTimeToTheStockUpToItsCapAndUseTakesItDownToZero()
+        {
+            DataManager.battleProgress = new DataManager.BattleProgress { timeStock = 100f };
+            ProcessManager.battleCheckProgress(false, 40, 15f); // a crystal's share of the kill's time
+            Assert.Equal(115f, DataManager.battleProgress.timeStock);
+            ProcessManager.battleCheckProgress(false, 40, 15f);
+            Assert.Equal(120f, DataManager.battleProgress.timeStock); // timeStockCap
+
+            DataManager.battleProgress.DeleteTimeStock(130f);
+            Assert.Equal(0f, DataManager.battleProgress.timeStock);
+            Assert.Equal(130f, DataManager.battleProgress.timeUsage);
+
+            DataManager.battleProgress.battleEnd = true;
+            ProcessManager.battleCheckProgress(false, 40, 15f);
+            Assert.Equal(0f, DataManager.battleProgress.timeStock); // nothing counts once the battle is over
+        }
+
+        [Fact]
+        public void OverdriveSpendsOneBarAtATimeAndAFullGaugeGoesWholeIntoXceed()
+        {
+            DataManager.CharacterBattleParameter battle = new DataManager.CharacterBattleParameter { overdriveGauge = 2, overdrivePointCurrent = 700 };
+            battle.overdriveGaugeConsume();
+            Assert.Equal(new[] { 1, 367 }, new[] { battle.overdriveGauge, battle.overdrivePointCurrent }); // a third of 1000 off
+            Assert.False(battle.overdriveApplyXceed);
+
+            battle.overdriveGauge = 3;
+            battle.overdrivePointCurrent = 1000;
+            battle.overdriveGaugeConsume();
+            Assert.Equal(new[] { 0, 0 }, new[] { battle.overdriveGauge, battle.overdrivePointCurrent });
+            Assert.True(battle.overdriveApplyXceed);
+
+            battle.overdriveGaugeConsume(); // empty: nothing to spend
+            Assert.Equal(0, battle.overdriveGauge);
+            Assert.True(battle.overdriveApplyXceed);
+        }
+
+        [Fact]
+        public void MonsterPicksByChanceAmongAttacksInRangeAndOffCooldown()
+        {
+            MonAI ai = Game.Add<MonStats>("Monster").gameObject.AddComponent<MonAI>();
+            ai.Target = Game.Add<ChaDirector>("Player");
+            ai.Target.transform.position = new Vector3(2f, 0f, 0f);
+            ai.monStats.MonAtk = new Dictionary<string, DataBaseMonster.ActionData>
+            {
+                { "near", Attack("near", 25, 0f, 3f) },
+                { "near2", Attack("near2", 75, 1f, 3f) },
+                { "far", Attack("far", 100, 5f, 10f) },
+                { "never", Attack("never", 0, 0f, 3f) },
+                { "cooling", Attack("cooling", 100, 0f, 3f) },
+            };
+            ai.monStats.MonAtk["cooling"].CoolDown = 10f;
+            ai.monStats.MonAtk["cooling"].LastTimeUse = Time.time;
+
+            Dictionary<string, int> picks = new Dictionary<string, int> { { "near", 0 }, { "near2", 0 } };
+            Random.InitState(8);
+            for (int i = 0; i < 400; i++)
+            {
+                picks[ai.RandomAtkKey()]++; // any other key throws
+            }
+            Assert.InRange(picks["near2"] / (float)picks["near"], 2.4f, 3.8f); // 75 : 25
+
+            ai.Target.transform.position = new Vector3(20f, 0f, 0f);
+            Assert.Equal("_NoAtkKey", ai.RandomAtkKey());
+        }
+
+        static DataBaseMonster.ActionData Attack(string key, int chance, float minRange, float maxRange)
+        {
+            return new DataBaseMonster.ActionData { actionKey = key, Chance = chance, State_minrange = minRange, State_maxrange = maxRange };
+        }
+
+        [Fact]
+        public void StraightBulletSpeedsUpToItsClampAndCurveBulletRunsItsBezier()
+        {
+            SkillBulletStraight straight = new GameObject("Shot").AddComponent<SkillBulletStraight>();
+            straight.Speed = new Vector3(8f, 8f, 8f);
+            straight.Acceleration = new Vector3(2f, 2f, 2f);
+            straight.ClampSpeed = new Vector2(0f, 10f);
+            straight.BulletLocalDirection = Vector3.forward;
+            Assert.Equal(4.25f, straight.CalPos(0.5f).z, 4); // (8 + 9) / 2 × 0.5
+            Assert.Equal(18f, straight.CalPos(2f).z, 4); // its speed held at 10
+            Assert.Equal(Vector3.zero, straight.CalPos(-1f)); // not before it leaves
+
+            SkillBulletCurve curve = new GameObject("Curve").AddComponent<SkillBulletCurve>();
+            curve.P = new[] { Vector3.zero, Vector3.up, new Vector3(0f, 1f, 4f), new Vector3(0f, 0f, 4f) };
+            Assert.Equal(curve.P[0], curve.calPos(0f));
+            Assert.Equal(curve.P[3], curve.calPos(1f));
+            Assert.Equal(new Vector3(0f, 0.75f, 2f), curve.calPos(0.5f));
+        }
+
+        [Fact]
+        public void PoolHandsOutItsObjectsTakesThemBackAfterTheirTimeAndGrowsOnlyIfAllowed()
+        {
+            GameObject source = PlayerLoop.BuildAsset(() => new GameObject("Spark"));
+            ObjectPool pool = new ObjectPool(source, 2, false, true, false, null);
+            GameObject first = pool.UseObj(Vector3.one, Quaternion.identity, 0.5f);
+            GameObject second = pool.UseObj(Vector3.one, Quaternion.identity, 0.5f);
+            Assert.NotSame(first, second);
+            Assert.True(first.activeSelf);
+            Assert.Equal(Vector3.one, first.transform.position);
+            Assert.Null(pool.UseObj(Vector3.zero, Quaternion.identity, 0.5f)); // all out, no growing
+            Game.Frames(40);
+            Assert.Equal(2, pool.objs.Count); // back after 0.5 s
+            Assert.False(first.activeSelf);
+
+            ObjectPool growing = new ObjectPool(source, 1, true, true, false, null);
+            growing.UseObj(Vector3.zero, Quaternion.identity, 5f);
+            Assert.NotNull(growing.UseObj(Vector3.zero, Quaternion.identity, 5f));
+        }
+    }
+}
