@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Resources, TextAsset and ScriptableObject (engine stand-in; no Unity
 // here). Load finds, under the Resources folder beside the game: a prefab the host registered; a
 // ScriptableObject from a JSON file (.json or .asset), filled by JsonUtility; a blank Material from a
-// .mat file; a TextAsset from any other file. Anything else
+// .mat file; a blank AudioClip from an .ogg or .wav file; a TextAsset from any other file. Anything else
 // (Material, Texture, AudioClip, an unregistered prefab…) is a blank placeholder named after its path,
 // but for a path in a folder that is shipped here: that asset is missing, and Load gives null.
 using System;
@@ -123,6 +123,11 @@ namespace UnityEngine
                 if (file.EndsWith(".mat") && type.IsAssignableFrom(typeof(Material)))
                 {
                     return Placeholder(path, typeof(Material));
+                }
+                // So does a sound file make an AudioClip.
+                if ((file.EndsWith(".ogg") || file.EndsWith(".wav")) && type.IsAssignableFrom(typeof(AudioClip)))
+                {
+                    return Placeholder(path, typeof(AudioClip));
                 }
                 if (type.IsAssignableFrom(typeof(TextAsset)))
                 {

@@ -383,7 +383,7 @@ public class Dialog
         } else
         {
             current++;
-            current = Mathf.Min(subDialog.Length, current);
+            current = Mathf.Min(subDialog.Length - 1, current);
             ActiveDialog = subDialog[current];
             PrevDialog = subDialog[current - 1];
             endFlag = true;

@@ -38,7 +38,7 @@ public class EffectGenerateLine : MonoBehaviour {
 			pointList.Add(newPos);
 		}else{
 			localPos=parentNode.InverseTransformPoint(transform.position);
-			if ((localPos-lastPos).sqrMagnitude>=minDistance*minDistance*minDistance) {
+			if ((localPos-lastPos).sqrMagnitude>=minDistance*minDistance) {
 				newPos=new Point();
 				newPos.generatePos=localPos;
 				lastPos=localPos;

@@ -74,7 +74,7 @@ public class EffectLineTrail : MonoBehaviour {
 			}
 			if (CameraControl.main != null && CameraControl.main.referenceNode!=null
 			    && ((thisTransform.position-CameraControl.main.referenceNode.position).sqrMagnitude<=32f)
-			    &&line.enabled){
+			    ){
 				genTrail();
 			}else{
 				clearTrail();

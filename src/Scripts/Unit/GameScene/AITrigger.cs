@@ -123,7 +123,7 @@ public class AITrigger : MonoBehaviour {
 	
 	void OnTriggerEnter(Collider monster) {
 		if (RandomMove) {
-			SetRandomMoveData(RandomMoveList[(RandomMoveList.Count <= 0) ? 1: UnityEngine.Random.Range (0, RandomMoveList.Count)]);
+			SetRandomMoveData((RandomMoveList.Count <= 0) ? RandomMoveTypes.MoveNone : RandomMoveList[UnityEngine.Random.Range (0, RandomMoveList.Count)]);
 		}
 		sendData.setTriggerData(Jump, PassFloor, MoveType, MoveRange, MoveAddForce, DisableAtk, isMovingMax, isFlyThrough , isStruckTrigger , TrigWhen,MoveAddForceCurve);
 		if(checkEnterType(monster.GetComponent<MonDirector>(), monster.transform.position))

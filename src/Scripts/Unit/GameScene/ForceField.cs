@@ -39,7 +39,7 @@ public class ForceField : MonoBehaviour {
 	
 	public float getForceAirVertical( float distance ) {
 		
-		if( this.forceOnAirHorizontal > 0 )
+		if( this.forceOnAirVertical > 0 )
 			return forceData.Evaluate(Mathf.Clamp01(Mathf.InverseLerp( this.forceRadius, 0f ,distance))) * this.forceOnAirVertical;
 		
 		return (distance>0.1f) ? forceData.Evaluate(Mathf.Clamp01(Mathf.InverseLerp( this.forceRadius, 0f ,distance))) * this.forceOnAirVertical : 0f;

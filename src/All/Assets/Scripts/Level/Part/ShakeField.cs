@@ -19,7 +19,7 @@ public class ShakeField : MonoBehaviour
 	}
 
 	void initialize(){
-		if(shakeCurve.length > 0f && autoDestroy) Destroy(gameObject, shakeCurve.length);
+		if(shakeCurve.length > 0f && autoDestroy) Destroy(gameObject, shakeCurve[shakeCurve.length - 1].time);
 		startTime = Time.time;
 		CameraControl.main.shakeFieldEnter(this);
 	}

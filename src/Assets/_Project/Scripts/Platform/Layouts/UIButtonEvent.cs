@@ -100,7 +100,7 @@ public class UIButtonEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 
 		pointerDownEvent.Invoke();
 		_pointerDownEvent.Invoke(value);
-		pressing = false;
+		pressing = true;
 	}
 
 	public void OnPointerUp(PointerEventData eventData)

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace AssemblyCSharp.Tests
+{
+    // Files the game reads beside it (LocalData under Application.dataPath, assets under Resources), written
+    // for one test and removed after it: the game ships none of them.
+    sealed class GameFiles : IDisposable
+    {
+        readonly List<string> made = new List<string>();
+
+        public static string Data(string path) => Path.Combine(Application.dataPath, path);
+
+        public static string Asset(string path) => Path.Combine(Resources.root, path);
+
+        // JSON written with ' for ".
+        public void Write(string path, string json)
+        {
+            string top = path;
+            for (string folder = Path.GetDirectoryName(path); !Directory.Exists(folder); folder = Path.GetDirectoryName(folder))
+            {
+                top = folder;
+            }
+            made.Add(top);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, json.Replace('\'', '"'));
+        }
+
+        public void Dispose()
+        {
+            foreach (string path in made)
+            {
+                if (Directory.Exists(path))
+                {
+                    Directory.Delete(path, true);
+                }
+                else if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+            }
+        }
+    }
+
+    // A receiver for the messages a test watches.
+    class Heard : MonoBehaviour
+    {
+        public List<string> said = new List<string>();
+
+        void Say(string text) => said.Add(text);
+    }
+
+    // NPCs, cutscenes and dialogs (issue 10, jobs 1-2): nothing in the game calls them yet; the test is the caller.
+    public class ComponentStoryTests : IDisposable
+    {
+        readonly GameFiles files = new GameFiles();
+
+        public ComponentStoryTests()
+        {
+            Game.Fresh();
+            Client.language = Client.Languages.English;
+        }
+
+        public void Dispose()
+        {
+            files.Dispose();
+            Client.language = Client.Languages.English;
+        }
+
+        static GameObject[] Live(string name) => Array.FindAll(PlayerLoop.LiveObjects(), go => go.name == name);
+
+        static AnimationClip Clip(float length)
+        {
+            AnimationClip clip = new AnimationClip();
+            clip.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(length, 1f)));
+            return clip;
+        }
+
+        [Fact]
+        public void NpcComesHomeAfterAQuarterSecondThenRelaxesTalksAndWarpsAway()
+        {
+            files.Write(GameFiles.Data("bb_npc.unity3d"), "");
+            files.Write(GameFiles.Data("LocalData/NPC/Localize/Localize_NPC_English.local"), "{'00012': {'name': 'Mina'}}");
+            Client.language = Client.Languages.Thai; // no Thai names: the English ones
+            Resources.RegisterPrefab("objNPC00007", () =>
+            {
+                PreSetupNPC setup = new GameObject().AddComponent<PreSetupNPC>();
+                setup.Renderer = new Renderer[0];
+                setup.lookAtPlayer = false;
+                setup.RelaxTime = 2f;
+                Animation animation = setup.gameObject.AddComponent<Animation>();
+                foreach (string name in new[] { "ActIdle", "ActRelax01", "ActTalk01" })
+                {
+                    animation.AddClip(Clip(0.5f), name);
+                }
+                setup.gameObject.AddComponent<NpcAnimation>();
+                return setup.gameObject;
+            });
+            ClientManager.EffectRoot = new GameObject("EffectRoot").transform;
+            NpcDirector npc = Game.Add<NpcDirector>("npc");
+            npc.gameObject.AddComponent<NpcCustom>();
+            npc.gameObject.AddComponent<TimelineActorControl>();
+            npc.transform.position = new Vector3(3f, 0f, 0f);
+            Game.Frames(1);
+
+            npc.recCreate(12, 7);
+            NpcAnimation body = npc.npcAnimation;
+            Assert.Equal(new Vector3(1024f, -1024f, 0f), body.transform.position);
+            Assert.Equal("Mina", npc.Name);
+            Assert.True(body.myAnimation.IsPlaying("ActIdle"));
+            Game.Frames(16);
+            Assert.Equal(new Vector3(3f, 0f, 0f), body.transform.position);
+            Assert.Single(Live("objEfxAppear_ChaField(Clone)"));
+            Game.Frames(125); // Relax every 2 s
+            Assert.True(body.myAnimation.IsPlaying("ActRelax01"));
+            Game.Frames(30);
+            Assert.Equal(NpcAnimation.states.Idle, body.state);
+            body.actTalk();
+            Assert.True(body.myAnimation.IsPlaying("ActTalk01"));
+            Game.Frames(35);
+            Assert.True(body.myAnimation.IsPlaying("ActIdle"));
+
+            Unit.npcs[12] = npc;
+            npc.recDisappear(NpcDirector.DisappearMethods.Warp);
+            Assert.False(Unit.npcs.ContainsKey(12));
+            Assert.Equal(2, Live("objEfxAppear_ChaField(Clone)").Length);
+            Game.Frames(8);
+            Assert.True(npc == null);
+        }
+
+        [Fact]
+        public void CutsceneFiresEachTrackAtItsTimeThenEndsItself()
+        {
+            files.Write(GameFiles.Asset("LocalData/Cutscenes/csn0000000042.json"), @"{'m_Script': 'dbCutsceneData', 'timelineEnd': 2,
+                'timelineActors': [{'actorSource': 0, 'sourceTag': 'hero', 'tracks': [{'timeIn': 0.5, 'sendMessageEnabled': true,
+                    'sendMessageObjectType': 4, 'sendMessageText': 'Say', 'sendMessageObjectString': 'hi'}]}],
+                'timelineSubtitles': [{'tracks': [{'timeIn': 1, 'timeOut': 1.5, 'contentId': 42, 'contentIdSub': 1}]}],
+                'timelineVoices': [{'tracks': [{'timeIn': 1.5}]}]}");
+            files.Write(GameFiles.Data("LocalData/Subtitle/Localize/Localize_Subtitle_English.local"), "{'0000000042': {'01': 'Run!'}}");
+            files.Write(GameFiles.Asset("Sounds/Voice/Thai/voiHero@Thai.ogg"), ""); // no English voice: the Thai one
+            TimelineActorControl hero = Game.Add<TimelineActorControl>("hero");
+            Heard heard = hero.gameObject.AddComponent<Heard>();
+            Unit.timelineActors["hero"] = hero;
+
+            Cutscene.Create(42);
+            Cutscene scene = Cutscene.main;
+            scene.data.timelineVoices[0].tracks[0].clip = AudioClip.Create("voiHero@", 0, 1, 44100, false);
+            Assert.True(hero.isActive);
+            Game.Frames(27);
+            Assert.Empty(heard.said);
+            Game.Frames(6);
+            Assert.Equal(new[] { "hi" }, heard.said);
+            Game.Frames(34);
+            Assert.Equal("Run!", typeof(Cutscene).GetField("subtitleContent", System.Reflection.BindingFlags.NonPublic
+                | System.Reflection.BindingFlags.Instance).GetValue(scene));
+            Game.Frames(27);
+            Assert.Single(Live("Voice voiHero@Thai"));
+            Game.Frames(30);
+            Assert.False(Cutscene.started);
+            Assert.False(hero.isActive);
+            Assert.True(scene == null);
+        }
+
+        [Fact]
+        public void DialogReadsItsChoiceIconsAndStepsToItsLastLineAndStaysThere()
+        {
+            files.Write(GameFiles.Data("bb_sou_dia.unity3d"), "");
+            files.Write(GameFiles.Data("LocalData/Dialog/Data/DialogGroup000000000_Data.local"), "{'g000000005': {'sub': ['d1', 'd2', 'd3']}}");
+            files.Write(GameFiles.Data("LocalData/Dialog/Data/Dialog000000000_Data.local"),
+                "{'d000000001': {'text': 's1', 'sound': 'v1', 'name': 'npc-1'}, 'd000000002': {'text': 's2', 'sound': 'v2', 'name': 'npc-1'},"
+                + " 'd000000003': {'text': 's3', 'sound': 'v3', 'name': 'npc-1'}}");
+            files.Write(GameFiles.Data("LocalData/Dialog/Localize/Localize_DialogScript000000000_English.local"),
+                "{'s000000001': 'One', 's000000002': 'Two', 's000000003': 'Three'}");
+
+            Dialog dialog = new Dialog(3, 5, "7#Q,8#Z", string.Empty, string.Empty, -1, false, false);
+            Assert.Equal(new[] { Dialog.ChoiceType.QuestAvailable, Dialog.ChoiceType.Repair }, dialog.ChoiceIcon);
+            Assert.Equal("One", dialog.ActiveDialog.Script);
+            dialog.nextDialog();
+            Assert.Equal("Two", dialog.ActiveDialog.Script);
+            Assert.False(dialog.endFlag);
+            dialog.nextDialog();
+            dialog.nextDialog(); // past the end: the last line stays
+            Assert.Equal("Three", dialog.ActiveDialog.Script);
+            Assert.Equal("Two", dialog.PrevDialog.Script);
+            Assert.True(dialog.endFlag);
+        }
+    }
+}
