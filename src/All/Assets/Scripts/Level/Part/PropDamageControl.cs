@@ -23,6 +23,12 @@ public class PropDamageControl : MonoBehaviour
 		if(mode == modes.Local) otherCollision.transform.SendMessage("recReaction_PropLocal", this, SendMessageOptions.DontRequireReceiver);
 	}
 
+	// A Global prop's hit, sent by the attacker as "recReaction_Prop".
+	void recReaction_Prop(Action.ReactionInfo reactInfo)
+	{
+		if(mode == modes.Global) recApplyDamage(reactInfo.attackerWeaponNode);
+	}
+
 	public void recApplyDamage(Transform attackNode)
 	{
 		var direction =  VectorX.ClampYtoZero(attackNode.position - transform.position).normalized;
