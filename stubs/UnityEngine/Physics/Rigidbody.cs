@@ -26,7 +26,7 @@ namespace UnityEngine
     {
         const float Mass = 1f;
         Vector3 linearVelocity;
-        Vector3 angularVelocity;
+        Vector3 spin;
         bool sleeping;
 
         static Rigidbody()
@@ -42,6 +42,11 @@ namespace UnityEngine
                 linearVelocity = value;
                 sleeping = false;
             }
+        }
+
+        public Vector3 angularVelocity
+        {
+            get { return spin; }
         }
 
         public bool useGravity { get; set; } = true;
@@ -65,7 +70,7 @@ namespace UnityEngine
         {
             if (!isKinematic)
             {
-                angularVelocity += Change(torque, mode);
+                spin += Change(torque, mode);
                 sleeping = false;
             }
         }
@@ -97,7 +102,7 @@ namespace UnityEngine
         {
             sleeping = true;
             linearVelocity = Vector3.zero;
-            angularVelocity = Vector3.zero;
+            spin = Vector3.zero;
         }
 
         public void WakeUp()
@@ -132,12 +137,12 @@ namespace UnityEngine
                 linearVelocity += Physics.gravity * dt;
             }
             linearVelocity *= 1f / (1f + drag * dt);
-            angularVelocity *= 1f / (1f + angularDrag * dt);
+            spin *= 1f / (1f + angularDrag * dt);
             transform.position += linearVelocity * dt;
-            float speed = angularVelocity.magnitude;
+            float speed = spin.magnitude;
             if (speed > 0f)
             {
-                transform.rotation = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, angularVelocity / speed) * transform.rotation;
+                transform.rotation = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, spin / speed) * transform.rotation;
             }
         }
     }

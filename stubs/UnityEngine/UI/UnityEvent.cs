@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Events (engine stand-in; no Unity here): UnityAction and UnityEvent, which call their listeners in order.
+// Stand-in for UnityEngine.Events (engine stand-in; no Unity here): UnityAction and UnityEvent, which call their listeners in order;
+// and for UnityEditor.Events.UnityEventTools, the inspector's wiring of a scene's listeners.
 using System;
 using System.Collections.Generic;
 
@@ -8,16 +9,22 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    // The listeners, called in order. Persistent listeners are what a scene wires in the inspector;
-    // there are no scene files here, so an event has none.
+    // The listeners, called in order. Persistent listeners are what a scene wires in the inspector
+    // (UnityEventTools here; there are no scene files): called first, kept by RemoveAllListeners.
     [Serializable]
     public abstract class UnityEventBase
     {
+        readonly List<Delegate> persistentCalls = new List<Delegate>();
         readonly List<Delegate> runtimeCalls = new List<Delegate>();
 
         public int GetPersistentEventCount()
         {
-            return 0;
+            return persistentCalls.Count;
+        }
+
+        internal void AddPersistentCall(Delegate call)
+        {
+            persistentCalls.Add(call);
         }
 
         public void RemoveAllListeners()
@@ -32,7 +39,9 @@ namespace UnityEngine.Events
 
         internal List<Delegate> Calls()
         {
-            return new List<Delegate>(runtimeCalls);
+            List<Delegate> calls = new List<Delegate>(persistentCalls);
+            calls.AddRange(runtimeCalls);
+            return calls;
         }
     }
 
@@ -67,6 +76,18 @@ namespace UnityEngine.Events
             {
                 call(arg0);
             }
+        }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    // The inspector's wiring of a scene's listener (what a scene file holds).
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
+        {
+            unityEvent.AddPersistentCall(call);
         }
     }
 }
