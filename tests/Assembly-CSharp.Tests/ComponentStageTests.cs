@@ -312,6 +312,10 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(new[] { a, b }, finder.Node);
             Assert.Equal(new[] { Vector3.left }, a.getDir(1)); // along the level from b to a
             Assert.Empty(a.getDir(-1));
+            aiPathEdge edge = Game.Add<aiPathEdge>("edge");
+            a.connectEdge.Add(new aiPathConnect.Edges(edge, 1));
+            a.connectEdge.removeEdgeData(new List<aiPathEdge> { edge });
+            Assert.Empty(a.connectEdge);
 
             Waypoint first = At("w0", 0f, 0f, 0f).gameObject.AddComponent<Waypoint>();
             Waypoint corner = At("w1", 10f, 0f, 0f).gameObject.AddComponent<Waypoint>();

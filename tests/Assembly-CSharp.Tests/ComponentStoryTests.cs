@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AssemblyCSharp.Tests
@@ -68,6 +69,13 @@ namespace AssemblyCSharp.Tests
         {
             files.Dispose();
             Client.language = Client.Languages.English;
+        }
+
+        static T Inactive<T>(string name) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            return go.AddComponent<T>();
         }
 
         static GameObject[] Live(string name) => Array.FindAll(PlayerLoop.LiveObjects(), go => go.name == name);
@@ -162,6 +170,48 @@ namespace AssemblyCSharp.Tests
             Assert.False(Cutscene.started);
             Assert.False(hero.isActive);
             Assert.True(scene == null);
+        }
+
+        [Fact]
+        public void StoryShowsEachLineWithTheCharactersNameThenCloses()
+        {
+            string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bb-" + Guid.NewGuid());
+            files.Write(System.IO.Path.Combine(data, "keep"), "");
+            string before = Environment.GetEnvironmentVariable("BB_DATA");
+            Environment.SetEnvironmentVariable("BB_DATA", data); // the player's own folder, for the start UIPlay runs
+            try
+            {
+                files.Write(GameFiles.Asset("DataBase/Story/dbStory0007.json"),
+                    "{'m_Script': 'DataBaseStory', 'accessId': 7, 'dialogueData': [{'efxFlags': 0}, {'efxFlags': 0}]}");
+                files.Write(GameFiles.Asset("DataBase/Localize/localizeStory@English.json"),
+                    "{'m_Script': 'LocalizeManager', 'contents': [{'key': '7>00', 'text': 'Mina#Hello, [Name].'}, {'key': '7>01', 'text': 'Rin#Bye.'}]}");
+                DataManager.dataAccount = new DataStateAccount();
+                DataManager.dataAccount.dataCharacters.Add(new DataStateCharacter { Name = "Rin", State = DataStateCharacter.States.Active });
+                UIPlay play = Inactive<UIPlay>("play");
+                play.enabled = false; // its own frames are the battle's
+                play.storyTitle_Text = play.gameObject.AddComponent<Text>();
+                play.storyContent_Text = new GameObject("content").AddComponent<Text>();
+                play.storyContent_Panel = play.gameObject.AddComponent<Image>();
+                play.storyNextIcon = new GameObject("next").AddComponent<Image>();
+                play.storySprite = new GameObject("sprite").AddComponent<Image>();
+                play.storyBGImage = new GameObject("bg").AddComponent<Image>();
+                play.storySpriteRoot = new GameObject("sprites").AddComponent<RectTransform>();
+                play.gameObject.SetActive(true);
+
+                play.storyStart(7);
+                Assert.True(UIX.groupStory.enabled);
+                Game.Frames(32);
+                Assert.Equal("Mina", play.storyTitle_Text.text);
+                Assert.Equal("Hello, Rin.", play.storyContent_Text.text);
+                play.storyInputNext();
+                Assert.Equal("Bye.", play.storyContent_Text.text);
+                play.storyInputNext();
+                Assert.False(UIX.groupStory.enabled);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BB_DATA", before);
+            }
         }
 
         [Fact]

@@ -353,6 +353,9 @@ namespace AssemblyCSharp.Tests
             trail.transform.position = new Vector3(20f, 0f, 0f);
             Game.Frames(1);
             Assert.Equal(0, line.positionCount);
+            trail.transform.position = Vector3.zero; // back near the camera: the trail is drawn again
+            Game.Frames(1);
+            Assert.True(line.enabled && line.positionCount > 0);
         }
 
         [Fact]

@@ -129,6 +129,9 @@ namespace AssemblyCSharp.Tests
             }
             Assert.Equal(10, line.positionCount);
             Assert.Equal(new Vector3(9f, 0f, 0f), line.GetPosition(9));
+            tip.transform.localPosition = new Vector3(9.05f, 0f, 0f); // nearer than minDistance (0.1): no new point
+            Game.Frames(1);
+            Assert.Equal(10, line.positionCount);
             Game.Frames(40);
             Assert.Equal(1, line.positionCount);
         }
