@@ -92,11 +92,16 @@ namespace AssemblyCSharp.Tests
             swing.targetLocalPosition = new Vector3(0f, 1f, 0f);
             swing.gameObject.SetActive(true);
             HairBoneControl hair = Game.Add<HairBoneControl>("hair");
+            HeadGearBonePhy hat = Inactive<HeadGearBonePhy>("hat");
+            hat.motionReferenceNode = body;
+            hat.targetLocalPosition = new Vector3(0f, 2f, 0f);
+            hat.gameObject.SetActive(true);
             Game.Frames(1);
             body.position = new Vector3(1f, 0f, 0f);
             Game.Frames(1);
             Assert.Equal(new Vector3(4f, 0f, 0f), swing.GetComponent<Rigidbody>().angularVelocity);
             Assert.Equal(new Vector3(0f, 1f, 0f), swing.transform.localPosition);
+            Assert.Equal(new Vector3(0f, 2f, 0f), hat.transform.localPosition);
             body.position = new Vector3(-2f, 0f, 3f); // a push past the maximum is cut to it (a negative one is not)
             Game.Frames(1);
             Assert.Equal(new Vector3(-8f, 0f, 4f), swing.GetComponent<Rigidbody>().angularVelocity);
@@ -308,6 +313,13 @@ namespace AssemblyCSharp.Tests
             roll.RolX = roll.RolZ = Linear(1f, 0f);
             roll.RolY = Linear(1f, 90f);
             roll.transform.SetParent(spinner);
+            ChaDirector owner = Inactive<ChaDirector>("owner");
+            owner.unitBones = new[] { At("B_Hand", 1f, 1f, 0f) };
+            owner.unitBonesHash = new Dictionary<string, int> { { "B_Hand", 0 } };
+            SkillFollowBone glow = Game.Add<SkillFollowBone>("glow");
+            glow.Root = Inactive<SkillControl>("skill root");
+            glow.Root.tempInfo = new SkillControl.SkillInfo(1, 1, (Transform)null, owner.transform, 1, 0f, 1f);
+            glow.BoneName = "B_Hand";
             SkillReqMon call = Inactive<SkillReqMon>("call");
             call.transform.position = new Vector3(4f, 2f, 7f);
             call.efx = new GameObject("summon");
@@ -318,6 +330,9 @@ namespace AssemblyCSharp.Tests
             trap.transform.position = Vector3.zero;
             Game.Frames(28);
             Assert.Equal(new[] { "caught" }, heard.said);
+            owner.unitBones[0].position = new Vector3(2f, 3f, 0f);
+            Game.Frames(1);
+            Assert.Equal(new Vector3(2f, 3f, 0f), glow.transform.position);
             Assert.InRange(spinner.localEulerAngles.y, 43f, 46f); // 90° a second, half a second on
             Assert.Equal(new Vector3(4f, 2f, 0f), Assert.Single(Live("summon(Clone)")).transform.position);
         }

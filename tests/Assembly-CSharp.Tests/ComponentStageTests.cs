@@ -331,6 +331,44 @@ namespace AssemblyCSharp.Tests
         }
 
         [Fact]
+        public void LevelPartsShowByLevelRideTheirPlatformAndLetBigMonstersThroughFloatLands()
+        {
+            ShowByLevelType town = Game.Add<ShowByLevelType>("town sign");
+            ShowByLevelType story = Game.Add<ShowByLevelType>("story sign");
+            story.levelType = Level.types.StoryField;
+            DialougePoint talk = Trigger<DialougePoint>("talk");
+            talk.activeByObjectiveType = Level.types.Town; // the level, Town, objective 0
+            talk.transform.position = new Vector3(10f, 0f, 0f);
+            PlatformAnimation lift = Game.Add<PlatformAnimation>("lift");
+            lift.localOffsetPositionB = new Vector3(0f, 2f, 0f);
+            lift.blendCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(100f, 1f));
+            MonIgnorCollider hull = Body("hull", "Monster", -10f).AddComponent<MonIgnorCollider>();
+            hull.GetComponent<Collider>().isTrigger = true;
+            hull.monDirector = Inactive<MonDirector>("monster");
+            hull.monAnimation = Inactive<MonAnimation>("monster model");
+            hull.monAnimation.monDirector = hull.monDirector;
+            LandControl floating = Trigger<LandControl>("float");
+            floating.isFloat = true;
+            Trigger<LandControl>("ground").transform.position = new Vector3(0f, -0.8f, 0f);
+            Blocker wall = Trigger<Blocker>("wall");
+            wall.flyThrough = true;
+            wall.transform.position = new Vector3(0.8f, 0f, 0f);
+            Game.Frames(2);
+            Assert.True(town.gameObject.activeSelf);
+            Assert.False(story.gameObject.activeSelf);
+            Assert.True(talk.gameObject.activeSelf);
+            Body("player", "Player", 10f);
+            hull.transform.position = Vector3.zero;
+            Game.Frames(2);
+            Assert.False(talk.gameObject.activeSelf); // the player reached it
+            Assert.Equal(new Collider[] { floating.GetComponent<Collider>(), wall.GetComponent<Collider>() }, hull.IgnorCollider);
+            hull.transform.position = new Vector3(-10f, 0f, 0f);
+            Game.Frames(180);
+            Assert.Empty(hull.IgnorCollider);
+            Near(new Vector3(0f, 2f, 0f), lift.transform.localPosition, 0.05f); // eased to offset B
+        }
+
+        [Fact]
         public void AiTriggerAndOffsetAreaReachTheMonstersAi()
         {
             GameObject monster = Body("monster", "Monster", -5f);

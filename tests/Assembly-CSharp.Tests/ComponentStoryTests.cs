@@ -146,7 +146,7 @@ namespace AssemblyCSharp.Tests
                 'timelineActors': [{'actorSource': 0, 'sourceTag': 'hero', 'tracks': [{'timeIn': 0.5, 'sendMessageEnabled': true,
                     'sendMessageObjectType': 4, 'sendMessageText': 'Say', 'sendMessageObjectString': 'hi'}]}],
                 'timelineSubtitles': [{'tracks': [{'timeIn': 1, 'timeOut': 1.5, 'contentId': 42, 'contentIdSub': 1}]}],
-                'timelineVoices': [{'tracks': [{'timeIn': 1.5}]}]}");
+                'timelineVoices': [{'tracks': [{'timeIn': 1.5}]}], 'timelineBGMs': [{'tracks': [{'timeIn': 0.5, 'timeOut': 1}]}]}");
             files.Write(GameFiles.Data("LocalData/Subtitle/Localize/Localize_Subtitle_English.local"), "{'0000000042': {'01': 'Run!'}}");
             files.Write(GameFiles.Asset("Sounds/Voice/Thai/voiHero@Thai.ogg"), ""); // no English voice: the Thai one
             TimelineActorControl hero = Game.Add<TimelineActorControl>("hero");
@@ -156,12 +156,19 @@ namespace AssemblyCSharp.Tests
             Cutscene.Create(42);
             Cutscene scene = Cutscene.main;
             scene.data.timelineVoices[0].tracks[0].clip = AudioClip.Create("voiHero@", 0, 1, 44100, false);
+            scene.data.timelineBGMs[0].tracks[0].clip = AudioClip.Create("theme", 441000, 1, 44100, false);
+            scene.data.timelineBGMs[0].tracks[0].volumeCurve = new AnimationCurve(new Keyframe(0f, 0f, 2f, 2f), new Keyframe(0.5f, 1f, 2f, 2f));
             Assert.True(hero.isActive);
             Game.Frames(27);
             Assert.Empty(heard.said);
             Game.Frames(6);
             Assert.Equal(new[] { "hi" }, heard.said);
-            Game.Frames(34);
+            Game.Frames(15);
+            AudioSource music = Assert.Single(Live("BGM theme")).GetComponent<AudioSource>();
+            Assert.True(music.isPlaying && music.loop);
+            Assert.Equal(0.6f, music.volume, 1); // by its curve, 0.3 s in
+            Game.Frames(19);
+            Assert.True(music == null); // its half second is over
             Assert.Equal("Run!", typeof(Cutscene).GetField("subtitleContent", System.Reflection.BindingFlags.NonPublic
                 | System.Reflection.BindingFlags.Instance).GetValue(scene));
             Game.Frames(27);
