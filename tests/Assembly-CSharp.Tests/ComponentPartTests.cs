@@ -188,6 +188,48 @@ namespace AssemblyCSharp.Tests
         }
 
         [Fact]
+        public void DraggedFingerGoesThroughTheTrackersPhasesAndScrollsTheAreaWithinItsContent()
+        {
+            RectTransform view = Inactive<RectTransform>("view");
+            view.sizeDelta = new Vector2(200f, 200f);
+            view.position = new Vector3(100f, 100f, 0f);
+            UIScrollArea area = view.gameObject.AddComponent<UIScrollArea>();
+            area.viewRect = view;
+            area.verticalScroll = false;
+            area.contentRect = new GameObject("content").AddComponent<RectTransform>();
+            area.contentRect.SetParent(view, false);
+            area.contentRect.sizeDelta = new Vector2(400f, 200f);
+            RectTransform far = new GameObject("far item").AddComponent<RectTransform>();
+            far.SetParent(area.contentRect, false);
+            far.sizeDelta = new Vector2(50f, 50f);
+            far.anchoredPosition = new Vector2(250f, 0f);
+            area.elementRects = new[] { far };
+            view.gameObject.SetActive(true);
+            Assert.False(far.gameObject.activeSelf); // beyond the view
+
+            InputTouchTracker finger = new InputTouchTracker(0);
+            Input.Drag(new Vector2(150f, 100f), new Vector2(90f, 100f), 3);
+            List<InputTouchTracker.Phase> phases = new List<InputTouchTracker.Phase>();
+            for (int i = 0; i < 6; i++)
+            {
+                Game.Frames(1);
+                finger.Update(new Rect(0f, 0f, 200f, 200f));
+                phases.Add(finger.phase);
+                if (i == 1)
+                {
+                    Assert.Equal(-1200f, finger.posVelocity.x, 1); // 20 px in a 60th of a second
+                }
+            }
+            Assert.Equal(new[] { InputTouchTracker.Phase.Start, InputTouchTracker.Phase.Move, InputTouchTracker.Phase.Move,
+                InputTouchTracker.Phase.Move, InputTouchTracker.Phase.End, InputTouchTracker.Phase.None }, phases);
+            Assert.Equal(-60f, area.contentRect.anchoredPosition.x, 3);
+            Input.Drag(new Vector2(190f, 100f), new Vector2(10f, 100f), 3);
+            Game.Frames(6);
+            Assert.Equal(-200f, area.contentRect.anchoredPosition.x, 3); // no further than the content's end
+            Assert.True(far.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void RotationAnchorAndLocalizeWidgetsAnimateAndFillTheirTexts()
         {
             UIRotationAnimator spinner = Game.Add<RectTransform>("spinner").gameObject.AddComponent<UIRotationAnimator>();
