@@ -292,6 +292,10 @@ namespace AssemblyCSharp.Tests
             relay.SendMsg(2);
             relay.SendMsg(3);
             Assert.Equal(new[] { "roar" }, heard.said);
+
+            MonLoadMat armor = new GameObject("objMon012345_Armor").AddComponent<MonLoadMat>();
+            armor.GetMonID(); // the inspector's "get ID"
+            Assert.Equal(12345, armor.MonID);
         }
 
         [Fact]

@@ -131,20 +131,25 @@ namespace AssemblyCSharp.Tests
             MeshRenderer glow = Game.Add<MeshRenderer>("glow");
             glow.sharedMaterial = Resources.Load<Material>("matGlow");
             glow.gameObject.AddComponent<LightNightControl>();
+            MeshRenderer aura = Game.Add<MeshRenderer>("aura");
+            aura.sharedMaterial = Resources.Load<Material>("matAura");
+            aura.gameObject.AddComponent<LightAuraControl>();
             Light lamp = Game.Add<Light>("lamp");
             lamp.intensity = 2f;
             lamp.gameObject.AddComponent<LightLanternControl>().lightSource = lamp;
-            LightNightControl.enable = LightLanternControl.enable = true; // as the day/night driver would
+            LightNightControl.enable = LightAuraControl.enable = LightLanternControl.enable = true; // as the day/night driver would
             LightNightControl.power = 0.25f;
+            LightAuraControl.power = 0.75f;
             LightLanternControl.power = 0.5f;
             Game.Frames(2);
             Assert.True(glow.enabled);
             Assert.Equal(0.25f, glow.material.GetFloat("_Alpha"));
+            Assert.Equal(0.75f, aura.material.GetFloat("_Alpha"));
             Assert.True(lamp.enabled);
             Assert.Equal(1f, lamp.intensity);
-            LightNightControl.enable = LightLanternControl.enable = false;
+            LightNightControl.enable = LightAuraControl.enable = LightLanternControl.enable = false;
             Game.Frames(1);
-            Assert.False(glow.enabled);
+            Assert.False(glow.enabled || aura.enabled);
             Assert.False(lamp.enabled);
 
             LightDirectControl sun = Game.Add<Light>("sun").gameObject.AddComponent<LightDirectControl>();

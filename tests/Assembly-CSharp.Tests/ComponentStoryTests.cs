@@ -140,6 +140,34 @@ namespace AssemblyCSharp.Tests
         }
 
         [Fact]
+        public void TownNpcWalksToItsPointRestsThereThenWalksBack()
+        {
+            Animation animation = Inactive<Animation>("villager");
+            animation.AddClip(Clip(1f), "ActIdle");
+            animation.AddClip(Clip(1f), "Walk");
+            animation.gameObject.AddComponent<CharacterController>();
+            NpcCommon villager = animation.gameObject.AddComponent<NpcCommon>();
+            villager.WalkAble = true;
+            villager.WalkPoint = new List<Transform> { new GameObject("well").transform };
+            villager.WalkPoint[0].position = new Vector3(3f, 0f, 0f);
+            villager.WalkSpeed = 3f;
+            villager.IdelTime = 0.2f;
+            animation.gameObject.SetActive(true);
+            Game.Frames(6);
+            Assert.True(animation.IsPlaying("ActIdle"));
+            Game.Frames(30);
+            Assert.True(animation.IsPlaying("Walk"));
+            Assert.InRange(villager.transform.position.x, 0.5f, 2.5f);
+            Assert.True(Vector3.Dot(villager.transform.forward, Vector3.right) > 0.9f);
+            Game.Frames(40);
+            Assert.True(animation.IsPlaying("ActIdle"));
+            Assert.InRange(villager.transform.position.x, 2.95f, 3.1f); // stopped at the point
+            Game.Frames(30);
+            Assert.True(animation.IsPlaying("Walk"));
+            Assert.True(villager.transform.position.x < 2.8f); // back to where it stood
+        }
+
+        [Fact]
         public void CutsceneFiresEachTrackAtItsTimeThenEndsItself()
         {
             files.Write(GameFiles.Asset("LocalData/Cutscenes/csn0000000042.json"), @"{'m_Script': 'dbCutsceneData', 'timelineEnd': 2,
