@@ -65,15 +65,24 @@ namespace AssemblyCSharp.Tests
 
         // ---- the processes ----
 
+        // The checkout's folder.
+        protected static string Repo
+        {
+            get
+            {
+                string dir = AppContext.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, "Program.sln")))
+                {
+                    dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+                }
+                return dir;
+            }
+        }
+
         protected static string Built(string project, string dll)
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Program.sln")))
-            {
-                dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
-            }
             string config = Path.GetFileName(Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/', '\\')));
-            return Path.Combine(dir, project, "bin", config, "net10.0", dll);
+            return Path.Combine(Repo, project, "bin", config, "net10.0", dll);
         }
 
         static Child Launch(string dll, string args, string data)
