@@ -31,22 +31,6 @@ namespace AssemblyCSharp.Tests
             ClientManager.EffectRoot = new GameObject("EffectRoot").transform;
         }
 
-        static GameObject[] Live(string name) => Array.FindAll(PlayerLoop.LiveObjects(), go => go.name == name);
-
-        static Transform At(string name, float x, float y, float z)
-        {
-            Transform t = new GameObject(name).transform;
-            t.position = new Vector3(x, y, z);
-            return t;
-        }
-
-        static T Inactive<T>(string name) where T : Component
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            return go.AddComponent<T>();
-        }
-
         static AnimationCurve Linear(float time, float value) =>
             new AnimationCurve(new Keyframe(0f, 0f, value / time, value / time), new Keyframe(time, value, value / time, value / time));
 
@@ -60,7 +44,7 @@ namespace AssemblyCSharp.Tests
 
         static Animation Animated(string name, params AnimationClip[] clips)
         {
-            Animation animation = Inactive<Animation>(name);
+            Animation animation = Game.Inactive<Animation>(name);
             foreach (AnimationClip clip in clips)
             {
                 animation.AddClip(clip, clip.name);
@@ -86,13 +70,13 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void SwingBonesTwistByTheirReferencesMoveCappedAtFour()
         {
-            Transform body = At("body", 0f, 0f, 0f);
-            SwingBoneControl swing = Inactive<SwingBoneControl>("tail");
+            Transform body = Game.At("body", 0f, 0f, 0f);
+            SwingBoneControl swing = Game.Inactive<SwingBoneControl>("tail");
             swing.motionReferenceNode = body;
             swing.targetLocalPosition = new Vector3(0f, 1f, 0f);
             swing.gameObject.SetActive(true);
             HairBoneControl hair = Game.Add<HairBoneControl>("hair");
-            HeadGearBonePhy hat = Inactive<HeadGearBonePhy>("hat");
+            HeadGearBonePhy hat = Game.Inactive<HeadGearBonePhy>("hat");
             hat.motionReferenceNode = body;
             hat.targetLocalPosition = new Vector3(0f, 2f, 0f);
             hat.gameObject.SetActive(true);
@@ -113,8 +97,8 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void ExceedStartAddsItsControlForTheIdAndKeepsTheCharacterAnimating()
         {
-            ChaDirector cha = Inactive<ChaDirector>("cha");
-            cha.chaAnimation = Inactive<ChaAnimation>("model");
+            ChaDirector cha = Game.Inactive<ChaDirector>("cha");
+            cha.chaAnimation = Game.Inactive<ChaAnimation>("model");
             cha.chaAnimation.myAnimation = cha.chaAnimation.gameObject.AddComponent<Animation>();
             ExceedControl exceed = ExceedControl.startExceed(10080, cha, 3, 0f);
             Assert.IsType<Exceed010080>(exceed);
@@ -190,7 +174,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void DraggedFingerGoesThroughTheTrackersPhasesAndScrollsTheAreaWithinItsContent()
         {
-            RectTransform view = Inactive<RectTransform>("view");
+            RectTransform view = Game.Inactive<RectTransform>("view");
             view.sizeDelta = new Vector2(200f, 200f);
             view.position = new Vector3(100f, 100f, 0f);
             UIScrollArea area = view.gameObject.AddComponent<UIScrollArea>();
@@ -243,7 +227,7 @@ namespace AssemblyCSharp.Tests
             anchor.targetRects = new[] { badge };
             anchor.anchorPosition1 = new Vector2(100f, 10f);
             Text label = Game.Add<Text>("label");
-            UILocalize localize = Inactive<UILocalize>("localize");
+            UILocalize localize = Game.Inactive<UILocalize>("localize");
             localize.uiLocalizeElement.Add(new UILocalize.UILocalizeElement { uiText = label, group = "UI", tag = "merc_select>info" });
             localize.gameObject.SetActive(true);
             Game.Frames(60); // 1 s
@@ -257,13 +241,13 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void MonsterPartsFollowStretchSpawnAndPassMessagesToBones()
         {
-            Transform bone = At("bone", 1f, 2f, 3f);
+            Transform bone = Game.At("bone", 1f, 2f, 3f);
             MonAnimFollowBone follow = Game.Add<MonAnimFollowBone>("follow");
             follow.Follow = bone;
             follow.offset = new Vector3(0f, 1f, 0f);
             MonAnimScaleWith2Trans stretch = Game.Add<MonAnimScaleWith2Trans>("stretch");
-            stretch.tr1 = At("tip", 2f, 0f, 0f);
-            stretch.tr2 = At("root", 0f, 0f, 0f);
+            stretch.tr1 = Game.At("tip", 2f, 0f, 0f);
+            stretch.tr2 = Game.At("root", 0f, 0f, 0f);
             Game.Frames(1);
             stretch.tr1.position = new Vector3(3f, 0f, 0f);
             Game.Frames(1);
@@ -277,7 +261,7 @@ namespace AssemblyCSharp.Tests
             spawner.InstantiateObj();
             spawner.follow = true;
             spawner.InstantiateObj();
-            GameObject[] dust = Live("dust(Clone)");
+            GameObject[] dust = Game.Live("dust(Clone)");
             Assert.Equal(new Vector3(1f, 2f, 4f), dust[0].transform.position);
             Assert.Null(dust[0].transform.parent);
             Assert.Equal(bone, dust[1].transform.parent);
@@ -313,7 +297,7 @@ namespace AssemblyCSharp.Tests
             Animation water = Animated("water", Clip("flow", 1f));
             water.gameObject.AddComponent<OffsetSyncAnimation>().synceNormalizeSpeed = 2f;
             water.gameObject.SetActive(true);
-            AnimationTransformController mover = Inactive<AnimationTransformController>("mover");
+            AnimationTransformController mover = Game.Inactive<AnimationTransformController>("mover");
             mover.posEnabled = true;
             mover.posSpeed = new Vector3(2f, 0f, 0f);
             mover.timeLimit = mover.timeLimit_HideAfterTimeLimit = true;
@@ -334,7 +318,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void SkillPartsResetRelayRotateTheirParentAndCallTheEffect()
         {
-            SkillResetPos reset = Inactive<SkillResetPos>("skill");
+            SkillResetPos reset = Game.Inactive<SkillResetPos>("skill");
             Transform blade = new GameObject("blade").transform;
             blade.SetParent(reset.transform);
             blade.localPosition = new Vector3(0f, 1f, 0f);
@@ -359,14 +343,14 @@ namespace AssemblyCSharp.Tests
             roll.RolX = roll.RolZ = Linear(1f, 0f);
             roll.RolY = Linear(1f, 90f);
             roll.transform.SetParent(spinner);
-            ChaDirector owner = Inactive<ChaDirector>("owner");
-            owner.unitBones = new[] { At("B_Hand", 1f, 1f, 0f) };
+            ChaDirector owner = Game.Inactive<ChaDirector>("owner");
+            owner.unitBones = new[] { Game.At("B_Hand", 1f, 1f, 0f) };
             owner.unitBonesHash = new Dictionary<string, int> { { "B_Hand", 0 } };
             SkillFollowBone glow = Game.Add<SkillFollowBone>("glow");
-            glow.Root = Inactive<SkillControl>("skill root");
+            glow.Root = Game.Inactive<SkillControl>("skill root");
             glow.Root.tempInfo = new SkillControl.SkillInfo(1, 1, (Transform)null, owner.transform, 1, 0f, 1f);
             glow.BoneName = "B_Hand";
-            SkillReqMon call = Inactive<SkillReqMon>("call");
+            SkillReqMon call = Game.Inactive<SkillReqMon>("call");
             call.transform.position = new Vector3(4f, 2f, 7f);
             call.efx = new GameObject("summon");
             call.delay = 0.2f;
@@ -380,27 +364,27 @@ namespace AssemblyCSharp.Tests
             Game.Frames(1);
             Assert.Equal(new Vector3(2f, 3f, 0f), glow.transform.position);
             Assert.InRange(spinner.localEulerAngles.y, 43f, 46f); // 90° a second, half a second on
-            Assert.Equal(new Vector3(4f, 2f, 0f), Assert.Single(Live("summon(Clone)")).transform.position);
+            Assert.Equal(new Vector3(4f, 2f, 0f), Assert.Single(Game.Live("summon(Clone)")).transform.position);
         }
 
         [Fact]
         public void PhysicsPartsOpenTriggersOnTimeExplodeAndChangeDragLater()
         {
-            BoxCollider glass = Inactive<BoxCollider>("glass");
+            BoxCollider glass = Game.Inactive<BoxCollider>("glass");
             TriggerOnTime opens = glass.gameObject.AddComponent<TriggerOnTime>();
             opens.enableTriggerOnTime = 0.2f;
             opens.disableTriggerOnTime = 0.3f;
             glass.gameObject.SetActive(true);
-            ForceExplosion shard = Inactive<ForceExplosion>("shard");
+            ForceExplosion shard = Game.Inactive<ForceExplosion>("shard");
             Rigidbody shardBody = shard.gameObject.AddComponent<Rigidbody>();
             shardBody.useGravity = false;
             shard.mode = ForceExplosion.modes.Auto;
-            shard.autoExplosionCenterNode = At("blast", -1f, 0f, 0f);
+            shard.autoExplosionCenterNode = Game.At("blast", -1f, 0f, 0f);
             shard.autoModeDelay = 0.2f;
             shard.force = 60f;
             shard.radius = 5f;
             shard.gameObject.SetActive(true);
-            delayChangePhy rock = Inactive<delayChangePhy>("rock");
+            delayChangePhy rock = Game.Inactive<delayChangePhy>("rock");
             rock.StartUseGravity = false;
             rock.StartDrag = 5f;
             rock.delayTime = 0.2f;
@@ -432,12 +416,12 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void WeaponTrailDrawsNearTheCameraThenFadesAwayWhenItEnds()
         {
-            CameraControl.main = Inactive<CameraControl>("camera");
+            CameraControl.main = Game.Inactive<CameraControl>("camera");
             CameraControl.main.referenceNode = CameraControl.main.transform;
-            Transform hand = At("hand", 0f, 1f, 0f);
-            EffectWeaponTrail trail = Inactive<EffectWeaponTrail>("trail");
+            Transform hand = Game.At("hand", 0f, 1f, 0f);
+            EffectWeaponTrail trail = Game.Inactive<EffectWeaponTrail>("trail");
             trail.rootNode = hand;
-            trail.trailNodes = new[] { At("hilt", 0f, 1f, 0f), At("tip", 0f, 2f, 0f) };
+            trail.trailNodes = new[] { Game.At("hilt", 0f, 1f, 0f), Game.At("tip", 0f, 2f, 0f) };
             trail.trailNodes[0].SetParent(hand);
             trail.trailNodes[1].SetParent(hand);
             trail.trailMaterial = Resources.Load<Material>("matTrail");
@@ -448,7 +432,7 @@ namespace AssemblyCSharp.Tests
                 hand.position = new Vector3(0.2f * i, 1f, 0f);
                 Game.Frames(1);
             }
-            GameObject drawn = Assert.Single(Live("Weapon Trail " + trail.gameObject.GetInstanceID()));
+            GameObject drawn = Assert.Single(Game.Live("Weapon Trail " + trail.gameObject.GetInstanceID()));
             Assert.Equal(hand, drawn.transform.parent);
             Assert.NotEmpty(drawn.GetComponent<MeshFilter>().mesh.vertices);
             trail.trailEnabled = false;
@@ -467,7 +451,7 @@ namespace AssemblyCSharp.Tests
             end.GetComponent<Collider>().isTrigger = true;
             end.bullet = bullet.transform;
             Body<Rigidbody>("wall", 0f).isKinematic = true;
-            ParticleSystem sparks = Inactive<ParticleSystem>("sparks");
+            ParticleSystem sparks = Game.Inactive<ParticleSystem>("sparks");
             ParticleSystemRandomRotate turn = sparks.gameObject.AddComponent<ParticleSystemRandomRotate>();
             turn.minAngle = turn.maxAngle = 90f;
             sparks.gameObject.SetActive(true);
@@ -501,7 +485,7 @@ namespace AssemblyCSharp.Tests
             door.methodNameOnEnter = "Touch";
             door.methodNameOnExit = "Leave";
             Body<Rigidbody>("guest", 0f);
-            InteriorLight room = Inactive<InteriorLight>("room");
+            InteriorLight room = Game.Inactive<InteriorLight>("room");
             room.ambientLight = Color.red;
             room.sceneFogEndDistance = 50f;
             room.gameObject.SetActive(true);

@@ -35,25 +35,9 @@ namespace AssemblyCSharp.Tests
             Config.userConfig = new Config.UserConfig();
         }
 
-        static GameObject[] Live(string name) => Array.FindAll(PlayerLoop.LiveObjects(), go => go.name == name);
-
-        static Transform At(string name, float x, float y, float z)
-        {
-            Transform t = new GameObject(name).transform;
-            t.position = new Vector3(x, y, z);
-            return t;
-        }
-
-        static T Inactive<T>(string name) where T : Component
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            return go.AddComponent<T>();
-        }
-
         static Transform Player(float x, float y, float z)
         {
-            ChaDirector.main = Inactive<ChaDirector>("player");
+            ChaDirector.main = Game.Inactive<ChaDirector>("player");
             ChaDirector.main.thisTransform = ChaDirector.main.transform;
             ChaDirector.main.transform.position = new Vector3(x, y, z);
             return ChaDirector.main.transform;
@@ -94,7 +78,7 @@ namespace AssemblyCSharp.Tests
             OnScreenWeather weather = Game.Add<OnScreenWeather>("weather");
             Game.Frames(1);
             weather.setWeather(OnScreenWeather.Types.Snow);
-            GameObject snow = Assert.Single(Live("objEnvWea_Snow(Clone)"));
+            GameObject snow = Assert.Single(Game.Live("objEnvWea_Snow(Clone)"));
             Game.Frames(1);
             Assert.Equal(new Vector3(4f, 9f, 2f), snow.transform.position);
             player.position = new Vector3(-6f, 3f, 0f);
@@ -102,27 +86,27 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(new Vector3(-6f, 11f, 0f), snow.transform.position);
             weather.setWeather(OnScreenWeather.Types.None);
             Game.Frames(1);
-            Assert.Empty(Live("objEnvWea_Snow(Clone)"));
+            Assert.Empty(Game.Live("objEnvWea_Snow(Clone)"));
         }
 
         [Fact]
         public void WindBlowsItsSplinesInFrontOfTheCameraAtThePlayersHeight()
         {
             Player(0f, 10f, 0f);
-            Camera camera = At("Main Camera", 0f, 10f, -20f).gameObject.AddComponent<Camera>();
+            Camera camera = Game.At("Main Camera", 0f, 10f, -20f).gameObject.AddComponent<Camera>();
             camera.tag = "MainCamera";
-            Wind wind = Inactive<Wind>("wind");
+            Wind wind = Game.Inactive<Wind>("wind");
             wind.windSplineObjs = new[] { new GameObject("gust") };
             wind.windFrequencyTime = new Vector2(0.2f, 0.2f);
             wind.gameObject.SetActive(true);
             Game.Frames(14);
-            GameObject gust = Assert.Single(Live("gust(Clone)"));
+            GameObject gust = Assert.Single(Game.Live("gust(Clone)"));
             Assert.Equal(ClientManager.EffectRoot, gust.transform.parent);
             Assert.InRange(gust.transform.position.y, 11f, 14f); // windHeight 1-4 above the player
             Assert.InRange(gust.transform.position.z, -5f, 10f); // 15-30 m in front of the camera
             Near(Vector3.left, gust.transform.forward);
             Game.Frames(12);
-            Assert.Equal(2, Live("gust(Clone)").Length);
+            Assert.Equal(2, Game.Live("gust(Clone)").Length);
         }
 
         [Fact]
@@ -172,8 +156,8 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void CameraShakesForItsTimeSlidesItsOffsetByStageModeAndTellsWhatItSees()
         {
-            Transform rig = At("_01_Camera", 0f, 0f, 0f);
-            Transform node = At("Main Camera", 0f, 0f, 0f);
+            Transform rig = Game.At("_01_Camera", 0f, 0f, 0f);
+            Transform node = Game.At("Main Camera", 0f, 0f, 0f);
             node.SetParent(rig);
             node.gameObject.AddComponent<Camera>();
             CameraControl control = node.gameObject.AddComponent<CameraControl>();
@@ -210,7 +194,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void ShakeFieldShakesByItsCurveAndLeavesWhenTheCurveEnds()
         {
-            CameraControl.main = Inactive<CameraControl>("camera");
+            CameraControl.main = Game.Inactive<CameraControl>("camera");
             ShakeField field = Game.Add<ShakeField>("quake");
             field.shakeCurve = Linear(0.5f, 1f);
             field.shakePower = 0.2f;
@@ -236,7 +220,7 @@ namespace AssemblyCSharp.Tests
             AudioSFXLaunch.launchVoice(Vector3.zero, Clip("voice", 2f), 1f, true);
             Game.Frames(68);
             Assert.True(sfx == null); // 1 s + 0.1
-            Assert.Single(Live("sfx"));
+            Assert.Single(Game.Live("sfx"));
 
             Config.userConfig.sfxEnabled = false;
             Assert.Null(AudioSFXLaunch.launchSFX(Vector3.zero, Clip("hit", 1f), 1f, true));
@@ -283,13 +267,13 @@ namespace AssemblyCSharp.Tests
         public void EffectAndVoiceSoundsStartAfterTheirDelayTheVoiceInThePlayersLanguage()
         {
             files.Write(GameFiles.Asset("Sounds/Voice/Thai/voiCha0100_Atk@Thai.ogg"), ""); // no English voice: the Thai one
-            AudioSource efx = Inactive<AudioSource>("efx");
+            AudioSource efx = Game.Inactive<AudioSource>("efx");
             efx.clip = Clip("swish", 1f);
             EffectSoundControl efxSound = efx.gameObject.AddComponent<EffectSoundControl>();
             efxSound.delay = 0.2f;
             efxSound.fadeIn = true;
             efxSound.fadeInCurve = Linear(1f, 1f);
-            AudioSource voice = Inactive<AudioSource>("voice");
+            AudioSource voice = Game.Inactive<AudioSource>("voice");
             voice.clip = Clip("voiCha0100_Atk@English", 1f);
             voice.gameObject.AddComponent<VoiceSoundControl>().delay = 0.2f;
             efx.gameObject.SetActive(true);
@@ -308,8 +292,8 @@ namespace AssemblyCSharp.Tests
         public void PathNodesAndWaypointsGiveTheWayAlongThePath()
         {
             aiPathFinder finder = Game.Add<aiPathFinder>("paths");
-            aiPathNode a = At("a", 0f, 0f, 0f).gameObject.AddComponent<aiPathNode>();
-            aiPathNode b = At("b", 5f, 2f, 0f).gameObject.AddComponent<aiPathNode>();
+            aiPathNode a = Game.At("a", 0f, 0f, 0f).gameObject.AddComponent<aiPathNode>();
+            aiPathNode b = Game.At("b", 5f, 2f, 0f).gameObject.AddComponent<aiPathNode>();
             a.transform.SetParent(finder.transform);
             b.transform.SetParent(finder.transform);
             a.connectNode.Add(new aiPathConnect.Nodes(b, -1));
@@ -322,9 +306,9 @@ namespace AssemblyCSharp.Tests
             a.connectEdge.removeEdgeData(new List<aiPathEdge> { edge });
             Assert.Empty(a.connectEdge);
 
-            Waypoint first = At("w0", 0f, 0f, 0f).gameObject.AddComponent<Waypoint>();
-            Waypoint corner = At("w1", 10f, 0f, 0f).gameObject.AddComponent<Waypoint>();
-            Waypoint last = At("w2", 10f, 0f, 10f).gameObject.AddComponent<Waypoint>();
+            Waypoint first = Game.At("w0", 0f, 0f, 0f).gameObject.AddComponent<Waypoint>();
+            Waypoint corner = Game.At("w1", 10f, 0f, 0f).gameObject.AddComponent<Waypoint>();
+            Waypoint last = Game.At("w2", 10f, 0f, 10f).gameObject.AddComponent<Waypoint>();
             corner.prevWaypoint = new[] { first };
             corner.nextWaypoint = new[] { last };
             corner.initialize();
@@ -349,8 +333,8 @@ namespace AssemblyCSharp.Tests
             lift.blendCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(100f, 1f));
             MonIgnorCollider hull = Body("hull", "Monster", -10f).AddComponent<MonIgnorCollider>();
             hull.GetComponent<Collider>().isTrigger = true;
-            hull.monDirector = Inactive<MonDirector>("monster");
-            hull.monAnimation = Inactive<MonAnimation>("monster model");
+            hull.monDirector = Game.Inactive<MonDirector>("monster");
+            hull.monAnimation = Game.Inactive<MonAnimation>("monster model");
             hull.monAnimation.monDirector = hull.monDirector;
             LandControl floating = Trigger<LandControl>("float");
             floating.isFloat = true;
@@ -435,9 +419,9 @@ namespace AssemblyCSharp.Tests
             prop.damageEffect = new GameObject("splinters");
             prop.damageEffect.SetActive(false);
             prop.damageLifeTime = 0.5f;
-            Transform weapon = At("weapon", 3f, 1f, 0f);
+            Transform weapon = Game.At("weapon", 3f, 1f, 0f);
             prop.SendMessage("recReaction_Prop", new Action.ReactionInfo(1, weapon, weapon, prop.transform, true, false));
-            GameObject effect = Assert.Single(Live("splinters(Clone)"));
+            GameObject effect = Assert.Single(Game.Live("splinters(Clone)"));
             Assert.True(effect.activeSelf);
             Assert.Equal(new Vector3(0f, 1f, 0f), effect.transform.position);
             Near(Vector3.right, effect.transform.forward);

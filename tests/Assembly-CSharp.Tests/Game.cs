@@ -26,5 +26,25 @@ namespace AssemblyCSharp.Tests
         {
             return new GameObject(name).AddComponent<T>();
         }
+
+        public static T Inactive<T>(string name) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            return go.AddComponent<T>();
+        }
+
+        public static Transform At(string name, float x, float y, float z)
+        {
+            Transform t = new GameObject(name).transform;
+            t.position = new Vector3(x, y, z);
+            return t;
+        }
+
+        // The live objects of that name.
+        public static GameObject[] Live(string name)
+        {
+            return System.Array.FindAll(PlayerLoop.LiveObjects(), go => go.name == name);
+        }
     }
 }
