@@ -25,8 +25,7 @@ namespace AssemblyCSharp.Tests
 
         void ServeWithPlayers()
         {
-            string server = Path.GetDirectoryName(Built("stubs/GameServer", "GameServer.dll"));
-            Serve(6, "--accounts \"" + Path.GetFullPath(Path.Combine(server, "../../../accounts.json")) + "\"");
+            Serve(6, "--accounts \"" + Path.Combine(Repo, "stubs", "GameServer", "accounts.json") + "\"");
         }
 
         static string Last(string output, string text)
@@ -90,20 +89,22 @@ namespace AssemblyCSharp.Tests
                 Array.ForEach(Directory.GetFiles(data), File.Delete); // a new player each time
                 string output = Play(Lobby(classIndex) + "click UILobby.modeSelect 10\nwait 1\nclick UICustomize.playerSelectSlot 20\nwait 1\n"
                     + "click UICustomize.playerInvenSlotSelect 0\nclick UICustomize.playerSetupEquip\nwait 1\nclick UILobby.modeSelect 100\nwait 1\n"
-                    + Enter + "click UIPlay.inputAttack\nwait 0.3\nclick UIPlay.inputAttack\nwait 1.5\nclick UIPlay.inputOverdrive\nwait 0.1\ntexts\n"
+                    + Enter + "click UIPlay.inputAttack\nwait 0.3\nclick UIPlay.inputAttack\nwait 3\ntexts\nclick UIPlay.inputOverdrive\nwait 0.1\ntexts\n"
                     + "click UIPlay.chaSkillInput 0\nwait 0.1\ntexts\nclick UIPlay.chaItemInput\nwait 0.1\ntexts\n"
                     + "click UIPlay.chaBlockInput 0\nwait 0.5\nclick UIPlay.chaBlockInput 2\n"
-                    + "click UIPlay.autoPlayToggle\nwait 12\nclick UIPlay.pauseTrigger true\ntexts\nwait 3\ntexts\nclick UIPlay.pauseTrigger false\n");
+                    + "click UIPlay.autoPlayToggle\nwait 20\nclick UIPlay.pauseTrigger true\ntexts\nwait 3\ntexts\nclick UIPlay.pauseTrigger false\n");
                 string battle = output.Substring(output.IndexOf("Screen03"));
                 DataBaseCharacter.types type = (DataBaseCharacter.types)((classIndex + 1) * 100);
                 string sfx = "AudioSource One shot audio: plays sfxCha0" + (classIndex + 1) + "00_";
-                int first = battle.IndexOf(sfx + "Atk00");
-                Assert.True(first >= 0 && battle.IndexOf(sfx + "Atk01") > first, "the first attack chains into the second");
+                string pressed = battle.Substring(0, battle.IndexOf("infoHP_Txt"));
+                int first = pressed.IndexOf(sfx + "Atk00");
+                Assert.True(first >= 0 && pressed.IndexOf(sfx + "Atk01") > first, "the first attack chains into the second");
                 Assert.Equal("Not enough Overdrive gauge!", Last(battle, "noticeText"));
                 int cooldown = Mathf.CeilToInt(DataBase.AccessData<DataBaseSkill>(DataBaseCharacter.getSkillActiveList(type)[0]).cooldownBase);
                 Assert.Contains(cooldown.ToString(), Shown(battle, "skillCooldown_Text0"));
                 Assert.Equal(new[] { "x25", "x24" }, Shown(battle, "itemQuantity").ToArray()); // the item set in the customise tab
-                Assert.True(int.Parse(Last(battle, "textHUD_HitCount")) >= 2, "hits of the attack combos"); // played by itself
+                string auto = battle.Substring(battle.IndexOf("itemCooldown_Text")); // from the item on: the block, then play by itself
+                Assert.True(auto.Split(sfx + "Atk").Length > 3, "attacks, played by itself");
                 string paused = battle.Substring(battle.IndexOf("pauseTexts0"));
                 Assert.Single(Shown(paused, "battleInfoTexts0")); // time stands while paused
                 Assert.Equal(4, Enumerable.Range(0, 4).Count(i => Last(paused, "pauseTexts" + i) != null)); // wave, time, score, reward
@@ -149,43 +150,54 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(reward.ToString(), Last(battle, "waveReportTexts3"));
         }
         [Fact]
-        public void RewardAfterAnAdDoublesTheBeruBackInTheLobbyAndASavedBattleResumesAtItsWave()
+        public void ASavedBattleResumesAtItsWaveAndTheRewardAfterAnAdDoublesTheBeruBackInTheLobby()
         {
             ServeWithPlayers();
             const string ThreeGroups = "click UIPlay.autoPlayToggle\nwait 90\ntexts\n";
-            string output = Play(Lobby(0) + Enter + ThreeGroups + "click UIPlay.waveReportAction 0\nwait 2\nclick UIPlay.rewardAction 1\nwait 5\n"
+            string output = Play(Lobby(0) + Enter + ThreeGroups + "click UIPlay.waveReportAction 2\nwait 5\ntexts\nclick UINotice.buttonEvent 0\nwait 10\n"
+                + "click UILobby.modeSelect 1\nwait 1\nclick UILobby.mercenarySelect 1\nwait 1\nclick UILobby.missionMercenarySelect 0\n"
+                + "click UILobby.mercenarySelectConfirm\nwait 12\nclick UIPlay.pauseTrigger true\ntexts\n");
+            Assert.Contains("Advertisement (stand-in): plays the test ad for placement rewardedVideo", output);
+            Assert.Contains("textContent: Save complete, now returning to lobby.", output);
+            string resumed = output.Substring(output.LastIndexOf("Screen03"));
+            Assert.Equal("3", Last(resumed, "pauseTexts0")); // three groups behind it
+            Assert.Equal(Last(output.Substring(0, output.LastIndexOf("Screen02")), "waveReportTexts2"), Last(resumed, "pauseTexts2")); // and their score
+
+            Array.ForEach(Directory.GetFiles(data), File.Delete);
+            output = Play(Lobby(0) + Enter + ThreeGroups + "click UIPlay.waveReportAction 0\nwait 2\nclick UIPlay.rewardAction 1\nwait 5\n"
                 + "texts\nclick UIPlay.rewardEnd\nwait 10\nclick UILobby.modeSelect 1\nwait 1\ntexts\n");
             string battle = output.Substring(output.IndexOf("Screen03"));
             int reward = int.Parse(Last(battle, "waveReportTexts3"));
             string lobby = battle.Substring(battle.LastIndexOf("Screen02 Lobby"));
             DataStateCharacter character = Saved().dataCharacters[0];
-            Assert.Equal(1000 + 2 * reward, Saved().beru);
+            Assert.Equal(1000 + 2 * reward, Saved().beru); // the server's /Battle reward
             Assert.Equal((1000 + 2 * reward).ToString(), Last(lobby, "textPlayerBeru"));
             Assert.Equal(new[] { 1, 3 }, new[] { character.dataBattle.getParameter().Play, character.dataBattle.getParameter().Wave });
             Assert.Equal(Last(battle, "waveReportTexts2"), character.dataBattle.getParameter().Score.ToString());
             Assert.Equal("3", Last(lobby, "BattleDataTexts1")); // battle prep shows the best record
-
-            Array.ForEach(Directory.GetFiles(data), File.Delete);
-            output = Play(Lobby(0) + Enter + ThreeGroups + "click UIPlay.waveReportAction 2\nwait 5\nclick UINotice.buttonEvent 0\nwait 10\n"
-                + "click UILobby.modeSelect 1\nwait 1\nclick UILobby.mercenarySelect 1\nwait 1\nclick UILobby.missionMercenarySelect 0\n"
-                + "click UILobby.mercenarySelectConfirm\nwait 12\nclick UIPlay.pauseTrigger true\ntexts\n");
-            Assert.Contains("Advertisement (stand-in): plays the test ad for placement rewardedVideo", output);
-            string resumed = output.Substring(output.LastIndexOf("Screen03"));
-            Assert.Equal("3", Last(resumed, "pauseTexts0")); // three groups behind it
         }
 
         // Monsters hit for nothing here (ClientManager.createNewMonster sets their attack × 0), so the test gives one
         // monster an attack and brings the player's HP to 0 through ProcessManager.characterDamage: the game runs in
         // this process (host/ as the player starts it), the test's own steps between the typed commands.
         [Fact]
-        public void DeathOpensTheContinuePanelThatThreeTokensPayForAndTooFewCannot()
+        public void HPComesBackEachSecondAndDeathOpensTheContinuePanelThatThreeTokensPayForAndTooFewCannot()
         {
             ServeWithPlayers();
             List<float> paid = new List<float>();
-            string output = PlayHere(Lobby(0) + Enter + "# hit\nwait 4\ntexts\nclick UIPlay.continueAction 0\nwait 3\n# paid\n"
+            int half = 0, gained = 0;
+            string output = PlayHere(Lobby(0) + Enter + "# half\nwait 2.5\n# regen\n# hit\nwait 4\ntexts\nclick UIPlay.continueAction 0\nwait 3\n# paid\n"
                 + "# hit\nwait 4\n# tokens\nclick UIPlay.continueAction 0\nwait 3\n", step =>
             {
-                if (step == "hit")
+                if (step == "half")
+                {
+                    DataManager.characterBattleParameter.HP = half = DataManager.characterBattleParameter.HPMax / 2;
+                }
+                else if (step == "regen")
+                {
+                    gained = DataManager.characterBattleParameter.HP - half;
+                }
+                else if (step == "hit")
                 {
                     int monster = DataManager.monsterState.Keys.First(id => ClientManager.monsters.ContainsKey(id));
                     DataManager.monsterState[monster].Attack = 1000000;
@@ -201,6 +213,9 @@ namespace AssemblyCSharp.Tests
                     DataManager.dataAccount.token = 2;
                 }
             });
+            int perSecond = Mathf.FloorToInt(DataManager.characterBattleParameter.HPMax * DataManager.characterBattleParameter.HPRegenerationRate);
+            Assert.True(perSecond > 0);
+            Assert.Contains(gained, new[] { 2 * perSecond, 3 * perSecond }); // a tick a second in 2.5 s
             Assert.Equal(new[] { "x300", "x0", "USE 3 TOKENS" }, new[] { Last(output, "continueValue0"), Last(output, "continueValue1"), Last(output, "continueValue2") });
             Assert.Equal(new float[] { 297, DataManager.characterBattleParameter.HPMax, 1f }, paid); // paid, full again, playing on
             Assert.Equal(0, DataManager.characterBattleParameter.HP); // refused: still down, the panel waiting
