@@ -121,5 +121,30 @@ namespace AssemblyCSharp.Tests
             growing.UseObj(Vector3.zero, Quaternion.identity, 5f);
             Assert.NotNull(growing.UseObj(Vector3.zero, Quaternion.identity, 5f));
         }
+        [Fact]
+        public void TheStartGivesClientsReadersTheirShaderIdsAndInputXCountsDoubleTaps()
+        {
+            using (new DataFolder())
+            {
+                Resources.RegisterPrefab("System/objProcessManager", () => new GameObject("objProcessManager", typeof(ClientManager), typeof(DataManager), typeof(GoogleAnalyticsV4)));
+                GameManager.Initialized = false;
+                GameManager.Initialize();
+                GameManager.Initialized = false; // a game started later starts afresh
+            }
+            Assert.Equal(Shader.PropertyToID("_Move"), Client.shaPropId_Move); // EffectSpline, EffectMonVanish
+            Assert.Equal(Shader.PropertyToID("_Scale"), Client.shaPropId_Scale);
+            Assert.Equal(GameManager.shaPropId_NumFactorDamage, Client.shaPropId_NumFactorDamage); // EffectDelayInfo
+            Assert.NotNull(Client.shaMonster_AlphaTest); // MonDamageExtendControl
+            Assert.NotNull(Client.shaMonster_AlphaBlend);
+
+            Game.Frames(30);
+            Input.PressKey(KeyCode.RightArrow);
+            Game.Frames(6);
+            Input.PressKey(KeyCode.RightArrow);
+            Game.Frames(1);
+            Assert.Equal(2, InputX.keyRight_HT); // ChaDirector runs at full speed on it
+            Game.Frames(30);
+            Assert.Equal(0, InputX.keyRight_HT);
+        }
     }
 }
