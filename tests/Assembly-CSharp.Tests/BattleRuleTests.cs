@@ -127,9 +127,8 @@ namespace AssemblyCSharp.Tests
             using (new DataFolder())
             {
                 Resources.RegisterPrefab("System/objProcessManager", () => new GameObject("objProcessManager", typeof(ClientManager), typeof(DataManager), typeof(GoogleAnalyticsV4)));
-                GameManager.Initialized = false;
+                BattleTests.AsAtLaunch();
                 GameManager.Initialize();
-                GameManager.Initialized = false; // a game started later starts afresh
             }
             Assert.Equal(Shader.PropertyToID("_Move"), Client.shaPropId_Move); // EffectSpline, EffectMonVanish
             Assert.Equal(Shader.PropertyToID("_Scale"), Client.shaPropId_Scale);

@@ -149,11 +149,12 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(score.ToString(), Last(battle, "waveReportTexts2"));
             Assert.Equal(reward.ToString(), Last(battle, "waveReportTexts3"));
         }
+        const string ThreeGroups = "click UIPlay.autoPlayToggle\nwait 90\ntexts\n";
+
         [Fact]
-        public void ASavedBattleResumesAtItsWaveAndTheRewardAfterAnAdDoublesTheBeruBackInTheLobby()
+        public void ASavedBattleResumesAtItsWave()
         {
             ServeWithPlayers();
-            const string ThreeGroups = "click UIPlay.autoPlayToggle\nwait 90\ntexts\n";
             string output = Play(Lobby(0) + Enter + ThreeGroups + "click UIPlay.waveReportAction 2\nwait 5\ntexts\nclick UINotice.buttonEvent 0\nwait 10\n"
                 + "click UILobby.modeSelect 1\nwait 1\nclick UILobby.mercenarySelect 1\nwait 1\nclick UILobby.missionMercenarySelect 0\n"
                 + "click UILobby.mercenarySelectConfirm\nwait 12\nclick UIPlay.pauseTrigger true\ntexts\n");
@@ -162,9 +163,13 @@ namespace AssemblyCSharp.Tests
             string resumed = output.Substring(output.LastIndexOf("Screen03"));
             Assert.Equal("3", Last(resumed, "pauseTexts0")); // three groups behind it
             Assert.Equal(Last(output.Substring(0, output.LastIndexOf("Screen02")), "waveReportTexts2"), Last(resumed, "pauseTexts2")); // and their score
+        }
 
-            Array.ForEach(Directory.GetFiles(data), File.Delete);
-            output = Play(Lobby(0) + Enter + ThreeGroups + "click UIPlay.waveReportAction 0\nwait 2\nclick UIPlay.rewardAction 1\nwait 5\n"
+        [Fact]
+        public void TheRewardAfterAnAdDoublesTheBeruAndTheLobbyShowsItAndTheRecord()
+        {
+            ServeWithPlayers();
+            string output = Play(Lobby(0) + Enter + ThreeGroups + "click UIPlay.waveReportAction 0\nwait 2\nclick UIPlay.rewardAction 1\nwait 5\n"
                 + "texts\nclick UIPlay.rewardEnd\nwait 10\nclick UILobby.modeSelect 1\nwait 1\ntexts\n");
             string battle = output.Substring(output.IndexOf("Screen03"));
             int reward = int.Parse(Last(battle, "waveReportTexts3"));
@@ -199,7 +204,8 @@ namespace AssemblyCSharp.Tests
                 }
                 else if (step == "hit")
                 {
-                    int monster = DataManager.monsterState.Keys.First(id => ClientManager.monsters.ContainsKey(id));
+                    int monster = DataManager.monsterState.Keys.First(id => Unit.monsters.ContainsKey(id)); // the registry skills and AI read
+                    Assert.Same(ChaDirector.main, Unit.characters[0]);
                     DataManager.monsterState[monster].Attack = 1000000;
                     ProcessManager.characterDamage(DataManager.monsterState[monster].baseId, monster, 1, 1f);
                     Assert.Equal(0, DataManager.characterBattleParameter.HP);
@@ -231,6 +237,7 @@ namespace AssemblyCSharp.Tests
             string before = Environment.GetEnvironmentVariable("BB_DATA");
             Environment.SetEnvironmentVariable("BB_DATA", data);
             Game.Fresh();
+            AsAtLaunch();
             Console.SetOut(output);
             try
             {
@@ -242,9 +249,19 @@ namespace AssemblyCSharp.Tests
                 Console.SetOut(console);
                 Environment.SetEnvironmentVariable("BB_DATA", before);
             }
-            Assert.DoesNotContain("Exception:", output.ToString());
-            Assert.DoesNotContain("\n? ", output.ToString());
-            return output.ToString();
+            string text = output.ToString();
+            int fault = Math.Max(text.IndexOf("Exception:"), text.IndexOf("\n? "));
+            Assert.True(fault < 0, fault < 0 ? "" : text.Substring(fault, Math.Min(800, text.Length - fault)));
+            return text;
+        }
+
+        // The statics a launch starts with, that a game played earlier in this process changed: GameManager.Initialize
+        // fills them once, and the battle loop runs on the battle's progress.
+        internal static void AsAtLaunch()
+        {
+            GameManager.Initialized = false;
+            UISound.sounds.Clear();
+            DataManager.battleProgress = new DataManager.BattleProgress();
         }
 
         sealed class Steps : StringReader
