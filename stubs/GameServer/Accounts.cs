@@ -153,6 +153,21 @@ namespace GameServer
             return list == null ? new List<JsonObject>() : list.OfType<JsonObject>().ToList();
         }
 
+        // The account's list under that name, made empty when missing.
+        public static JsonArray List(JsonObject owner, string name)
+        {
+            JsonArray list = owner[name] as JsonArray;
+            if (list == null) owner[name] = list = new JsonArray();
+            return list;
+        }
+
+        // The active character in that slot of the account, null when there is none.
+        public static JsonObject Character(JsonObject account, int slot)
+        {
+            List<JsonObject> characters = Characters(account);
+            return slot >= 0 && slot < characters.Count && Long(characters[slot]["State"], Empty) == Active ? characters[slot] : null;
+        }
+
         public static long Long(JsonNode node, long fallback)
         {
             JsonValue value = node as JsonValue;
@@ -177,9 +192,6 @@ namespace GameServer
     // The shapes of new data, as the game's own defaults make them (ConfigAccount, ConfigCharacter, DataBaseCharacter).
     public static class Shapes
     {
-        // The stand-in's player table: stamina of a new (level 1) character. The game reads it from its DataBasePlayer asset.
-        public const int StaminaAtLevel1 = 30;
-
         // ConfigAccount.GetData().defaultData, made verified.
         public static JsonObject DefaultAccount()
         {
@@ -242,7 +254,7 @@ namespace GameServer
         }
 
         // ConfigCharacter.default100/200/300 (class 100 Swordsman, 200 Archer, 300 Magician) as NetworkManager.recCreateCharacterGuest
-        // fills it in: its name, full stamina from now, base weapon and armour worn under the given item uids.
+        // fills it in: its name, full stamina (DataBasePlayer.GetStaminaMax(1)) from now, base weapon and armour worn under the given item uids.
         public static JsonObject NewCharacter(int classType, string name, long accountId, int slot, int weaponUid, int armorUid)
         {
             int c = classType / 100 - 1;
@@ -253,7 +265,7 @@ namespace GameServer
             character["markIndex"] = slot;
             character["Name"] = name;
             character["classType"] = classType;
-            character["stv"] = StaminaAtLevel1;
+            character["stv"] = GameData.StaminaMax(1);
             character["stt"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             character["storyProgress"] = 101;
             character["hairColor"] = new[] { 3, 17, 11 }[c];

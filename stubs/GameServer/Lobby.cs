@@ -1,6 +1,7 @@
 // Stand-in for the Blast Breaker game server (no real server here): /Lobby (reqLobbyUnit: the other players'
 // units the lobby and battles show) and the /AccountManager modes of a verified account's characters —
-// createCharacter, deleteCharacter (UICharacterManager through NetworkManager) and getUnit (reqUnitData).
+// createCharacter, deleteCharacter (UICharacterManager through NetworkManager) and getUnit (reqUnitData);
+// the other modes are Customize.cs's.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +38,7 @@ namespace GameServer
                 case "createCharacter": return CreateCharacter(store, account, request);
                 case "deleteCharacter": return DeleteCharacter(account, request);
                 case "getUnit": return GetUnit(store, request);
-                default: return Reply.Error(400, "unknown mode '" + request.Mode + "'");
+                default: return Customize.Handle(account, request);
             }
         }
 

@@ -54,6 +54,12 @@ namespace GameServer
             return new Reply { Body = Encoding.UTF8.GetBytes(body.ToJsonString(Json)), Note = note };
         }
 
+        // A plain-text body (the answers the client splits or converts itself).
+        public static Reply Text(string body, string note)
+        {
+            return new Reply { Body = Encoding.UTF8.GetBytes(body), ContentType = "text/plain; charset=utf-8", Note = note };
+        }
+
         public static Reply Error(int status, string error)
         {
             return new Reply { Status = status, Body = Encoding.UTF8.GetBytes(new JsonObject { ["error"] = error }.ToJsonString(Json)), Note = error };
@@ -222,6 +228,11 @@ namespace GameServer
                     case "/AccountManager": return Lobby.AccountManager(store, request);
                     case "/Rank": return Rank.Handle(store, request);
                     case "/ShopManager": return Shop.Handle(store, request);
+                    case "/MailManager":
+                    case "/FriendManager":
+                    case "/GuildManager": return Social.Handle(store, path, request);
+                    case "/QuestManager": return Quest.Handle(store, request);
+                    case "/Battle": return Battle.Handle(store, request);
                     default: return Reply.Error(404, "no such path");
                 }
             }

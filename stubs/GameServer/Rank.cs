@@ -17,8 +17,23 @@ namespace GameServer
         public static Reply Handle(Store store, Request request)
         {
             if (request.Mode != "getData") return Reply.Error(400, "unknown mode '" + request.Mode + "'");
+            JsonObject data = Data(store);
+            string note = data["note"].GetValue<string>();
+            data.Remove("note");
+            return Reply.Of(data, note);
+        }
+
+        // The season's first day (Monday, UTC).
+        public static DateTime SeasonStart()
+        {
             DateTime now = DateTime.UtcNow;
-            DateTime start = now.Date.AddDays(-(((int)now.DayOfWeek + 6) % 7));
+            return now.Date.AddDays(-(((int)now.DayOfWeek + 6) % 7));
+        }
+
+        // {"solo","guild"}, plus a note for the log that callers remove.
+        public static JsonObject Data(Store store)
+        {
+            DateTime start = SeasonStart();
             DateTime end = start.AddDays(7);
             long timeStart = new DateTimeOffset(start).ToUnixTimeSeconds(), timeEnd = new DateTimeOffset(end).ToUnixTimeSeconds();
 
@@ -59,8 +74,8 @@ namespace GameServer
             soloData["data"] = new JsonArray(solo);
             JsonObject guildData = Season(timeStart, timeEnd, start, end);
             guildData["data"] = new JsonArray(guild);
-            return Reply.Of(new JsonObject { ["solo"] = soloData.ToJsonString(Reply.Json), ["guild"] = guildData.ToJsonString(Reply.Json) },
-                solo.Length + " solo, " + guild.Length + " guild entries");
+            return new JsonObject { ["solo"] = soloData.ToJsonString(Reply.Json), ["guild"] = guildData.ToJsonString(Reply.Json),
+                ["note"] = solo.Length + " solo, " + guild.Length + " guild entries" };
         }
 
         // state 1: the season is running.

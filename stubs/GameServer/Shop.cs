@@ -1,6 +1,6 @@
 // Stand-in for the Blast Breaker game server (no real server here): /ShopManager, the premium shop. getData
 // (reqShopData, posted by guests too) sends the stand-in's own catalogue in the shapes of PremiumShop
-// (src/Scripts/Data/ConfigData/Store.cs) and ConfigStore, each one a JSON string.
+// (src/Scripts/Data/ConfigData/Store.cs) and ConfigStore, each one a JSON string; buyItem sells from it.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -45,6 +45,9 @@ namespace GameServer
             ["bbm.b.starter"] = (new[] { "Starter Pack", "10 Potions and 1,000 Beru" }, new[] { 0, 12, 0 }, new[] { "bbm.i.item.000006.10", "bbm.i.currency.900101.1000" }),
         };
 
+        // Items on sale: key → price (cents, tokens, beru; -1 none).
+        static readonly Dictionary<string, int[]> Sales = new Dictionary<string, int[]> { ["bbm.i.item.000006.10"] = new[] { -1, 4, 300 } };
+
         // The shop's tabs (store0..store3), in order: currency, avatar, item, booster (in battle; no booster ships).
         static readonly string[] StoreNames = { "currency", "avatar", "item", "booster" };
 
@@ -53,8 +56,55 @@ namespace GameServer
             switch (request.Mode)
             {
                 case "getData": return GetData();
+                case "buyItem": return Buy(store.Requester(request), request);
                 default: return Reply.Error(400, "unknown mode '" + request.Mode + "'");
             }
+        }
+
+        // reqShopBuyItem: `productType`/`productKey` paid by `payMethod` 1 (tokens) or 2 (beru), the sale price when
+        // there is one. Too little → {"event":0}; else {"event":1,"token","beru"} and what the product brings:
+        // currency at once, inventory slots ("invenSlot"), character slots ("character"), items by mail ("mail").
+        // Store purchases (method 0, and the hashed receipts of StoreManager.applyProduct, store "iap") are refused:
+        // the billing stand-in never completes one.
+        static Reply Buy(JsonObject account, Request request)
+        {
+            if (account == null) return Reply.Error(401, "no verified account for this session or device");
+            int method = request.GetInt("payMethod", -1);
+            string key = request.Get("productKey");
+            bool bundle = request.GetInt("productType", -1) == Bundle;
+            if (request.Get("store") == "iap" || method < 1 || method > 2) return Reply.Error(402, "no completed store purchase");
+            if (bundle ? !Bundles.ContainsKey(key) : !Items.ContainsKey(key)) return Reply.Error(404, "no product " + key);
+            int sale = Sales.TryGetValue(key, out int[] price) ? price[method] : -1;
+            int cost = sale > 0 ? sale : bundle ? Bundles[key].price[method] : Items[key][3 + method];
+            if (cost <= 0) return Reply.Error(409, "product " + key + " is not sold for " + (method == 1 ? "tokens" : "beru"));
+            string currency = method == 1 ? "token" : "beru";
+            long held = Store.Long(account[currency], 0);
+            if (held < cost) return Reply.Of(new JsonObject { ["event"] = 0 }, key + " costs " + cost + " " + currency + ", " + held + " held");
+            account[currency] = held - cost;
+
+            JsonObject body = new JsonObject { ["event"] = 1 };
+            JsonArray usable = new JsonArray(), equipment = new JsonArray();
+            foreach (int[] val in bundle ? Bundles[key].list.Select(k => Items[k]) : new[] { Items[key] })
+            {
+                if (val[0] == Currency) account[val[1] < 900100 ? "token" : "beru"] = Store.Long(account[val[1] < 900100 ? "token" : "beru"], 0) + val[2];
+                else if (val[0] == Avatar) equipment.Add(Shapes.Equipment(val[1], 0));
+                else if (val[0] == Usable) usable.Add(new JsonObject { ["id"] = val[1], ["quan"] = val[2] });
+                else if (val[1] < 900300) body["invenSlot"] = account["inventorySlot"] = Store.Long(account["inventorySlot"], 0) + val[2];
+                else
+                {
+                    JsonArray characters = Store.List(account, "dataCharacters");
+                    for (int i = 0; i < val[2]; i++) characters.Add(Shapes.EmptyCharacter());
+                    account["chaSlotTotal"] = characters.Count;
+                    body["character"] = new JsonObject { ["data"] = characters.DeepClone() }.ToJsonString(Reply.Json);
+                }
+            }
+            if (usable.Count + equipment.Count > 0)
+            {
+                body["mail"] = Social.Send(account, "Shop", "Your purchase.", 0, "Shop", 0, usable, equipment).ToJsonString(Reply.Json);
+            }
+            body["token"] = Store.Long(account["token"], 0);
+            body["beru"] = Store.Long(account["beru"], 0);
+            return Reply.Of(body, key + " bought for " + cost + " " + currency);
         }
 
         // recShopData: {"item","bundle","store0".."store3","label","sale","config"}, each a JSON string.
@@ -72,7 +122,7 @@ namespace GameServer
                     new JsonObject { ["key"] = "bbm.b.starter", ["Type"] = Bundle, ["label"] = 2 },
                     new JsonObject { ["key"] = "bbm.i.avatar.301000.1", ["Type"] = Item, ["label"] = 1 },
                 }),
-                ["sale"] = Set(new[] { new JsonObject { ["key"] = "bbm.i.item.000006.10", ["Type"] = Item, ["price"] = Shapes.Ints(-1, 4, 300) } }),
+                ["sale"] = Set(Sales.Select(p => new JsonObject { ["key"] = p.Key, ["Type"] = Item, ["price"] = Shapes.Ints(p.Value) })),
                 ["config"] = new JsonObject
                 {
                     ["group"] = "store",
