@@ -95,7 +95,7 @@ namespace UnityEngine
             throw new MissingMethodException(parts[0] + " has no method " + parts[1] + (arg == null ? "()" : "(arg)"));
         }
 
-        // Types the text into Component.field: a Text, or a string field.
+        // Types the text into Component.field: a Text, or a string field; Component.field.N: the Text at N of an array.
         static void Type(string target, string text)
         {
             string[] parts = target.Split('.');
@@ -105,7 +105,8 @@ namespace UnityEngine
                 FieldInfo f = t.GetField(parts[1], Members | BindingFlags.DeclaredOnly);
                 if (f != null)
                 {
-                    Text field = f.GetValue(c) as Text;
+                    object value = f.GetValue(c);
+                    Text field = (parts.Length > 2 ? ((System.Collections.IList)value)[int.Parse(parts[2])] : value) as Text;
                     if (field != null)
                     {
                         field.text = text;

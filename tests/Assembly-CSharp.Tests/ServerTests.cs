@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using UnityEngine;
+using Xunit;
+
+namespace AssemblyCSharp.Tests
+{
+    // Issue 9's jobs: a verified account's actions from its lobby, played as a user plays them (PlayedGame)
+    // against a server seeded with stubs/GameServer/accounts.json, whose players act by their own devices.
+    public class ServerTests : PlayedGame
+    {
+        static readonly string Accounts = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Built("stubs/GameServer", "GameServer.dll")), "..", "..", "..", "accounts.json"));
+        static readonly string Device = SystemInfo.deviceUniqueIdentifier; // the game's (DataManager.getDeviceID)
+
+        // From a start to the lobby, signed in by the account's cookie (the Facebook button: FB_ReLoginCheck).
+        const string Lobby = "wait 5\nclick UIInitialize.loginMethod 1\nwait 6\nclick UIInitialize.loginStartGame\nwait 2\nclick UICharacterManager.selectCharacter 0\nwait 1\n"
+            + "click UICharacterManager.selectEnterLobby\nwait 5\n";
+
+        [Fact]
+        public void CustomiseInventoryAndUpgradeChangeTheAccountTheNextStartLoads()
+        {
+            Register(save =>
+            {
+                save.beru = 20000;
+                save.dataItemUsable.Add(new DataStateItemUsable { id = 30, quan = 2 });
+                save.dataItemEquipment.Add(new DataStateItemEquipment { id = 300001, uid = 102 });
+            });
+            string output = Play(Lobby + "click UILobby.modeSelect 10\nwait 1\nclick UICustomize.playerSelectSlot 0\nwait 1\n"
+                + "click UICustomize.playerSetupStrip\nwait 1\ntexts\nclick UICustomize.playerInvenSlotSelect 0\nclick UICustomize.playerSetupEquip\nwait 1\ntexts\n"
+                + "click UICustomize.playerSelectSlot 10\nwait 1\nclick UICustomize.playerInvenSlotSelect 0\nclick UICustomize.playerSkillUp\n"
+                + "click UINotice.buttonEvent 1\nwait 1\ntexts\n"
+                + "click UILobby.modeSelect 11\nwait 1\nclick UICustomize.invenSlotSelect 1\nclick UICustomize.invenUseItem\nwait 1\ntexts\n"
+                + "click UINotice.buttonEvent 0\nclick UICustomize.invenSlotSelect 0\nclick UICustomize.invenSlotDelete\nclick UINotice.buttonEvent 1\nwait 1\n"
+                + "click UILobby.modeSelect 12\nwait 1\nclick UICustomize.upgradeInvenSlotSelect 0\nclick UICustomize.upgradeUP_Start\n"
+                + "click UINotice.buttonEvent 1\nwait 3\ntexts\n");
+            string[] status = output.Split("set equipment complete");
+            Assert.Contains("playerParamText2: 100 / 65 / 18", status[1]); // stripped: Atk 120 less the sword's 20
+            Assert.Contains("playerParamText2: 120 / 65 / 18", status[2]);
+            Assert.Contains("playerSkillUp_Text0: 2/10", output);
+            Assert.Contains("textContent: Increase stamina to 25", output); // 20 and the potion's 5
+            Assert.Contains("invenTotalText: 4/60", output); // the potions' stack deleted
+            Assert.Contains("upgradeUP_Text6: 1", output);
+            Assert.Contains("upgradeUP_Text5: 10000", output); // the next upgrade's cost
+            Assert.Contains("textPlayerBeru: 12700", output); // 20000 less the skill's 300 and the upgrade's 7000
+
+            output = Play(Lobby + "texts\nclick UILobby.modeSelect 11\nwait 1\ntexts\n");
+            foreach (string shown in new[] { "textPlayerStamina: 25/20", "textPlayerBeru: 12700", "invenTotalText: 4/60" })
+            {
+                Assert.Contains(shown, output);
+            }
+        }
+
+        // ---- the account ----
+
+        // A verified account as a player makes one: a guest's Swordsman Tester01, its save given `extras`, then registered
+        // as Verified01 (Transfer Save Data → Yes) on a server seeded with the accounts file. The next start signs it in.
+        void Register(Action<DataStateAccount> extras)
+        {
+            Serve(6, "--accounts \"" + Accounts + "\"");
+            Play(Create);
+            DataStateAccount save = Saved();
+            extras(save);
+            File.WriteAllText(Path.Combine(data, "GuestSave.bbm"), Encryption.Encrypt(JsonUtility.ToJson(save), Key));
+            Assert.Contains("Respond:{\"status\":1", Play("wait 5\nclick UIInitialize.loginMethod 0\nwait 6\ntype UIInitialize.nickNameText Verified01\n"
+                + "click UIInitialize.nickNameSetOK\nwait 1\nclick UINotice.buttonEvent 2\nwait 3\n"));
+        }
+
+        // A request of another device (a seeded player's, "seed-device-2000NN"): the answer's status and body.
+        static string Post(string path, params string[] fields)
+        {
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                form[fields[i]] = fields[i + 1];
+            }
+            using (HttpClient client = new HttpClient())
+            {
+                HttpResponseMessage reply = client.PostAsync("http://127.0.0.1:5055" + path, new FormUrlEncodedContent(form)).Result;
+                return (int)reply.StatusCode + " " + reply.Content.ReadAsStringAsync().Result;
+            }
+        }
+    }
+}
