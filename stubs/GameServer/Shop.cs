@@ -89,7 +89,12 @@ namespace GameServer
                 if (val[0] == Currency) account[val[1] < 900100 ? "token" : "beru"] = Store.Long(account[val[1] < 900100 ? "token" : "beru"], 0) + val[2];
                 else if (val[0] == Avatar) equipment.Add(Shapes.Equipment(val[1], 0));
                 else if (val[0] == Usable) usable.Add(new JsonObject { ["id"] = val[1], ["quan"] = val[2] });
-                else if (val[1] < 900300) body["invenSlot"] = account["inventorySlot"] = Store.Long(account["inventorySlot"], 0) + val[2];
+                else if (val[1] < 900300)
+                {
+                    long slots = Store.Long(account["inventorySlot"], 0) + val[2];
+                    account["inventorySlot"] = slots;
+                    body["invenSlot"] = slots;
+                }
                 else
                 {
                     JsonArray characters = Store.List(account, "dataCharacters");

@@ -13,6 +13,7 @@ namespace AssemblyCSharp.Tests
     {
         static readonly string Accounts = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Built("stubs/GameServer", "GameServer.dll")), "..", "..", "..", "accounts.json"));
         static readonly string Device = SystemInfo.deviceUniqueIdentifier; // the game's (DataManager.getDeviceID)
+        const string Verified = "200005"; // the account registered after the four seeded ones
 
         // From a start to the lobby, signed in by the account's cookie (the Facebook button: FB_ReLoginCheck).
         const string Lobby = "wait 5\nclick UIInitialize.loginMethod 1\nwait 6\nclick UIInitialize.loginStartGame\nwait 2\nclick UICharacterManager.selectCharacter 0\nwait 1\n"
@@ -52,6 +53,68 @@ namespace AssemblyCSharp.Tests
             }
         }
 
+        [Fact]
+        public void ShopSellsForTokensAndBeruAndRefusesWhatCannotBePaid()
+        {
+            Register(save => save.token = 52);
+            string output = Play(Lobby + "click UILobby.modeSelect 11\nwait 1\nclick UICustomize.invenExpandSlot 5\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\n"
+                + "click UINotice.buttonEvent 0\nclick UILobby.modeSelect 14\nwait 1\nclick UILobby.tabSelect 2\nwait 1\nclick UIShop.shopListSelect 1\nwait 1\n"
+                + "click UIShop.shopCheckoutSetMethod 1\nclick UIShop.shopCheckoutOpen\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\nclick UINotice.buttonEvent 0\n"
+                + "click UIShop.shopCheckoutSetMethod 2\nclick UIShop.shopCheckoutOpen\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\nclick UINotice.buttonEvent 0\n"
+                + "click UILobby.modeSelect 20\nwait 1\ntexts\n");
+            Assert.Contains("invenTotalText: 3/65", output); // 5 slots for 50 of the 52 tokens
+            Assert.Contains("textContent: You don't have enough currency to purchse this item.", output); // the potions for 4 tokens
+            Assert.Contains("textContent: Item purchase complete, the item has been sent into your mailbox.", output); // for 300 beru
+            Assert.Contains("textPlayerBeru: 700", output);
+            Assert.Contains("textPlayerToken: 2", output);
+        }
+
+        [Fact]
+        public void MailIsReadItsAttachmentTakenWhenItFitsAndDeleted()
+        {
+            Register(save =>
+            {
+                save.inventorySlot = 6; // 3 taken: the potions and the sword and armour
+                save.dataMails.Add(Mail(1, "Gift", new DataStateItemUsable { id = 30, quan = 3 }, new DataStateItemEquipment { id = 301000 }));
+                save.dataMails.Add(Mail(2, "Big gift", null, new DataStateItemEquipment { id = 300001 }, new DataStateItemEquipment { id = 351000 }));
+                save.dataMails.Add(Mail(3, "Hello", null));
+            });
+            string output = Play(Lobby + "click UILobby.modeSelect 20\nwait 1\ntexts\nclick UICustomize.mailListSelect 0\nwait 1\ntexts\n"
+                + "click UICustomize.mailGetAttachment\nwait 1\nclick UILobby.modeSelect 11\nwait 1\ntexts\nclick UILobby.modeSelect 20\nwait 1\n"
+                + "click UICustomize.mailListSelect 0\nwait 1\nclick UICustomize.mailGetAttachment\nwait 1\ntexts\n"
+                + "click UICustomize.mailListSelect 1\nwait 1\nclick UICustomize.mailDelete\nclick UINotice.buttonEvent 1\nwait 1\ntexts\n");
+            string[] steps = output.Split("Request [Mail Set Read] Success");
+            Assert.Contains("mailContentText10: 2", steps[1]); // unread: 3, then 2
+            Assert.Contains("invenTotalText: 5/6", steps[1]); // the potions' stack and the bow
+            Assert.Contains("mailContentText13: Your inventory slot is not enough. / Required 2 empty slot", steps[2]);
+            string deleted = output.Substring(output.IndexOf("Request [Mail Delete] Success"));
+            Assert.Contains("mailContentText9: 1", deleted);
+            Assert.DoesNotContain("uiText0: Hello", deleted);
+        }
+
+        [Fact]
+        public void FriendsInviteByMailAcceptAndRemoveOnBothSides()
+        {
+            Register(save => { });
+            Assert.StartsWith("200", Post("/FriendManager", "device", "seed-device-200004", "mode", "request", "targetId", Verified));
+            string output = Play(Lobby + "click UILobby.modeSelect 20\nwait 1\nclick UILobby.tabSelect 1\nwait 1\nclick UICustomize.mailListSelect 0\nwait 1\ntexts\nclick UICustomize.mailAccept\nwait 1\n"
+                + "click UILobby.modeSelect 13\nwait 1\ntexts\nclick UICustomize.groupListSelect 0\nwait 1\nclick UICustomize.groupFriendRemove\n"
+                + "click UINotice.buttonEvent 1\nwait 1\ntexts\nclick UILobby.modeSelect 0\nwait 1\nclick UILobby.guestUnitSelect 0\nwait 1\ntexts\n"
+                + "click UILobby.guestUnitInspectInvite 1\nwait 1\ntexts\n");
+            Assert.Contains("groupListTotalText0: 1/40", output.Substring(output.IndexOf("Request [Friend Accept] Success")));
+            Assert.Contains("groupListTotalText0: 0/40", output.Substring(output.IndexOf("Request [Friend Remove] Success")));
+            Assert.Equal("200 {\"friend\":[]}", Post("/FriendManager", "device", "seed-device-200004", "mode", "getAll")); // removed on its side too
+
+            // The request the inspect panel sent, accepted by the other player from its mail.
+            string other = output.Substring(output.IndexOf("Invite Mode = 1, ID = ") + 22, 6);
+            string mails = Post("/MailManager", "device", "seed-device-" + other, "mode", "getAll");
+            Assert.Contains("\\\"invitation\\\":1,\\\"from\\\":\\\"Verified01\\\",\\\"fromID\\\":200005", mails);
+            Assert.Equal("200 {\"ID\":200005,\"nickName\":\"Verified01\",\"mailId\":1}", // its first mail
+                Post("/FriendManager", "device", "seed-device-" + other, "mode", "accept", "targetId", Verified, "mailId", "1"));
+            Assert.Contains("Request [Friend Remove] Success", Play(Lobby + "click UILobby.modeSelect 13\nwait 1\ntexts\nclick UICustomize.groupListSelect 0\nwait 1\n"
+                + "click UICustomize.groupFriendRemove\nclick UINotice.buttonEvent 1\nwait 1\n")); // the new friend, loaded at the next start
+        }
+
         // ---- the account ----
 
         // A verified account as a player makes one: a guest's Swordsman Tester01, its save given `extras`, then registered
@@ -65,6 +128,14 @@ namespace AssemblyCSharp.Tests
             File.WriteAllText(Path.Combine(data, "GuestSave.bbm"), Encryption.Encrypt(JsonUtility.ToJson(save), Key));
             Assert.Contains("Respond:{\"status\":1", Play("wait 5\nclick UIInitialize.loginMethod 0\nwait 6\ntype UIInitialize.nickNameText Verified01\n"
                 + "click UIInitialize.nickNameSetOK\nwait 1\nclick UINotice.buttonEvent 2\nwait 3\n"));
+        }
+
+        static DataStateMail Mail(int id, string title, DataStateItemUsable usable, params DataStateItemEquipment[] equipment)
+        {
+            DataStateMail mail = new DataStateMail { id = id, title = title, content = title + "!", from = "Blast Breaker", time = 1796000000 - id }; // the first the newest, shown first
+            if (usable != null) mail.itemUsable.Add(usable);
+            mail.itemEquipment.AddRange(equipment);
+            return mail;
         }
 
         // A request of another device (a seeded player's, "seed-device-2000NN"): the answer's status and body.
