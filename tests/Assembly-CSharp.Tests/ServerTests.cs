@@ -115,6 +115,42 @@ namespace AssemblyCSharp.Tests
                 + "click UICustomize.groupFriendRemove\nclick UINotice.buttonEvent 1\nwait 1\n")); // the new friend, loaded at the next start
         }
 
+        [Fact]
+        public void GuildJoinedFromMailLeftCreatedJoinedAndHandedOn()
+        {
+            Register(save =>
+            {
+                save.dataCharacters[0].lv = 10; // a guild's founder: level 10, 1000 beru, 30 tokens
+                save.beru = 1500;
+                save.token = 40;
+                save.dataFriend.Add(new DataStateFriend { ID = 200004, nickName = "Wanderer_01" });
+            });
+            Assert.StartsWith("200", Post("/GuildManager", "device", "seed-device-200001", "mode", "invite", "targetId", Verified));
+            string output = Play(Lobby + "click UILobby.modeSelect 20\nwait 1\nclick UILobby.tabSelect 1\nwait 1\nclick UICustomize.mailListSelect 0\nwait 1\n"
+                + "click UICustomize.mailAccept\nwait 1\nclick UILobby.modeSelect 13\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\n"
+                + "click UICustomize.groupGuildProfileLeave\nclick UINotice.buttonEvent 1\nwait 1\ntexts\n"
+                + "type UICustomize.groupGuildCreateText.0 Starfall\nclick UICustomize.groupGuildCreate\nclick UINotice.buttonEvent 1\nwait 1\ntexts\nclick UINotice.buttonEvent 0\n"
+                + "type UICustomize.groupGuildCreateText.0 Heroes01\nclick UICustomize.groupGuildCreate\nclick UINotice.buttonEvent 1\nwait 2\ntexts\n"
+                + "click UILobby.tabSelect 0\nwait 1\nclick UICustomize.groupListSelect 0\nwait 1\nclick UICustomize.groupFriendInviteToGuild\nwait 1\n");
+            string[] steps = output.Split("Request [Guild ");
+            Assert.Contains("groupGuildProfileText0: Dawnbreakers", steps[2]); // accepted: KnightOwl77's guild, now of 3
+            Assert.Contains("groupListTotalText1: 3/30", steps[2]);
+            Assert.Contains("groupListTotalText1: 0/30", steps[3]); // left
+            Assert.Contains("textContent: Your guild name is invalid please try again.", steps[4]); // Starfall is taken
+            Assert.Contains("groupGuildProfileText0: Heroes01", steps[6]);
+            Assert.Contains("textPlayerBeru: 500", steps[6]);
+            Assert.Contains("textPlayerToken: 10", steps[6]);
+            Assert.StartsWith("Invite] Success", steps[7]);
+            Assert.StartsWith("200", Post("/GuildManager", "device", "seed-device-200004", "mode", "accept", "guilId", "3", "mailId", "1")); // the third guild
+            output = Play(Lobby + "click UILobby.modeSelect 40\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\nclick UILobby.modeSelect 13\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\n"
+                + "click UICustomize.groupListSelect 1\nwait 1\nclick UICustomize.groupGuildMemberPromote\nclick UINotice.buttonEvent 1\nwait 1\ntexts\n");
+            Assert.Contains("groupGuildProfileText2: 3", output); // third in the guild ranking
+            Assert.Contains("groupListTotalText1: 2/30", output);
+            Assert.Contains("uiText0: Verified01 / Guild Master", output);
+            Assert.DoesNotContain("uiText0: Verified01 / Guild Master", output.Substring(output.IndexOf("Request [Guild Promote] Success")));
+            Assert.Equal("200 {\"targetId\":200005}", Post("/GuildManager", "device", "seed-device-200004", "mode", "kick", "targetId", Verified));
+        }
+
         // ---- the account ----
 
         // A verified account as a player makes one: a guest's Swordsman Tester01, its save given `extras`, then registered
