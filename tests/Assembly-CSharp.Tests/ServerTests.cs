@@ -12,7 +12,7 @@ namespace AssemblyCSharp.Tests
     // against a server seeded with stubs/GameServer/accounts.json, whose players act by their own devices.
     public class ServerTests : PlayedGame
     {
-        static readonly string Accounts = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Built("stubs/GameServer", "GameServer.dll")), "..", "..", "..", "accounts.json"));
+        static readonly string Accounts = "--accounts \"" + Path.Combine(Repo, "stubs/GameServer/accounts.json") + "\"";
         static readonly string Device = SystemInfo.deviceUniqueIdentifier; // the game's (DataManager.getDeviceID)
         const string Verified = "200005"; // the account registered after the four seeded ones
 
@@ -36,7 +36,7 @@ namespace AssemblyCSharp.Tests
                 + "click UILobby.modeSelect 11\nwait 1\nclick UICustomize.invenSlotSelect 1\nclick UICustomize.invenUseItem\nwait 1\ntexts\n"
                 + "click UINotice.buttonEvent 0\nclick UICustomize.invenSlotSelect 0\nclick UICustomize.invenSlotDelete\nclick UINotice.buttonEvent 1\nwait 1\n"
                 + "click UILobby.modeSelect 12\nwait 1\nclick UICustomize.upgradeInvenSlotSelect 0\nclick UICustomize.upgradeUP_Start\n"
-                + "click UINotice.buttonEvent 1\nwait 3\ntexts\n");
+                + "click UINotice.buttonEvent 1\nwait 3\ntexts\nclick UILobby.modeSelect 1\nwait 2\nclick UILobby.battleDataViewADS\nwait 2\n");
             string[] status = output.Split("set equipment complete");
             Assert.Contains("playerParamText2: 100 / 65 / 18", status[1]); // stripped: Atk 120 less the sword's 20
             Assert.Contains("playerParamText2: 120 / 65 / 18", status[2]);
@@ -47,8 +47,10 @@ namespace AssemblyCSharp.Tests
             Assert.Contains("upgradeUP_Text5: 10000", output); // the next upgrade's cost
             Assert.Contains("textPlayerBeru: 12700", output); // 20000 less the skill's 300 and the upgrade's 7000
 
-            output = Play(Lobby + "texts\nclick UILobby.modeSelect 11\nwait 1\ntexts\n");
-            foreach (string shown in new[] { "textPlayerStamina: 25/20", "textPlayerBeru: 12700", "invenTotalText: 4/60" })
+            Assert.Contains("Request [ADS Boost] Success", output);
+
+            output = Play(Lobby + "texts\nclick UILobby.modeSelect 11\nwait 1\ntexts\nclick UILobby.modeSelect 1\nwait 2\ntexts\n");
+            foreach (string shown in new[] { "textPlayerStamina: 25/20", "textPlayerBeru: 12700", "invenTotalText: 4/60", "BattleDataTexts4: Active Boost! Level 1" })
             {
                 Assert.Contains(shown, output);
             }
@@ -180,7 +182,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void BattleRewardSaveAndContinueFollowTheGameRules()
         {
-            Serve(6, "--accounts \"" + Accounts + "\"");
+            Serve(6, Accounts);
             int[] remain = { 90000, 78000, 69000 };
             string save = "{\"wave\":3,\"timeUse\":[30000,42000,51000],\"timeRemain\":[90000,78000,69000]}";
             int score = 0, beru = 0;
@@ -216,7 +218,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void RefusalsAreErrorStatusesThatChangeNothing()
         {
-            Serve(6, "--accounts \"" + Accounts + "\"");
+            Serve(6, Accounts);
             string[] wanderer = { "device", "seed-device-200004" }; // Magician Spark_Fizz, level 3, staff 302000 as item 100; 1000 beru, 2 tokens
             Func<string, string[], string> post = (path, fields) => Post(path, Concat(wanderer, fields));
             Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "setEquip", "slot", "0", "index", "0", "uid", "999", "base", "300000" })); // no such item
@@ -240,7 +242,7 @@ namespace AssemblyCSharp.Tests
         // as Verified01 (Transfer Save Data → Yes) on a server seeded with the accounts file. The next start signs it in.
         void Register(Action<DataStateAccount> extras)
         {
-            Serve(6, "--accounts \"" + Accounts + "\"");
+            Serve(6, Accounts);
             Play(Create);
             DataStateAccount save = Saved();
             extras(save);
