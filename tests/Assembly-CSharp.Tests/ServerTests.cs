@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+namespace AssemblyCSharp.Tests
+{
+    // Issue 9's jobs: a verified account's actions from its lobby, played as a user plays them (PlayedGame)
+    // against a server seeded with stubs/GameServer/accounts.json, whose players act by their own devices.
+    public class ServerTests : PlayedGame
+    {
+        static readonly string Accounts = "--accounts \"" + Path.Combine(Repo, "stubs/GameServer/accounts.json") + "\"";
+        static readonly string Device = SystemInfo.deviceUniqueIdentifier; // the game's (DataManager.getDeviceID)
+        const string Verified = "200005"; // the account registered after the four seeded ones
+
+        // From a start to the lobby, signed in by the account's cookie (the Facebook button: FB_ReLoginCheck).
+        const string Lobby = "wait 5\nclick UIInitialize.loginMethod 1\nwait 6\nclick UIInitialize.loginStartGame\nwait 2\nclick UICharacterManager.selectCharacter 0\nwait 1\n"
+            + "click UICharacterManager.selectEnterLobby\nwait 5\n";
+
+        [Fact]
+        public void CustomiseInventoryAndUpgradeChangeTheAccountTheNextStartLoads()
+        {
+            Register(save =>
+            {
+                save.beru = 20000;
+                save.dataItemUsable.Add(new DataStateItemUsable { id = 30, quan = 2 });
+                save.dataItemEquipment.Add(new DataStateItemEquipment { id = 300001, uid = 102 });
+            });
+            string output = Play(Lobby + "click UILobby.modeSelect 10\nwait 1\nclick UICustomize.playerSelectSlot 0\nwait 1\n"
+                + "click UICustomize.playerSetupStrip\nwait 1\ntexts\nclick UICustomize.playerInvenSlotSelect 0\nclick UICustomize.playerSetupEquip\nwait 1\ntexts\n"
+                + "click UICustomize.playerSelectSlot 10\nwait 1\nclick UICustomize.playerInvenSlotSelect 0\nclick UICustomize.playerSkillUp\n"
+                + "click UINotice.buttonEvent 1\nwait 1\ntexts\n"
+                + "click UILobby.modeSelect 11\nwait 1\nclick UICustomize.invenSlotSelect 1\nclick UICustomize.invenUseItem\nwait 1\ntexts\n"
+                + "click UINotice.buttonEvent 0\nclick UICustomize.invenSlotSelect 0\nclick UICustomize.invenSlotDelete\nclick UINotice.buttonEvent 1\nwait 1\n"
+                + "click UILobby.modeSelect 12\nwait 1\nclick UICustomize.upgradeInvenSlotSelect 0\nclick UICustomize.upgradeUP_Start\n"
+                + "click UINotice.buttonEvent 1\nwait 3\ntexts\nclick UILobby.modeSelect 1\nwait 2\nclick UILobby.battleDataViewADS\nwait 2\n");
+            string[] status = output.Split("set equipment complete");
+            Assert.Contains("playerParamText2: 100 / 65 / 18", status[1]); // stripped: Atk 120 less the sword's 20
+            Assert.Contains("playerParamText2: 120 / 65 / 18", status[2]);
+            Assert.Contains("playerSkillUp_Text0: 2/10", output);
+            Assert.Contains("textContent: Increase stamina to 25", output); // 20 and the potion's 5
+            Assert.Contains("invenTotalText: 4/60", output); // the potions' stack deleted
+            Assert.Contains("upgradeUP_Text6: 1", output);
+            Assert.Contains("upgradeUP_Text5: 10000", output); // the next upgrade's cost
+            Assert.Contains("textPlayerBeru: 12700", output); // 20000 less the skill's 300 and the upgrade's 7000
+
+            Assert.Contains("Request [ADS Boost] Success", output);
+
+            output = Play(Lobby + "texts\nclick UILobby.modeSelect 11\nwait 1\ntexts\nclick UILobby.modeSelect 1\nwait 2\ntexts\n");
+            foreach (string shown in new[] { "textPlayerStamina: 25/20", "textPlayerBeru: 12700", "invenTotalText: 4/60", "BattleDataTexts4: Active Boost! Level 1" })
+            {
+                Assert.Contains(shown, output);
+            }
+        }
+
+        [Fact]
+        public void ShopSellsForTokensAndBeruAndRefusesWhatCannotBePaid()
+        {
+            Register(save => save.token = 52);
+            string output = Play(Lobby + "click UILobby.modeSelect 11\nwait 1\nclick UICustomize.invenExpandSlot 5\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\n"
+                + "click UINotice.buttonEvent 0\nclick UILobby.modeSelect 14\nwait 1\nclick UILobby.tabSelect 2\nwait 1\nclick UIShop.shopListSelect 1\nwait 1\n"
+                + "click UIShop.shopCheckoutSetMethod 1\nclick UIShop.shopCheckoutOpen\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\nclick UINotice.buttonEvent 0\n"
+                + "click UIShop.shopCheckoutSetMethod 2\nclick UIShop.shopCheckoutOpen\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\nclick UINotice.buttonEvent 0\n"
+                + "click UILobby.modeSelect 20\nwait 1\ntexts\n");
+            Assert.Contains("invenTotalText: 3/65", output); // 5 slots for 50 of the 52 tokens
+            Assert.Contains("textContent: You don't have enough currency to purchse this item.", output); // the potions for 4 tokens
+            Assert.Contains("textContent: Item purchase complete, the item has been sent into your mailbox.", output); // for 300 beru
+            Assert.Contains("textPlayerBeru: 700", output);
+            Assert.Contains("textPlayerToken: 2", output);
+        }
+
+        [Fact]
+        public void MailIsReadItsAttachmentTakenWhenItFitsAndDeleted()
+        {
+            Register(save =>
+            {
+                save.inventorySlot = 6; // 3 taken: the potions and the sword and armour
+                save.dataMails.Add(Mail(1, "Gift", new DataStateItemUsable { id = 30, quan = 3 }, new DataStateItemEquipment { id = 301000 }));
+                save.dataMails.Add(Mail(2, "Big gift", null, new DataStateItemEquipment { id = 300001 }, new DataStateItemEquipment { id = 351000 }));
+                save.dataMails.Add(Mail(3, "Hello", null));
+            });
+            string output = Play(Lobby + "click UILobby.modeSelect 20\nwait 1\ntexts\nclick UICustomize.mailListSelect 0\nwait 1\ntexts\n"
+                + "click UICustomize.mailGetAttachment\nwait 1\nclick UILobby.modeSelect 11\nwait 1\ntexts\nclick UILobby.modeSelect 20\nwait 1\n"
+                + "click UICustomize.mailListSelect 0\nwait 1\nclick UICustomize.mailGetAttachment\nwait 1\ntexts\n"
+                + "click UICustomize.mailListSelect 1\nwait 1\nclick UICustomize.mailDelete\nclick UINotice.buttonEvent 1\nwait 1\ntexts\n");
+            string[] steps = output.Split("Request [Mail Set Read] Success");
+            Assert.Contains("mailContentText10: 2", steps[1]); // unread: 3, then 2
+            Assert.Contains("invenTotalText: 5/6", steps[1]); // the potions' stack and the bow
+            Assert.Contains("mailContentText13: Your inventory slot is not enough. / Required 2 empty slot", steps[2]);
+            string deleted = output.Substring(output.IndexOf("Request [Mail Delete] Success"));
+            Assert.Contains("mailContentText9: 1", deleted);
+            Assert.DoesNotContain("uiText0: Hello", deleted);
+        }
+
+        [Fact]
+        public void FriendsInviteByMailAcceptAndRemoveOnBothSides()
+        {
+            Register(save => { });
+            Assert.StartsWith("200", Post("/FriendManager", "device", "seed-device-200004", "mode", "request", "targetId", Verified));
+            string output = Play(Lobby + "click UILobby.modeSelect 20\nwait 1\nclick UILobby.tabSelect 1\nwait 1\nclick UICustomize.mailListSelect 0\nwait 1\ntexts\nclick UICustomize.mailAccept\nwait 1\n"
+                + "click UILobby.modeSelect 13\nwait 1\ntexts\nclick UICustomize.groupListSelect 0\nwait 1\nclick UICustomize.groupFriendRemove\n"
+                + "click UINotice.buttonEvent 1\nwait 1\ntexts\nclick UILobby.modeSelect 0\nwait 1\nclick UILobby.guestUnitSelect 0\nwait 1\ntexts\n"
+                + "click UILobby.guestUnitInspectInvite 1\nwait 1\ntexts\n");
+            Assert.Contains("groupListTotalText0: 1/40", output.Substring(output.IndexOf("Request [Friend Accept] Success")));
+            Assert.Contains("groupListTotalText0: 0/40", output.Substring(output.IndexOf("Request [Friend Remove] Success")));
+            Assert.Equal("200 {\"friend\":[]}", Post("/FriendManager", "device", "seed-device-200004", "mode", "getAll")); // removed on its side too
+
+            // The request the inspect panel sent, accepted by the other player from its mail.
+            string other = output.Substring(output.IndexOf("Invite Mode = 1, ID = ") + 22, 6);
+            string mails = Post("/MailManager", "device", "seed-device-" + other, "mode", "getAll");
+            Assert.Contains("\\\"invitation\\\":1,\\\"from\\\":\\\"Verified01\\\",\\\"fromID\\\":200005", mails);
+            Assert.Equal("200 {\"ID\":200005,\"nickName\":\"Verified01\",\"mailId\":1}", // its first mail
+                Post("/FriendManager", "device", "seed-device-" + other, "mode", "accept", "targetId", Verified, "mailId", "1"));
+            Assert.Contains("Request [Friend Remove] Success", Play(Lobby + "click UILobby.modeSelect 13\nwait 1\ntexts\nclick UICustomize.groupListSelect 0\nwait 1\n"
+                + "click UICustomize.groupFriendRemove\nclick UINotice.buttonEvent 1\nwait 1\n")); // the new friend, loaded at the next start
+        }
+
+        [Fact]
+        public void GuildJoinedFromMailLeftCreatedJoinedAndHandedOn()
+        {
+            Register(save =>
+            {
+                save.dataCharacters[0].lv = 10; // a guild's founder: level 10, 1000 beru, 30 tokens
+                save.beru = 1500;
+                save.token = 40;
+                save.dataFriend.Add(new DataStateFriend { ID = 200004, nickName = "Wanderer_01" });
+            });
+            Assert.StartsWith("200", Post("/GuildManager", "device", "seed-device-200001", "mode", "invite", "targetId", Verified));
+            string output = Play(Lobby + "click UILobby.modeSelect 20\nwait 1\nclick UILobby.tabSelect 1\nwait 1\nclick UICustomize.mailListSelect 0\nwait 1\n"
+                + "click UICustomize.mailAccept\nwait 1\nclick UILobby.modeSelect 13\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\n"
+                + "click UICustomize.groupGuildProfileLeave\nclick UINotice.buttonEvent 1\nwait 1\ntexts\n"
+                + "type UICustomize.groupGuildCreateText.0 Starfall\nclick UICustomize.groupGuildCreate\nclick UINotice.buttonEvent 1\nwait 1\ntexts\nclick UINotice.buttonEvent 0\n"
+                + "type UICustomize.groupGuildCreateText.0 Heroes01\nclick UICustomize.groupGuildCreate\nclick UINotice.buttonEvent 1\nwait 2\ntexts\n"
+                + "click UILobby.tabSelect 0\nwait 1\nclick UICustomize.groupListSelect 0\nwait 1\nclick UICustomize.groupFriendInviteToGuild\nwait 1\n");
+            string[] steps = output.Split("Request [Guild ");
+            Assert.Contains("groupGuildProfileText0: Dawnbreakers", steps[2]); // accepted: KnightOwl77's guild, now of 3
+            Assert.Contains("groupListTotalText1: 3/30", steps[2]);
+            Assert.Contains("groupListTotalText1: 0/30", steps[3]); // left
+            Assert.Contains("textContent: Your guild name is invalid please try again.", steps[4]); // Starfall is taken
+            Assert.Contains("groupGuildProfileText0: Heroes01", steps[6]);
+            Assert.Contains("textPlayerBeru: 500", steps[6]);
+            Assert.Contains("textPlayerToken: 10", steps[6]);
+            Assert.StartsWith("Invite] Success", steps[7]);
+            Assert.StartsWith("200", Post("/GuildManager", "device", "seed-device-200004", "mode", "accept", "guilId", "3", "mailId", "1")); // the third guild
+            output = Play(Lobby + "click UILobby.modeSelect 40\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\nclick UILobby.modeSelect 13\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\n"
+                + "click UICustomize.groupListSelect 1\nwait 1\nclick UICustomize.groupGuildMemberPromote\nclick UINotice.buttonEvent 1\nwait 1\ntexts\n");
+            Assert.Contains("groupGuildProfileText2: 3", output); // third in the guild ranking
+            Assert.Contains("groupListTotalText1: 2/30", output);
+            Assert.Contains("uiText0: Verified01 / Guild Master", output);
+            Assert.DoesNotContain("uiText0: Verified01 / Guild Master", output.Substring(output.IndexOf("Request [Guild Promote] Success")));
+            Assert.Equal("200 {\"targetId\":200005}", Post("/GuildManager", "device", "seed-device-200004", "mode", "kick", "targetId", Verified));
+        }
+
+        [Fact]
+        public void QuestsShowProgressAndUnlockTheNextOnce()
+        {
+            Register(save => { });
+            string output = Play(Lobby + "wait 25\nclick UILobby.modeSelect 30\nwait 1\ntexts\n");
+            Assert.Equal(2, output.Split("Request [Quest Data] Success").Length); // asked once in 30 s, no retrying
+            Assert.Contains("uiText0: All out battle!", output);
+            Assert.Contains("uiText2: 0/3", output);
+
+            for (int battle = 1; battle <= 3; battle++) // three battles played: the first quest's goal
+            {
+                Assert.StartsWith("200", Post("/QuestManager", "device", Device, "mode", "battleQuest", "chaSlot", "0", "skill", "4", "overdrive", "0", "xceed", "0", "booster", "0"));
+            }
+            output = Play(Lobby + "click UILobby.modeSelect 30\nwait 1\ntexts\nclick UICustomize.questUnlock 0\nclick UICustomize.questUnlockConfirm true\nwait 1\ntexts\n");
+            string[] steps = output.Split("Request [Quest Unlock] Success");
+            foreach (string shown in new[] { "uiText0: All out battle!", "uiText2: 3/3", "uiText2: 12/20", "textPlayerBeru: 1500" }) // and its 500 beru
+            {
+                Assert.Contains(shown, steps[0]);
+            }
+            Assert.Contains("uiText0: Over your limits", steps[1]); // the unlocked follow-up in its place, for a token
+            Assert.Contains("textPlayerToken: 299", steps[1]);
+        }
+
+        // The battle's requests, posted as UIPlay posts them (its battle is issue 8's): reward by the game's wave rules —
+        // for a guest the result alone, for an account the guest branch's bookkeeping done on it — save and continue.
+        [Fact]
+        public void BattleRewardSaveAndContinueFollowTheGameRules()
+        {
+            Serve(6, Accounts);
+            int[] remain = { 90000, 78000, 69000 };
+            string save = "{\"wave\":3,\"timeUse\":[30000,42000,51000],\"timeRemain\":[90000,78000,69000]}";
+            int score = 0, beru = 0;
+            for (int j = 0; j < 3; j++)
+            {
+                score += ProcessManager.getWaveScore(j + 1, remain[j]);
+                beru += ProcessManager.getWaveReward(ProcessManager.getWaveScore(j + 1, remain[j]));
+            }
+            int exp = (int)(10 + 0.5f * score); // ConfigBattle's ExpConstant + ExpMultiplier × score
+
+            JsonObject guest = Reply(Post("/Battle", "device", "no-account", "mode", "reward", "chaSlot", "0", "data", save, "double", "1", "boostExp", "1"));
+            DataManager.BattleResult result = JsonUtility.FromJson<DataManager.BattleResult>((string)guest["result"]);
+            Assert.Equal(new[] { score, 2 * beru, 123000, 3, 2 * exp }, new[] { result.score, result.beru, result.time, result.wave, result.exp });
+            Assert.Equal(30, (int)guest["maxLv"]);
+            Assert.Null(guest["auth"]);
+
+            // KnightOwl77's Sir_Lancelot: level 12 with 4636 exp, best 14230 in 12 waves, 41 plays; 5400 beru.
+            JsonObject account = Reply(Post("/Battle", "device", "seed-device-200001", "mode", "reward", "chaSlot", "0", "data", save, "double", "0", "boostExp", "0"));
+            DataStateCharacter booked = new DataStateCharacter { lv = 12, exp = 4636 + exp, stv = 3 };
+            Assert.True(DataManager.UpdateCharacterLevel(booked, 30));
+            DataManager.UpdateCharacterStamina(booked, true);
+            Assert.Equal(new[] { booked.lv, booked.exp, booked.stv, 5400 + beru }, new[] { (int)account["lv"], (int)account["exp"], (int)account["stv"], (int)account["beru"] });
+            Assert.Equal(new[] { 42, 14230, 612400, 12 }, JsonUtility.FromJson<DataStateBattle>((string)account["record"]).data); // one more play, the record kept
+            Assert.True(JsonUtility.FromJson<DataManager.BattleResult>((string)account["result"]).levelUp);
+            Assert.Contains("Dawnbreakers", (string)account["rankGuild"]);
+
+            Assert.Equal("200 " + save, Post("/Battle", "device", "seed-device-200001", "mode", "save", "chaSlot", "0", "data", save));
+            Assert.Equal("200 {\"token\":117}", Post("/Battle", "device", "seed-device-200001", "mode", "continue")); // 3 of 120 tokens
+            Assert.StartsWith("409", Post("/Battle", "device", "seed-device-200004", "mode", "continue")); // 2 tokens
+        }
+
+        // What the client takes for a refusal is an error status (any 2xx counts as success); a refused request changes nothing.
+        [Fact]
+        public void RefusalsAreErrorStatusesThatChangeNothing()
+        {
+            Serve(6, Accounts);
+            string[] wanderer = { "device", "seed-device-200004" }; // Magician Spark_Fizz, level 3, staff 302000 as item 100; 1000 beru, 2 tokens
+            Func<string, string[], string> post = (path, fields) => Post(path, Concat(wanderer, fields));
+            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "setEquip", "slot", "0", "index", "0", "uid", "999", "base", "300000" })); // no such item
+            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "setEquip", "slot", "0", "index", "0", "uid", "100", "base", "300000" })); // not its base
+            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "setActSkill", "slot", "0", "index", "0", "skill", "100400000" })); // not its class's
+            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "upEquip", "chaSlot", "0", "uid", "100" })); // 7000 beru
+            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "delItemEquip", "uniqueId", "100" })); // worn
+            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "delItemUse", "baseId", "6", "quantity", "24" })); // no stack of 24
+            Assert.StartsWith("402", post("/ShopManager", new[] { "mode", "buyItem", "store", "iap", "productType", "1", "productKey", "0123abcd", "payMethod", "0" })); // no store purchase
+            Assert.Equal("200 {\"event\":0}", post("/ShopManager", new[] { "mode", "buyItem", "store", "item", "productType", "1", "productKey", "bbm.i.item.000030.1", "payMethod", "1" }));
+            Assert.StartsWith("409", post("/GuildManager", new[] { "mode", "create", "name", "Wanderers" })); // a level-3 character
+            Assert.StartsWith("404", post("/FriendManager", new[] { "mode", "request", "targetId", "200004" })); // itself
+            Assert.Equal("200 {\"beru\":700,\"id\":300400000,\"lv\":2}", post("/AccountManager", new[] { "mode", "upSkill", "charSlot", "0", "skillId", "300400000" })); // 1000 - 300: nothing taken before
+            Assert.Equal("200 {\"beru\":0,\"id\":300400000,\"lv\":3}", post("/AccountManager", new[] { "mode", "upSkill", "charSlot", "0", "skillId", "300400000" }));
+            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "upSkill", "charSlot", "0", "skillId", "300400000" })); // 1500 beru
+        }
+
+        // ---- the account ----
+
+        // A verified account as a player makes one: a guest's Swordsman Tester01, its save given `extras`, then registered
+        // as Verified01 (Transfer Save Data → Yes) on a server seeded with the accounts file. The next start signs it in.
+        void Register(Action<DataStateAccount> extras)
+        {
+            Serve(6, Accounts);
+            Play(Create);
+            DataStateAccount save = Saved();
+            extras(save);
+            File.WriteAllText(Path.Combine(data, "GuestSave.bbm"), Encryption.Encrypt(JsonUtility.ToJson(save), Key));
+            Assert.Contains("Respond:{\"status\":1", Play("wait 5\nclick UIInitialize.loginMethod 0\nwait 6\ntype UIInitialize.nickNameText Verified01\n"
+                + "click UIInitialize.nickNameSetOK\nwait 1\nclick UINotice.buttonEvent 2\nwait 3\n"));
+        }
+
+        static DataStateMail Mail(int id, string title, DataStateItemUsable usable, params DataStateItemEquipment[] equipment)
+        {
+            DataStateMail mail = new DataStateMail { id = id, title = title, content = title + "!", from = "Blast Breaker", time = 1796000000 - id }; // the first the newest, shown first
+            if (usable != null) mail.itemUsable.Add(usable);
+            mail.itemEquipment.AddRange(equipment);
+            return mail;
+        }
+
+        static string[] Concat(string[] a, string[] b)
+        {
+            string[] all = new string[a.Length + b.Length];
+            a.CopyTo(all, 0);
+            b.CopyTo(all, a.Length);
+            return all;
+        }
+
+        static JsonObject Reply(string answer)
+        {
+            Assert.StartsWith("200 ", answer);
+            return (JsonObject)JsonNode.Parse(answer.Substring(4));
+        }
+
+        // A request of another device (a seeded player's, "seed-device-2000NN"): the answer's status and body.
+        static string Post(string path, params string[] fields)
+        {
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                form[fields[i]] = fields[i + 1];
+            }
+            using (HttpClient client = new HttpClient())
+            {
+                HttpResponseMessage reply = client.PostAsync("http://127.0.0.1:5055" + path, new FormUrlEncodedContent(form)).Result;
+                return (int)reply.StatusCode + " " + reply.Content.ReadAsStringAsync().Result;
+            }
+        }
+    }
+}
