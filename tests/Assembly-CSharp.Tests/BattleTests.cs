@@ -15,19 +15,6 @@ namespace AssemblyCSharp.Tests
         const string Enter = "click UILobby.modeSelect 1\nwait 1\nclick UILobby.mercenarySelect 0\nwait 1\n"
             + "click UILobby.missionMercenarySelect 0\nclick UILobby.mercenarySelectConfirm\nwait 10\n";
 
-        // A new character of that class (0 Swordsman, 1 Archer, 2 Magician) in the lobby.
-        static string Lobby(int classIndex)
-        {
-            return ToSelect + "click UICharacterManager.createSelectClass " + classIndex + "\n"
-                + "type UICharacterManager.createName Tester01\nclick UICharacterManager.createCharacter\nwait 3\n"
-                + "click UICharacterManager.selectEnterLobby\nwait 5\n";
-        }
-
-        void ServeWithPlayers()
-        {
-            Serve(6, "--accounts \"" + Path.Combine(Repo, "stubs", "GameServer", "accounts.json") + "\"");
-        }
-
         static string Last(string output, string text)
         {
             List<string> shown = Shown(output, text);
@@ -37,7 +24,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void EnteringPaysStaminaAndPutsThePlayerAndTheMercenaryInTheMission()
         {
-            ServeWithPlayers();
+            Serve(6, Accounts);
             string output = Play(Lobby(0) + Enter + "texts\nclick UIPlay.mercenarySkillInput\nwait 0.5\ntexts\n");
             Assert.Contains("GoogleAnalyticsV4 (stand-in): screen \"Screen03 Play Battle\"", output);
             Assert.Equal(19, Saved().dataCharacters[0].stv); // 20 - ConfigBattle.costStamina
@@ -53,7 +40,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void WavesSpawnMinionsThenTheBossAndReportAfterTheThirdGroup()
         {
-            ServeWithPlayers();
+            Serve(6, Accounts);
             string output = Play(Lobby(0) + Enter + "click UIPlay.autoPlayToggle\nwait 90\ntexts\n");
             string battle = output.Substring(output.IndexOf("Screen03"));
             string[] order = { "Enter New wave", "Let's Spawn Boss", "Start Next Group" };
@@ -83,7 +70,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void EachClassAttacksInCombosUsesItsSkillItemAndBlockAndPauses()
         {
-            ServeWithPlayers();
+            Serve(6, Accounts);
             for (int classIndex = 0; classIndex < 3; classIndex++)
             {
                 Array.ForEach(Directory.GetFiles(data), File.Delete); // a new player each time
@@ -113,7 +100,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void MonstersChaseAndHitTheStandingPlayerShootAndDie()
         {
-            ServeWithPlayers();
+            Serve(6, Accounts);
             string output = Play(Lobby(0) + Enter + "wait 10\ntexts\nclick UIPlay.autoPlayToggle\nwait 25\n");
             string battle = output.Substring(output.IndexOf("Screen03"));
             string standing = battle.Substring(0, battle.IndexOf("infoHP_Txt"));
@@ -131,7 +118,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void HitsShowDamageAndCountAndTheReportScoresEachGroupByTheRules()
         {
-            ServeWithPlayers();
+            Serve(6, Accounts);
             string output = Play(Lobby(0) + Enter + "click UIPlay.autoPlayToggle\nwait 6\ntexts\nwait 84\ntexts\nclick UIPlay.waveReportAction 0\nwait 2\nclick UIPlay.rewardAction 0\nwait 2\n");
             string battle = output.Substring(output.IndexOf("Screen03"));
             Assert.True(Shown(battle, "damageText").Any(d => int.Parse(d) > 0));
@@ -154,7 +141,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void ASavedBattleResumesAtItsWave()
         {
-            ServeWithPlayers();
+            Serve(6, Accounts);
             string output = Play(Lobby(0) + Enter + ThreeGroups + "click UIPlay.waveReportAction 2\nwait 5\ntexts\nclick UINotice.buttonEvent 0\nwait 10\n"
                 + "click UILobby.modeSelect 1\nwait 1\nclick UILobby.mercenarySelect 1\nwait 1\nclick UILobby.missionMercenarySelect 0\n"
                 + "click UILobby.mercenarySelectConfirm\nwait 12\nclick UIPlay.pauseTrigger true\ntexts\n");
@@ -168,7 +155,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void TheRewardAfterAnAdDoublesTheBeruAndTheLobbyShowsItAndTheRecord()
         {
-            ServeWithPlayers();
+            Serve(6, Accounts);
             string output = Play(Lobby(0) + Enter + ThreeGroups + "click UIPlay.waveReportAction 0\nwait 2\nclick UIPlay.rewardAction 1\nwait 5\n"
                 + "texts\nclick UIPlay.rewardEnd\nwait 10\nclick UILobby.modeSelect 1\nwait 1\ntexts\n");
             string battle = output.Substring(output.IndexOf("Screen03"));
@@ -188,7 +175,7 @@ namespace AssemblyCSharp.Tests
         [Fact]
         public void HPComesBackEachSecondAndDeathOpensTheContinuePanelThatThreeTokensPayForAndTooFewCannot()
         {
-            ServeWithPlayers();
+            Serve(6, Accounts);
             List<float> paid = new List<float>();
             int half = 0, gained = 0;
             string output = PlayHere(Lobby(0) + Enter + "# half\nwait 2.5\n# regen\n# hit\nwait 4\ntexts\nclick UIPlay.continueAction 0\nwait 3\n# paid\n"

@@ -190,15 +190,6 @@ namespace AssemblyCSharp.Tests
 
         // ---- the typing ----
 
-        static readonly string Accounts = "--accounts " + Path.Combine(Repo, "stubs/GameServer/accounts.json");
-
-        // A fresh guest's new character of that class (0 Swordsman, 1 Archer, 2 Magician), in the lobby.
-        static string Lobby(int classIndex)
-        {
-            return ToSelect + "click UICharacterManager.createSelectClass " + classIndex + "\ntype UICharacterManager.createName Tester0" + classIndex
-                + "\nclick UICharacterManager.createCharacter\nwait 3\nclick UICharacterManager.selectEnterLobby\nwait 3\n";
-        }
-
         // The next start, back into the lobby with the same character.
         const string Again = "wait 5\nclick UIInitialize.loginMethod 0\nwait 6\nclick UIInitialize.loginStartGame\nwait 2\n"
             + "click UICharacterManager.selectCharacter 0\nwait 1\nclick UICharacterManager.selectEnterLobby\nwait 3\n";

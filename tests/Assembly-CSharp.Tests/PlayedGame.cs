@@ -31,6 +31,16 @@ namespace AssemblyCSharp.Tests
         protected const string ToSelect = "wait 5\nclick UIInitialize.loginMethod 0\nwait 6\nclick UIInitialize.loginStartGame\nwait 2\n"
             + "click UICharacterManager.selectCharacter 0\nwait 1\nclick UICharacterManager.selectCreateCharacter\nwait 1\n";
 
+        // A fresh guest's new character of that class (0 Swordsman, 1 Archer, 2 Magician), in the lobby.
+        protected static string Lobby(int classIndex)
+        {
+            return ToSelect + "click UICharacterManager.createSelectClass " + classIndex + "\ntype UICharacterManager.createName Tester0" + classIndex
+                + "\nclick UICharacterManager.createCharacter\nwait 3\nclick UICharacterManager.selectEnterLobby\nwait 5\n";
+        }
+
+        // The server's option that seeds it with the other players run.sh gives it.
+        protected static readonly string Accounts = "--accounts \"" + Path.Combine(Repo, "stubs", "GameServer", "accounts.json") + "\"";
+
         protected const string Create = ToSelect + "type UICharacterManager.createName Tester01\nclick UICharacterManager.createCharacter\nwait 3\n";
 
         // `texts` after each of that many frames.

@@ -12,7 +12,6 @@ namespace AssemblyCSharp.Tests
     // against a server seeded with stubs/GameServer/accounts.json, whose players act by their own devices.
     public class ServerTests : PlayedGame
     {
-        static readonly string Accounts = "--accounts \"" + Path.Combine(Repo, "stubs/GameServer/accounts.json") + "\"";
         static readonly string Device = SystemInfo.deviceUniqueIdentifier; // the game's (DataManager.getDeviceID)
         const string Verified = "200005"; // the account registered after the four seeded ones
 
