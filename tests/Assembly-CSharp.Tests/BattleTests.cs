@@ -12,7 +12,7 @@ namespace AssemblyCSharp.Tests
     // with its seeded players (the mercenaries), battle prep, then the battle's buttons.
     public class BattleTests : PlayedGame
     {
-        const string Enter = "click UILobby.modeSelect 1\nwait 1\nclick UILobby.mercenarySelect 0\nwait 1\n"
+        internal const string Enter = "click UILobby.modeSelect 1\nwait 1\nclick UILobby.mercenarySelect 0\nwait 1\n"
             + "click UILobby.missionMercenarySelect 0\nclick UILobby.mercenarySelectConfirm\nwait 10\n";
 
         static string Last(string output, string text)
@@ -136,7 +136,7 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(score.ToString(), Last(battle, "waveReportTexts2"));
             Assert.Equal(reward.ToString(), Last(battle, "waveReportTexts3"));
         }
-        const string ThreeGroups = "click UIPlay.autoPlayToggle\nwait 90\ntexts\n";
+        internal const string ThreeGroups = "click UIPlay.autoPlayToggle\nwait 90\ntexts\n";
 
         [Fact]
         public void ASavedBattleResumesAtItsWave()

@@ -213,6 +213,19 @@ namespace AssemblyCSharp.Tests
             Assert.StartsWith("409", Post("/Battle", "device", "seed-device-200004", "mode", "continue")); // 2 tokens
         }
 
+        [Fact]
+        public void AVerifiedBattleIsBookedOnTheServerAndItsQuestsProgress()
+        {
+            Register(save => { });
+            string output = Play(Lobby + BattleTests.Enter + BattleTests.ThreeGroups + "click UIPlay.waveReportAction 0\nwait 2\nclick UIPlay.rewardAction 0\nwait 5\n"
+                + "click UIPlay.rewardEnd\nwait 10\n");
+            Assert.Contains("Request [Battle Reward] Success", output);
+            Assert.Contains("Request [Quest Battle Update] Success", output);
+            string battle = output.Substring(output.IndexOf("Screen03"));
+            int reward = int.Parse(battle.Substring(battle.LastIndexOf("waveReportTexts3: ") + 18).Split('\n')[0]);
+            Assert.Contains("textPlayerBeru: " + (1000 + reward), Play(Lobby + "texts\n")); // the next start loads it from the server
+        }
+
         // What the client takes for a refusal is an error status (any 2xx counts as success); a refused request changes nothing.
         [Fact]
         public void RefusalsAreErrorStatusesThatChangeNothing()
