@@ -16,7 +16,7 @@ namespace AssemblyCSharp.Tests
         const string Verified = "200005"; // the account registered after the four seeded ones
 
         // From a start to the lobby, signed in by the account's cookie (the Facebook button: FB_ReLoginCheck).
-        const string Lobby = "wait 5\nclick UIInitialize.loginMethod 1\nwait 6\nclick UIInitialize.loginStartGame\nwait 2\nclick UICharacterManager.selectCharacter 0\nwait 1\n"
+        const string VerifiedLobby = "wait 5\nclick UIInitialize.loginMethod 1\nwait 6\nclick UIInitialize.loginStartGame\nwait 2\nclick UICharacterManager.selectCharacter 0\nwait 1\n"
             + "click UICharacterManager.selectEnterLobby\nwait 5\n";
 
         [Fact]
@@ -28,7 +28,7 @@ namespace AssemblyCSharp.Tests
                 save.dataItemUsable.Add(new DataStateItemUsable { id = 30, quan = 2 });
                 save.dataItemEquipment.Add(new DataStateItemEquipment { id = 300001, uid = 102 });
             });
-            string output = Play(Lobby + "click UILobby.modeSelect 10\nwait 1\nclick UICustomize.playerSelectSlot 0\nwait 1\n"
+            string output = Play(VerifiedLobby + "click UILobby.modeSelect 10\nwait 1\nclick UICustomize.playerSelectSlot 0\nwait 1\n"
                 + "click UICustomize.playerSetupStrip\nwait 1\ntexts\nclick UICustomize.playerInvenSlotSelect 0\nclick UICustomize.playerSetupEquip\nwait 1\ntexts\n"
                 + "click UICustomize.playerSelectSlot 10\nwait 1\nclick UICustomize.playerInvenSlotSelect 0\nclick UICustomize.playerSkillUp\n"
                 + "click UINotice.buttonEvent 1\nwait 1\ntexts\n"
@@ -48,7 +48,7 @@ namespace AssemblyCSharp.Tests
 
             Assert.Contains("Request [ADS Boost] Success", output);
 
-            output = Play(Lobby + "texts\nclick UILobby.modeSelect 11\nwait 1\ntexts\nclick UILobby.modeSelect 1\nwait 2\ntexts\n");
+            output = Play(VerifiedLobby + "texts\nclick UILobby.modeSelect 11\nwait 1\ntexts\nclick UILobby.modeSelect 1\nwait 2\ntexts\n");
             foreach (string shown in new[] { "textPlayerStamina: 25/20", "textPlayerBeru: 12700", "invenTotalText: 4/60", "BattleDataTexts4: Active Boost! Level 1" })
             {
                 Assert.Contains(shown, output);
@@ -59,7 +59,7 @@ namespace AssemblyCSharp.Tests
         public void ShopSellsForTokensAndBeruAndRefusesWhatCannotBePaid()
         {
             Register(save => save.token = 52);
-            string output = Play(Lobby + "click UILobby.modeSelect 11\nwait 1\nclick UICustomize.invenExpandSlot 5\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\n"
+            string output = Play(VerifiedLobby + "click UILobby.modeSelect 11\nwait 1\nclick UICustomize.invenExpandSlot 5\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\n"
                 + "click UINotice.buttonEvent 0\nclick UILobby.modeSelect 14\nwait 1\nclick UILobby.tabSelect 2\nwait 1\nclick UIShop.shopListSelect 1\nwait 1\n"
                 + "click UIShop.shopCheckoutSetMethod 1\nclick UIShop.shopCheckoutOpen\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\nclick UINotice.buttonEvent 0\n"
                 + "click UIShop.shopCheckoutSetMethod 2\nclick UIShop.shopCheckoutOpen\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\nclick UINotice.buttonEvent 0\n"
@@ -81,7 +81,7 @@ namespace AssemblyCSharp.Tests
                 save.dataMails.Add(Mail(2, "Big gift", null, new DataStateItemEquipment { id = 300001 }, new DataStateItemEquipment { id = 351000 }));
                 save.dataMails.Add(Mail(3, "Hello", null));
             });
-            string output = Play(Lobby + "click UILobby.modeSelect 20\nwait 1\ntexts\nclick UICustomize.mailListSelect 0\nwait 1\ntexts\n"
+            string output = Play(VerifiedLobby + "click UILobby.modeSelect 20\nwait 1\ntexts\nclick UICustomize.mailListSelect 0\nwait 1\ntexts\n"
                 + "click UICustomize.mailGetAttachment\nwait 1\nclick UILobby.modeSelect 11\nwait 1\ntexts\nclick UILobby.modeSelect 20\nwait 1\n"
                 + "click UICustomize.mailListSelect 0\nwait 1\nclick UICustomize.mailGetAttachment\nwait 1\ntexts\n"
                 + "click UICustomize.mailListSelect 1\nwait 1\nclick UICustomize.mailDelete\nclick UINotice.buttonEvent 1\nwait 1\ntexts\n");
@@ -99,7 +99,7 @@ namespace AssemblyCSharp.Tests
         {
             Register(save => { });
             Assert.StartsWith("200", Post("/FriendManager", "device", "seed-device-200004", "mode", "request", "targetId", Verified));
-            string output = Play(Lobby + "click UILobby.modeSelect 20\nwait 1\nclick UILobby.tabSelect 1\nwait 1\nclick UICustomize.mailListSelect 0\nwait 1\ntexts\nclick UICustomize.mailAccept\nwait 1\n"
+            string output = Play(VerifiedLobby + "click UILobby.modeSelect 20\nwait 1\nclick UILobby.tabSelect 1\nwait 1\nclick UICustomize.mailListSelect 0\nwait 1\ntexts\nclick UICustomize.mailAccept\nwait 1\n"
                 + "click UILobby.modeSelect 13\nwait 1\ntexts\nclick UICustomize.groupListSelect 0\nwait 1\nclick UICustomize.groupFriendRemove\n"
                 + "click UINotice.buttonEvent 1\nwait 1\ntexts\nclick UILobby.modeSelect 0\nwait 1\nclick UILobby.guestUnitSelect 0\nwait 1\ntexts\n"
                 + "click UILobby.guestUnitInspectInvite 1\nwait 1\ntexts\n");
@@ -113,7 +113,7 @@ namespace AssemblyCSharp.Tests
             Assert.Contains("\\\"invitation\\\":1,\\\"from\\\":\\\"Verified01\\\",\\\"fromID\\\":200005", mails);
             Assert.Equal("200 {\"ID\":200005,\"nickName\":\"Verified01\",\"mailId\":1}", // its first mail
                 Post("/FriendManager", "device", "seed-device-" + other, "mode", "accept", "targetId", Verified, "mailId", "1"));
-            Assert.Contains("Request [Friend Remove] Success", Play(Lobby + "click UILobby.modeSelect 13\nwait 1\ntexts\nclick UICustomize.groupListSelect 0\nwait 1\n"
+            Assert.Contains("Request [Friend Remove] Success", Play(VerifiedLobby + "click UILobby.modeSelect 13\nwait 1\ntexts\nclick UICustomize.groupListSelect 0\nwait 1\n"
                 + "click UICustomize.groupFriendRemove\nclick UINotice.buttonEvent 1\nwait 1\n")); // the new friend, loaded at the next start
         }
 
@@ -128,7 +128,7 @@ namespace AssemblyCSharp.Tests
                 save.dataFriend.Add(new DataStateFriend { ID = 200004, nickName = "Wanderer_01" });
             });
             Assert.StartsWith("200", Post("/GuildManager", "device", "seed-device-200001", "mode", "invite", "targetId", Verified));
-            string output = Play(Lobby + "click UILobby.modeSelect 20\nwait 1\nclick UILobby.tabSelect 1\nwait 1\nclick UICustomize.mailListSelect 0\nwait 1\n"
+            string output = Play(VerifiedLobby + "click UILobby.modeSelect 20\nwait 1\nclick UILobby.tabSelect 1\nwait 1\nclick UICustomize.mailListSelect 0\nwait 1\n"
                 + "click UICustomize.mailAccept\nwait 1\nclick UILobby.modeSelect 13\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\n"
                 + "click UICustomize.groupGuildProfileLeave\nclick UINotice.buttonEvent 1\nwait 1\ntexts\n"
                 + "type UICustomize.groupGuildCreateText.0 Starfall\nclick UICustomize.groupGuildCreate\nclick UINotice.buttonEvent 1\nwait 1\ntexts\nclick UINotice.buttonEvent 0\n"
@@ -144,7 +144,7 @@ namespace AssemblyCSharp.Tests
             Assert.Contains("textPlayerToken: 10", steps[6]);
             Assert.StartsWith("Invite] Success", steps[7]);
             Assert.StartsWith("200", Post("/GuildManager", "device", "seed-device-200004", "mode", "accept", "guilId", "3", "mailId", "1")); // the third guild
-            output = Play(Lobby + "click UILobby.modeSelect 40\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\nclick UILobby.modeSelect 13\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\n"
+            output = Play(VerifiedLobby + "click UILobby.modeSelect 40\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\nclick UILobby.modeSelect 13\nwait 1\nclick UILobby.tabSelect 1\nwait 1\ntexts\n"
                 + "click UICustomize.groupListSelect 1\nwait 1\nclick UICustomize.groupGuildMemberPromote\nclick UINotice.buttonEvent 1\nwait 1\ntexts\n");
             Assert.Contains("groupGuildProfileText2: 3", output); // third in the guild ranking
             Assert.Contains("groupListTotalText1: 2/30", output);
@@ -157,7 +157,7 @@ namespace AssemblyCSharp.Tests
         public void QuestsShowProgressAndUnlockTheNextOnce()
         {
             Register(save => { });
-            string output = Play(Lobby + "wait 25\nclick UILobby.modeSelect 30\nwait 1\ntexts\n");
+            string output = Play(VerifiedLobby + "wait 25\nclick UILobby.modeSelect 30\nwait 1\ntexts\n");
             Assert.Equal(2, output.Split("Request [Quest Data] Success").Length); // asked once in 30 s, no retrying
             Assert.Contains("uiText0: All out battle!", output);
             Assert.Contains("uiText2: 0/3", output);
@@ -166,7 +166,7 @@ namespace AssemblyCSharp.Tests
             {
                 Assert.StartsWith("200", Post("/QuestManager", "device", Device, "mode", "battleQuest", "chaSlot", "0", "skill", "4", "overdrive", "0", "xceed", "0", "booster", "0"));
             }
-            output = Play(Lobby + "click UILobby.modeSelect 30\nwait 1\ntexts\nclick UICustomize.questUnlock 0\nclick UICustomize.questUnlockConfirm true\nwait 1\ntexts\n");
+            output = Play(VerifiedLobby + "click UILobby.modeSelect 30\nwait 1\ntexts\nclick UICustomize.questUnlock 0\nclick UICustomize.questUnlockConfirm true\nwait 1\ntexts\n");
             string[] steps = output.Split("Request [Quest Unlock] Success");
             foreach (string shown in new[] { "uiText0: All out battle!", "uiText2: 3/3", "uiText2: 12/20", "textPlayerBeru: 1500" }) // and its 500 beru
             {
@@ -217,13 +217,13 @@ namespace AssemblyCSharp.Tests
         public void AVerifiedBattleIsBookedOnTheServerAndItsQuestsProgress()
         {
             Register(save => { });
-            string output = Play(Lobby + BattleTests.Enter + BattleTests.ThreeGroups + "click UIPlay.waveReportAction 0\nwait 2\nclick UIPlay.rewardAction 0\nwait 5\n"
+            string output = Play(VerifiedLobby + BattleTests.Enter + BattleTests.ThreeGroups + "click UIPlay.waveReportAction 0\nwait 2\nclick UIPlay.rewardAction 0\nwait 5\n"
                 + "click UIPlay.rewardEnd\nwait 10\n");
             Assert.Contains("Request [Battle Reward] Success", output);
             Assert.Contains("Request [Quest Battle Update] Success", output);
             string battle = output.Substring(output.IndexOf("Screen03"));
             int reward = int.Parse(battle.Substring(battle.LastIndexOf("waveReportTexts3: ") + 18).Split('\n')[0]);
-            Assert.Contains("textPlayerBeru: " + (1000 + reward), Play(Lobby + "texts\n")); // the next start loads it from the server
+            Assert.Contains("textPlayerBeru: " + (1000 + reward), Play(VerifiedLobby + "texts\n")); // the next start loads it from the server
         }
 
         // What the client takes for a refusal is an error status (any 2xx counts as success); a refused request changes nothing.
