@@ -1,7 +1,8 @@
 // Stand-in for the Blast Breaker game server (no real server here): /Authentication, the modes NetworkManager posts —
 // checkName (reqCheckAccountName), transfer (transferData: a guest's save becomes a verified account), FBLogin
 // (FB_Login_Start) and FBReLogin (FB_ReLogin_Start, by the `bboDevice` session cookie). There is no Facebook here:
-// the access token FBLogin brings stands for the Facebook user it was issued to.
+// the access token FBLogin brings stands for the Facebook user it was issued to (the Facebook stand-in's
+// "stand-in-token-" and the user's id).
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -9,6 +10,8 @@ namespace GameServer
 {
     public static class Authentication
     {
+        const string TokenPrefix = "stand-in-token-";
+
         public static Reply Handle(Store store, Request request)
         {
             switch (request.Mode)
@@ -31,8 +34,12 @@ namespace GameServer
 
         // transferData: `name` the nickname, `data` the guest save (DataStateAccount JSON) or "no" for a fresh account.
         // {"status":1,"data":"<DataStateAccount JSON>"} and the session cookie; a refused name gets {"status":0,"result":…}.
+        // Only on the session FBLogin opened for a Facebook user with no account yet, the account bound to that user.
         static Reply Transfer(Store store, Request request)
         {
+            Session session = store.SessionOf(request);
+            if (session == null || session.Device != request.Device || session.FacebookId == null) return Reply.Error(401, "no Facebook session");
+            if (session.AccountId > 0 || store.FindByFacebook(session.FacebookId) != null) return Reply.Error(409, "facebook user already has an account");
             string name = request.Get("name").Trim();
             if (!Store.NameRule.IsMatch(name)) return Reply.Of(new JsonObject { ["status"] = 0, ["result"] = "nameInvalid" }, "name '" + name + "' invalid");
             if (store.NickNameTaken(name)) return Reply.Of(new JsonObject { ["status"] = 0, ["result"] = "nameExist" }, "name '" + name + "' taken");
@@ -54,14 +61,12 @@ namespace GameServer
                 }
                 if (account == null || !(account["dataCharacters"] is JsonArray)) return Reply.Error(400, "data is not a saved account");
             }
-            Session session = store.OpenSession(request);
-            if (session.AccountId > 0 && store.Find(session.AccountId) != null) return Reply.Error(409, "session already signed in to account " + session.AccountId);
             account["uniqueID"] = 0L;
             long id = store.Add(account, request.Device, session.FacebookId);
             account["NickName"] = name;
             account["accountType"] = 1;
-            account["verifiedType"] = session.FacebookId != null ? 1 : 0;
-            if (session.FacebookId != null) account["accName"] = session.FacebookId;
+            account["verifiedType"] = 1;
+            account["accName"] = session.FacebookId;
             int slot = 0;
             foreach (JsonObject character in Store.Characters(account))
             {
@@ -79,8 +84,8 @@ namespace GameServer
             string token = request.Get("token").Trim();
             if (token.Length == 0) return Reply.Error(401, "no access token");
             Session session = store.OpenSession(request);
-            session.FacebookId = token;
-            JsonObject account = store.FindByFacebook(token);
+            session.FacebookId = token.StartsWith(TokenPrefix) ? token.Substring(TokenPrefix.Length) : token;
+            JsonObject account = store.FindByFacebook(session.FacebookId);
             session.AccountId = account != null ? Store.Id(account) : -1;
             return account != null ? SignedIn(session, account, "facebook user signed in to " + session.AccountId) : Register(session);
         }

@@ -251,7 +251,8 @@ namespace AssemblyCSharp.Tests
         // ---- the account ----
 
         // A verified account as a player makes one: a guest's Swordsman Tester01, its save given `extras`, then registered
-        // as Verified01 (Transfer Save Data → Yes) on a server seeded with the accounts file. The next start signs it in.
+        // by the start's Facebook button as Verified01 (the nickname panel the game opens, Transfer Save Data → Yes) on a
+        // server seeded with the accounts file. The next start signs it in.
         void Register(Action<DataStateAccount> extras)
         {
             Serve(6, Accounts);
@@ -259,7 +260,7 @@ namespace AssemblyCSharp.Tests
             DataStateAccount save = Saved();
             extras(save);
             File.WriteAllText(Path.Combine(data, "GuestSave.bbm"), Encryption.Encrypt(JsonUtility.ToJson(save), Key));
-            Assert.Contains("Respond:{\"status\":1", Play("wait 5\nclick UIInitialize.loginMethod 0\nwait 6\ntype UIInitialize.nickNameText Verified01\n"
+            Assert.Contains("Respond:{\"status\":1", Play("wait 5\nclick UIInitialize.loginMethod 1\nwait 6\ntype UIInitialize.nickNameText Verified01\n"
                 + "click UIInitialize.nickNameSetOK\nwait 1\nclick UINotice.buttonEvent 2\nwait 3\n"));
         }
 

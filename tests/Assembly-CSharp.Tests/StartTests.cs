@@ -83,16 +83,19 @@ namespace AssemblyCSharp.Tests
         }
 
         [Fact]
-        public async Task RegisteringMovesTheGuestToAVerifiedAccount()
+        public async Task RegisteringFromTheOptionMovesTheGuestToAVerifiedAccount()
         {
-            Serve(6);
-            string output = Play("wait 5\nclick UIInitialize.loginMethod 0\nwait 6\ntype UIInitialize.nickNameText Registered01\n"
-                + "click UIInitialize.nickNameSetOK\nwait 1\ntexts\nclick UINotice.buttonEvent 2\nwait 3\n");
+            Serve(6, Accounts);
+            string output = Play(Lobby(0) + "click UILobby.modeSelect 90\nwait 1\nclick UICustomize.optionRegister\nwait 8\ntexts\n"
+                + "type UIInitialize.nickNameText KnightOwl77\nclick UIInitialize.nickNameSetOK\nwait 1\ntexts\nclick UINotice.buttonEvent 0\nwait 1\ntexts\n"
+                + "type UIInitialize.nickNameText Registered01\nclick UIInitialize.nickNameSetOK\nwait 1\ntexts\nclick UINotice.buttonEvent 2\nwait 3\n");
+            Assert.Contains("textContent: Your name is already exist please try again.", output); // a seeded player's name
+            Assert.Equal(new[] { "Your Name", "KnightOwl77", "Your Name", "Registered01" }, Shown(output, "nickNameText")); // the panel opened by the game, twice
             Assert.Contains("textTitle: Transfer Save Data", output);
-            Assert.Contains("buttonText2: Yes", output);
             string answer = output.Substring(output.IndexOf("Respond:"));
             Assert.StartsWith("Respond:{\"status\":1", answer);
             Assert.Contains("Registered01", answer.Substring(0, answer.IndexOf('\n')));
+            Assert.Contains("\\\"verifiedType\\\":1", answer.Substring(0, answer.IndexOf('\n'))); // bound to the Facebook stand-in's user
             Assert.Contains("loginAuthenticationComplete", answer);
             Assert.Contains("Request [Lobby Unit Data] Success", answer);
 
