@@ -131,9 +131,9 @@ public class ProcessManager
         DataBaseItemUsable boostData;
         for (int i = 0; i < booster.Length; i++ ) {
             if (booster[i] == 1) {
-                boosterValue += Mathf.FloorToInt(ResultHPMax * 1.15f);
+                boosterValue += Mathf.FloorToInt(ResultHPMax * 0.15f);
             } else if (booster[i] == 2) {
-                boosterValue += Mathf.FloorToInt(ResultHPMax * 1.25f);
+                boosterValue += Mathf.FloorToInt(ResultHPMax * 0.25f);
             } else {
                 boostData = DataBase.AccessData<DataBaseItemUsable>(booster[i]);
                 if (boostData != null) boosterValue += Mathf.FloorToInt(boostData.GetBoostValue(ResultHPMax, DataBaseItemUsable.Effect.Boosts.HP));

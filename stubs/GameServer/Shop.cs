@@ -37,6 +37,7 @@ namespace GameServer
             ["bbm.i.expand.900200.5"] = new[] { Expand, 900200, 5, 0, 50, 0 },
             ["bbm.i.expand.900201.10"] = new[] { Expand, 900201, 10, 0, 90, 0 },
             ["bbm.i.expand.900300.1"] = new[] { Expand, 900300, 1, 0, 100, 0 },
+            ["bbm.i.booster.000100.1"] = new[] { Usable, 100, 1, 0, 10, 0 },
         };
 
         // Bundles: key → name and text, price (cents, tokens, beru), the items it holds.
@@ -48,7 +49,7 @@ namespace GameServer
         // Items on sale: key → price (cents, tokens, beru; -1 none).
         static readonly Dictionary<string, int[]> Sales = new Dictionary<string, int[]> { ["bbm.i.item.000006.10"] = new[] { -1, 4, 300 } };
 
-        // The shop's tabs (store0..store3), in order: currency, avatar, item, booster (in battle; no booster ships).
+        // The shop's tabs (store0..store3), in order: currency, avatar, item, booster (in battle).
         static readonly string[] StoreNames = { "currency", "avatar", "item", "booster" };
 
         public static Reply Handle(Store store, Request request)
@@ -63,7 +64,8 @@ namespace GameServer
 
         // reqShopBuyItem: `productType`/`productKey` paid by `payMethod` 1 (tokens) or 2 (beru), the sale price when
         // there is one. Too little → {"event":0}; else {"event":1,"token","beru"} and what the product brings:
-        // currency at once, inventory slots ("invenSlot"), character slots ("character"), items by mail ("mail").
+        // currency at once, inventory slots ("invenSlot"), character slots ("character"), items by mail ("mail"), and from the
+        // booster store (in battle) the boosters to apply at once ("booster").
         // Store purchases (method 0, and the hashed receipts of StoreManager.applyProduct, store "iap") are refused:
         // the billing stand-in never completes one.
         static Reply Buy(JsonObject account, Request request)
@@ -103,7 +105,11 @@ namespace GameServer
                     body["character"] = new JsonObject { ["data"] = characters.DeepClone() }.ToJsonString(Reply.Json);
                 }
             }
-            if (usable.Count + equipment.Count > 0)
+            if (StoreOf(key) == "booster")
+            {
+                body["booster"] = new JsonObject { ["data"] = usable }.ToJsonString(Reply.Json);
+            }
+            else if (usable.Count + equipment.Count > 0)
             {
                 body["mail"] = Social.Send(account, "Shop", "Your purchase.", 0, "Shop", 0, usable, equipment).ToJsonString(Reply.Json);
             }

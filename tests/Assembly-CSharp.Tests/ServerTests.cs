@@ -226,6 +226,25 @@ namespace AssemblyCSharp.Tests
             Assert.Contains("textPlayerBeru: " + (1000 + reward), Play(VerifiedLobby + "texts\n")); // the next start loads it from the server
         }
 
+        // The battle's shop: a booster bought with tokens from the pause menu, applied at once, refused a second time; the ad
+        // boost before it adds 15 % of the base HP max (1228 for a level-1 Swordsman: 1502 without it), the booster 20 %.
+        [Fact]
+        public void ABoosterBoughtInBattleRaisesHPMaxOnce()
+        {
+            Register(save => { });
+            string output = Play(VerifiedLobby + "click UILobby.modeSelect 1\nwait 1\nclick UILobby.battleDataViewADS\nwait 2\nclick UILobby.mercenarySelect 0\nwait 1\n"
+                + "click UILobby.mercenarySelectConfirm\nwait 10\ntexts\nclick UIPlay.pauseTrigger true\nclick UIPlay.pauseShopOpen\nwait 1\nclick UIPlay.shopTab 1\nwait 1\n"
+                + "click UIShop.shopListSelect 0\nwait 1\nclick UIShop.shopCheckoutSetMethod 1\nclick UIShop.shopBuy\nwait 1\nclick UIShop.shopCheckoutConfirm\nwait 1\ntexts\n"
+                + "click UINotice.buttonEvent 0\nwait 1\nclick UIShop.shopBuy\nwait 1\ntexts\n");
+            string[] steps = output.Split("Request [Shop Buy Item] Success");
+            Assert.Contains("infoHP_Txt: 1686/1686", steps[0]); // 1502 + 184
+            Assert.Contains("uiText0: HP Booster x1", steps[1]); // the booster tab's row
+            Assert.Contains("textContent: Item purchase complete.", steps[1]);
+            Assert.Contains("infoHP_Txt: 1931/1931", steps[1]); // + 245
+            Assert.Contains("shopMenuText1: 290", steps[1]); // 300 tokens less its 10
+            Assert.Contains("textContent: You already have this Booster.", steps[1]);
+        }
+
         // What the client takes for a refusal is an error status (any 2xx counts as success); a refused request changes nothing.
         [Fact]
         public void RefusalsAreErrorStatusesThatChangeNothing()
