@@ -22,7 +22,6 @@ static class Program
             go.GetComponent<AdsManager>().unityAds_TestMode = true;
             return go;
         });
-        Prefab("System/objGlobal", typeof(Process));
         Prefab("GUI/Prefabs/objUIGroup_Notice", typeof(UINotice));
         Resources.RegisterPrefab("GUI/Prefabs/objUIPlay", () =>
         {

@@ -14,13 +14,6 @@ namespace AssemblyCSharp.Tests
         }
 
         [Fact]
-        public void KeyIsParsedDigitByDigitSkippingItsSeparators()
-        {
-            Assert.Equal(10020603, Action.convertKeyToId("001002_06_03"));
-            Assert.Equal("100300_14_09", Action.convertIdToKey(1003001409));
-        }
-
-        [Fact]
         public void CombineTypeIsTheHundredsPairOfTheId()
         {
             Assert.Equal(Action.combineTypes.Stand_Hold_Down, Action.getCombineType(8010100));

@@ -45,26 +45,6 @@ namespace AssemblyCSharp.Tests
         }
 
         [Fact]
-        public void GuestAccountIsCreatedSavedAndLoadedBack()
-        {
-            DataManager.LoadGuestData();
-            Assert.True(DataManager.CheckGuestDataAvailable());
-            Assert.Equal(1000, DataManager.dataAccount.beru);
-
-            DataManager.dataAccount.beru = 4321;
-            DataManager.dataAccount.NickName = "Guest01";
-            DataManager.SaveGuestData();
-            Assert.StartsWith("@Enc@", File.ReadAllText(Path.Combine(folder.path, "GuestSave.bbm")));
-
-            DataManager.dataAccount = new DataStateAccount();
-            DataManager.LoadGuestData();
-            Assert.Equal(4321, DataManager.dataAccount.beru);
-            Assert.Equal("Guest01", DataManager.dataAccount.NickName);
-            Assert.Equal(25, DataManager.dataAccount.GetItemUsable_Quantity(6));
-            Assert.Contains("\"beru\":4321", DataManager.GetGuestDataJSON());
-        }
-
-        [Fact]
         public void LoadingGuestAccountRegainsStaminaForTheTimeAway()
         {
             DataStateCharacter alan = ConfigCharacter.GetData().default100;

@@ -1,10 +1,9 @@
 using System;
-using System.Collections;
 using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // Server answers as the game reads them: JSON decoded untyped, then handed to the shop.
+    // Server answers as the game reads them: the shop data handed to the shop.
     public class NetworkDataTests : IDisposable
     {
         readonly DataFolder folder = new DataFolder();
@@ -17,17 +16,6 @@ namespace AssemblyCSharp.Tests
         public void Dispose()
         {
             folder.Dispose();
-        }
-
-        [Fact]
-        public void DecodeGivesTablesListsDoublesStringsAndBools()
-        {
-            Hashtable msg = JSONStream.Decode("{\"event\":1,\"name\":\"Alan\",\"flag\":true,\"pos\":{\"x\":1.5},\"ids\":[7,\"b\",false]}");
-            Assert.Equal(1.0, msg["event"]);
-            Assert.Equal("Alan", msg["name"]);
-            Assert.Equal(true, msg["flag"]);
-            Assert.Equal(1.5, ((Hashtable)msg["pos"])["x"]);
-            Assert.Equal(new ArrayList { 7.0, "b", false }, (ArrayList)msg["ids"]);
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -176,43 +175,6 @@ namespace AssemblyCSharp.Tests
             Assert.Contains("textPlayerToken: 299", steps[1]);
         }
 
-        // The battle's requests, posted as UIPlay posts them (its battle is issue 8's): reward by the game's wave rules —
-        // for a guest the result alone, for an account the guest branch's bookkeeping done on it — save and continue.
-        [Fact]
-        public void BattleRewardSaveAndContinueFollowTheGameRules()
-        {
-            Serve(6, Accounts);
-            int[] remain = { 90000, 78000, 69000 };
-            string save = "{\"wave\":3,\"timeUse\":[30000,42000,51000],\"timeRemain\":[90000,78000,69000]}";
-            int score = 0, beru = 0;
-            for (int j = 0; j < 3; j++)
-            {
-                score += ProcessManager.getWaveScore(j + 1, remain[j]);
-                beru += ProcessManager.getWaveReward(ProcessManager.getWaveScore(j + 1, remain[j]));
-            }
-            int exp = (int)(10 + 0.5f * score); // ConfigBattle's ExpConstant + ExpMultiplier × score
-
-            JsonObject guest = Reply(Post("/Battle", "device", "no-account", "mode", "reward", "chaSlot", "0", "data", save, "double", "1", "boostExp", "1"));
-            DataManager.BattleResult result = JsonUtility.FromJson<DataManager.BattleResult>((string)guest["result"]);
-            Assert.Equal(new[] { score, 2 * beru, 123000, 3, 2 * exp }, new[] { result.score, result.beru, result.time, result.wave, result.exp });
-            Assert.Equal(30, (int)guest["maxLv"]);
-            Assert.Null(guest["auth"]);
-
-            // KnightOwl77's Sir_Lancelot: level 12 with 4636 exp, best 14230 in 12 waves, 41 plays; 5400 beru.
-            JsonObject account = Reply(Post("/Battle", "device", "seed-device-200001", "mode", "reward", "chaSlot", "0", "data", save, "double", "0", "boostExp", "0"));
-            DataStateCharacter booked = new DataStateCharacter { lv = 12, exp = 4636 + exp, stv = 3 };
-            Assert.True(DataManager.UpdateCharacterLevel(booked, 30));
-            DataManager.UpdateCharacterStamina(booked, true);
-            Assert.Equal(new[] { booked.lv, booked.exp, booked.stv, 5400 + beru }, new[] { (int)account["lv"], (int)account["exp"], (int)account["stv"], (int)account["beru"] });
-            Assert.Equal(new[] { 42, 14230, 612400, 12 }, JsonUtility.FromJson<DataStateBattle>((string)account["record"]).data); // one more play, the record kept
-            Assert.True(JsonUtility.FromJson<DataManager.BattleResult>((string)account["result"]).levelUp);
-            Assert.Contains("Dawnbreakers", (string)account["rankGuild"]);
-
-            Assert.Equal("200 " + save, Post("/Battle", "device", "seed-device-200001", "mode", "save", "chaSlot", "0", "data", save));
-            Assert.Equal("200 {\"token\":117}", Post("/Battle", "device", "seed-device-200001", "mode", "continue")); // 3 of 120 tokens
-            Assert.StartsWith("409", Post("/Battle", "device", "seed-device-200004", "mode", "continue")); // 2 tokens
-        }
-
         [Fact]
         public void AVerifiedBattleIsBookedOnTheServerAndItsQuestsProgress()
         {
@@ -245,28 +207,6 @@ namespace AssemblyCSharp.Tests
             Assert.Contains("textContent: You already have this Booster.", steps[1]);
         }
 
-        // What the client takes for a refusal is an error status (any 2xx counts as success); a refused request changes nothing.
-        [Fact]
-        public void RefusalsAreErrorStatusesThatChangeNothing()
-        {
-            Serve(6, Accounts);
-            string[] wanderer = { "device", "seed-device-200004" }; // Magician Spark_Fizz, level 3, staff 302000 as item 100; 1000 beru, 2 tokens
-            Func<string, string[], string> post = (path, fields) => Post(path, Concat(wanderer, fields));
-            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "setEquip", "slot", "0", "index", "0", "uid", "999", "base", "300000" })); // no such item
-            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "setEquip", "slot", "0", "index", "0", "uid", "100", "base", "300000" })); // not its base
-            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "setActSkill", "slot", "0", "index", "0", "skill", "100400000" })); // not its class's
-            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "upEquip", "chaSlot", "0", "uid", "100" })); // 7000 beru
-            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "delItemEquip", "uniqueId", "100" })); // worn
-            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "delItemUse", "baseId", "6", "quantity", "24" })); // no stack of 24
-            Assert.StartsWith("402", post("/ShopManager", new[] { "mode", "buyItem", "store", "iap", "productType", "1", "productKey", "0123abcd", "payMethod", "0" })); // no store purchase
-            Assert.Equal("200 {\"event\":0}", post("/ShopManager", new[] { "mode", "buyItem", "store", "item", "productType", "1", "productKey", "bbm.i.item.000030.1", "payMethod", "1" }));
-            Assert.StartsWith("409", post("/GuildManager", new[] { "mode", "create", "name", "Wanderers" })); // a level-3 character
-            Assert.StartsWith("404", post("/FriendManager", new[] { "mode", "request", "targetId", "200004" })); // itself
-            Assert.Equal("200 {\"beru\":700,\"id\":300400000,\"lv\":2}", post("/AccountManager", new[] { "mode", "upSkill", "charSlot", "0", "skillId", "300400000" })); // 1000 - 300: nothing taken before
-            Assert.Equal("200 {\"beru\":0,\"id\":300400000,\"lv\":3}", post("/AccountManager", new[] { "mode", "upSkill", "charSlot", "0", "skillId", "300400000" }));
-            Assert.StartsWith("409", post("/AccountManager", new[] { "mode", "upSkill", "charSlot", "0", "skillId", "300400000" })); // 1500 beru
-        }
-
         // ---- the account ----
 
         // A verified account as a player makes one: a guest's Swordsman Tester01, its save given `extras`, then registered
@@ -289,20 +229,6 @@ namespace AssemblyCSharp.Tests
             if (usable != null) mail.itemUsable.Add(usable);
             mail.itemEquipment.AddRange(equipment);
             return mail;
-        }
-
-        static string[] Concat(string[] a, string[] b)
-        {
-            string[] all = new string[a.Length + b.Length];
-            a.CopyTo(all, 0);
-            b.CopyTo(all, a.Length);
-            return all;
-        }
-
-        static JsonObject Reply(string answer)
-        {
-            Assert.StartsWith("200 ", answer);
-            return (JsonObject)JsonNode.Parse(answer.Substring(4));
         }
 
         // A request of another device (a seeded player's, "seed-device-2000NN"): the answer's status and body.

@@ -27,20 +27,10 @@ public class EventHitBuilder
         return this;
     }
 
-    public Dictionary<int, string> GetCustomDimensions()
-    {
-        return customDimensions;
-    }
-
     public EventHitBuilder SetCustomMetric(int metricNumber, string value)
     {
         customMetrics[metricNumber] = value;
         return this;
-    }
-
-    public Dictionary<int, string> GetCustomMetrics()
-    {
-        return customMetrics;
     }
 
     // category="…" action="…" dimension1="…" metric1="…"

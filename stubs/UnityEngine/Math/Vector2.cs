@@ -150,11 +150,6 @@ namespace UnityEngine
             return vector;
         }
 
-        public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal)
-        {
-            return inDirection - 2f * Dot(inDirection, inNormal) * inNormal;
-        }
-
         public static Vector2 Max(Vector2 a, Vector2 b)
         {
             return new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y));

@@ -214,11 +214,6 @@ namespace UnityEngine
             return onNormal * (Dot(vector, onNormal) / sqr);
         }
 
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-        {
-            return inDirection - 2f * Dot(inDirection, inNormal) * inNormal;
-        }
-
         public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
         {
             if (vector.sqrMagnitude > maxLength * maxLength)
