@@ -1823,7 +1823,7 @@ public class ChaDirector : UnitDirector {
 	}
 	
 	private float actGetChargeRateFromDuration (float nChargeTimeInSeconds, DataBaseCharacter.ActionData nActionData) {
-		return Mathf.Clamp((nChargeTimeInSeconds > 0f) ? (nActionData.chargeMaxTime / nChargeTimeInSeconds) : 0f, 0f, 1f);
+		return Mathf.Clamp((nChargeTimeInSeconds > 0f) ? (nChargeTimeInSeconds / nActionData.chargeMaxTime) : 0f, 0f, 1f);
 	}
 	
 	IEnumerator actApplyCameraViewByTime (int actionId, float delay, CameraControl.OnDamageCameraViews cameraView, float duration) {
