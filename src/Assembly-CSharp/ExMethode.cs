@@ -4,12 +4,23 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
 public static class ExMethode
 {
+	[ThreadStatic]
+	private static Dictionary<object, object> cloneVisited;
+
+	private sealed class RefComparer : IEqualityComparer<object>
+	{
+		public new bool Equals(object x, object y) { return object.ReferenceEquals(x, y); }
+
+		public int GetHashCode(object o) { return RuntimeHelpers.GetHashCode(o); }
+	}
+
 	public static Vector3 setY(this Vector3 vec, float y)
 	{
 		vec.y = y;
@@ -249,7 +260,15 @@ public static class ExMethode
 		{
 			throw new ArgumentNullException("Object is null");
 		}
-		return (T)((object)ExMethode.CloneProcedure(obj));
+		ExMethode.cloneVisited = new Dictionary<object, object>(new RefComparer());
+		try
+		{
+			return (T)((object)ExMethode.CloneProcedure(obj));
+		}
+		finally
+		{
+			ExMethode.cloneVisited = null;
+		}
 	}
 
 	private static object CloneProcedure(object obj)
@@ -263,15 +282,17 @@ public static class ExMethode
 		{
 			return obj;
 		}
+		object cached;
+		if (ExMethode.cloneVisited.TryGetValue(obj, out cached))
+		{
+			return cached;
+		}
 		if (type.IsArray)
 		{
-			Type type2 = Type.GetType(type.FullName.Replace("[]", string.Empty));
+			Type type2 = type.GetElementType();
 			Array array = obj as Array;
-			if (type2 == null)
-			{
-				type2 = type.GetElementType();
-			}
 			Array array2 = Array.CreateInstance(type2, array.Length);
+			ExMethode.cloneVisited[obj] = array2;
 			for (int i = 0; i < array.Length; i++)
 			{
 				array2.SetValue(ExMethode.CloneProcedure(array.GetValue(i)), i);
@@ -287,6 +308,7 @@ public static class ExMethode
 			return obj;
 		}
 		object obj2 = Activator.CreateInstance(obj.GetType());
+		ExMethode.cloneVisited[obj] = obj2;
 		FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 		foreach (FieldInfo fieldInfo in fields)
 		{
