@@ -101,11 +101,11 @@ public class SkillSystem : ScriptableObject
 			if(!ObjPool.ContainsKey(obj)){
 				EffectSurfaceLoader loader = getSurfaceLoader(obj);
 				if(loader){
-					ObjPool.Add(getSurfaceLoader(loader,LandControl.surfaceTypes.Ground),new ObjectPool(getSurfaceLoader(loader,LandControl.surfaceTypes.Ground),10,true,true,false,ClientManager.EffectRoot));
-					ObjPool.Add(getSurfaceLoader(loader,LandControl.surfaceTypes.Snow),new ObjectPool(getSurfaceLoader(loader,LandControl.surfaceTypes.Snow),10,true,true,false,ClientManager.EffectRoot));
-					ObjPool.Add(getSurfaceLoader(loader,LandControl.surfaceTypes.Solid),new ObjectPool(getSurfaceLoader(loader,LandControl.surfaceTypes.Solid),10,true,true,false,ClientManager.EffectRoot));
-					ObjPool.Add(getSurfaceLoader(loader,LandControl.surfaceTypes.Stone),new ObjectPool(getSurfaceLoader(loader,LandControl.surfaceTypes.Stone),10,true,true,false,ClientManager.EffectRoot));
-					ObjPool.Add(getSurfaceLoader(loader,LandControl.surfaceTypes.Water),new ObjectPool(getSurfaceLoader(loader,LandControl.surfaceTypes.Water),10,true,true,false,ClientManager.EffectRoot));
+					if(!ObjPool.ContainsKey(getSurfaceLoader(loader,LandControl.surfaceTypes.Ground)))ObjPool.Add(getSurfaceLoader(loader,LandControl.surfaceTypes.Ground),new ObjectPool(getSurfaceLoader(loader,LandControl.surfaceTypes.Ground),10,true,true,false,ClientManager.EffectRoot));
+					if(!ObjPool.ContainsKey(getSurfaceLoader(loader,LandControl.surfaceTypes.Snow)))ObjPool.Add(getSurfaceLoader(loader,LandControl.surfaceTypes.Snow),new ObjectPool(getSurfaceLoader(loader,LandControl.surfaceTypes.Snow),10,true,true,false,ClientManager.EffectRoot));
+					if(!ObjPool.ContainsKey(getSurfaceLoader(loader,LandControl.surfaceTypes.Solid)))ObjPool.Add(getSurfaceLoader(loader,LandControl.surfaceTypes.Solid),new ObjectPool(getSurfaceLoader(loader,LandControl.surfaceTypes.Solid),10,true,true,false,ClientManager.EffectRoot));
+					if(!ObjPool.ContainsKey(getSurfaceLoader(loader,LandControl.surfaceTypes.Stone)))ObjPool.Add(getSurfaceLoader(loader,LandControl.surfaceTypes.Stone),new ObjectPool(getSurfaceLoader(loader,LandControl.surfaceTypes.Stone),10,true,true,false,ClientManager.EffectRoot));
+					if(!ObjPool.ContainsKey(getSurfaceLoader(loader,LandControl.surfaceTypes.Water)))ObjPool.Add(getSurfaceLoader(loader,LandControl.surfaceTypes.Water),new ObjectPool(getSurfaceLoader(loader,LandControl.surfaceTypes.Water),10,true,true,false,ClientManager.EffectRoot));
 				}else{
 					ObjPool.Add(obj,new ObjectPool(obj,10,true,true,false,ClientManager.EffectRoot));
 				}
@@ -1505,7 +1505,7 @@ public class SkillSystem : ScriptableObject
 						StartCoroutine(callOnTimeEvent(ev.time - ProcessData.info.timeDelay,ev));
 						break;
 					case skillEvent.eType.OnTimeInterval:
-						for(float evTime = ev.startTime; evTime< ev.endTime; evTime+=ev.intervalTime){					    
+						for(float evTime = ev.startTime; ev.intervalTime > 0f && evTime< ev.endTime; evTime+=ev.intervalTime){					    
 							StartCoroutine(callOnTimeEvent(evTime - ProcessData.info.timeDelay,ev));
 						}
 						break;
