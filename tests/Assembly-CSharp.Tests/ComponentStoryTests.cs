@@ -253,7 +253,7 @@ namespace AssemblyCSharp.Tests
         public void DialogReadsItsChoiceIconsAndStepsToItsLastLineAndStaysThere()
         {
             files.Write(GameFiles.Data("bb_sou_dia.unity3d"), "");
-            files.Write(GameFiles.Data("LocalData/Dialog/Data/DialogGroup000000000_Data.local"), "{'g000000005': {'sub': ['d1', 'd2', 'd3']}}");
+            files.Write(GameFiles.Data("LocalData/Dialog/Data/DialogGroup000000000_Data.local"), "{'g000000005': {'sub': ['d1', 'd2', 'd3']}, 'g000000006': {'sub': ['d1']}}");
             files.Write(GameFiles.Data("LocalData/Dialog/Data/Dialog000000000_Data.local"),
                 "{'d000000001': {'text': 's1', 'sound': 'v1', 'name': 'npc-1'}, 'd000000002': {'text': 's2', 'sound': 'v2', 'name': 'npc-1'},"
                 + " 'd000000003': {'text': 's3', 'sound': 'v3', 'name': 'npc-1'}}");
@@ -266,11 +266,18 @@ namespace AssemblyCSharp.Tests
             dialog.nextDialog();
             Assert.Equal("Two", dialog.ActiveDialog.Script);
             Assert.False(dialog.endFlag);
+            Assert.False(dialog.choiceFlag); // the choices wait for the last line
             dialog.nextDialog();
             dialog.nextDialog(); // past the end: the last line stays
             Assert.Equal("Three", dialog.ActiveDialog.Script);
             Assert.Equal("Two", dialog.PrevDialog.Script);
             Assert.True(dialog.endFlag);
+            Assert.True(dialog.choiceFlag);
+
+            Dialog oneLine = new Dialog(3, 6, string.Empty, string.Empty, string.Empty, -1, false, false);
+            oneLine.nextDialog();
+            Assert.Equal("One", oneLine.ActiveDialog.Script);
+            Assert.Null(oneLine.PrevDialog);
         }
     }
 }

@@ -370,7 +370,7 @@ public class Dialog
             ActiveDialog = subDialog[current];
             PrevDialog = subDialog[current-1];
             endFlag = false;
-            choiceFlag = haveChoice;
+            choiceFlag = false;
             eventFlag = eventDialog[current];
         } else if (current == subDialog.Length-2)
         {
@@ -385,7 +385,7 @@ public class Dialog
             current++;
             current = Mathf.Min(subDialog.Length - 1, current);
             ActiveDialog = subDialog[current];
-            PrevDialog = subDialog[current - 1];
+            PrevDialog = (current > 0) ? subDialog[current - 1] : null;
             endFlag = true;
             choiceFlag = haveChoice;
             eventFlag = eventDialog[current];
