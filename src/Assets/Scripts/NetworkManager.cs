@@ -114,7 +114,7 @@ public class NetworkManager : MonoBehaviour
 			if(req.State == HTTPRequestStates.Error)
 			{
 				UIInitialize.main.loginAuthenticationFail();
-			}else if(res.IsSuccess)
+			}else if(res!=null && res.IsSuccess)
 			{
 				if(res.Cookies!=null)
 				foreach(Cookie c in res.Cookies)
@@ -277,6 +277,7 @@ public class NetworkManager : MonoBehaviour
 				}else if(res==null)//连接失败
 				{
 					Debug.LogWarning("Response Object Null for [" + requestTitle + "]");
+					if(errorAction!=null)errorAction.Invoke();
 				}else if(res.IsSuccess)
 				{
 					Debug.Log("Request [" + requestTitle + "] Success");
@@ -556,7 +557,8 @@ public class NetworkManager : MonoBehaviour
 					if(req.State == HTTPRequestStates.Error)
 					{
 						Debug.Log("set equipment error");
-					}else if(res.IsSuccess)
+						UILobby.main.connectEnd(31);
+					}else if(res!=null && res.IsSuccess)
 					{
 						recSetEquipment(charSlot, index, uid, baseid);
 						UILobby.main.connectEnd(31 );
@@ -592,7 +594,8 @@ public class NetworkManager : MonoBehaviour
 					if(req.State == HTTPRequestStates.Error)
 					{
 						Debug.Log("set item error");
-					}else if(res.IsSuccess)
+						UILobby.main.connectEnd(34);
+					}else if(res!=null && res.IsSuccess)
 					{
 						recSetItem(charSlot, itemId);
 						UILobby.main.connectEnd(34);
@@ -626,7 +629,8 @@ public class NetworkManager : MonoBehaviour
 					if(req.State == HTTPRequestStates.Error)
 					{
 						Debug.Log("set active skill error");
-					}else if(res.IsSuccess)
+						UILobby.main.connectEnd(32);
+					}else if(res!=null && res.IsSuccess)
 					{
 						recSetActiveSkill(charSlot, index, skillId);
 						UILobby.main.connectEnd(32 );
@@ -659,7 +663,8 @@ public class NetworkManager : MonoBehaviour
 					if(req.State == HTTPRequestStates.Error)
 					{
 						Debug.Log("set passive skill error");
-					}else if(res.IsSuccess)
+						UILobby.main.connectEnd(33);
+					}else if(res!=null && res.IsSuccess)
 					{
 						recSetPassiveSkill(charSlot, index, skillId);
 						UILobby.main.connectEnd(33 );
@@ -692,7 +697,8 @@ public class NetworkManager : MonoBehaviour
 					if(req.State == HTTPRequestStates.Error)
 					{
 						Debug.Log("set mercenary active skill error");
-					}else if(res.IsSuccess)
+						UILobby.main.connectEnd(41);
+					}else if(res!=null && res.IsSuccess)
 					{
 						recSetMercenaryActiveSkill(charSlot, skillId);
 						UILobby.main.connectEnd(41 );
@@ -724,7 +730,8 @@ public class NetworkManager : MonoBehaviour
 					if(req.State == HTTPRequestStates.Error)
 					{
 						Debug.Log("set mercenary passive skill error");
-					}else if(res.IsSuccess)
+						UILobby.main.connectEnd(42);
+					}else if(res!=null && res.IsSuccess)
 					{
 						recSetMercenaryPassiveSkill(charSlot, skillId);
 						UILobby.main.connectEnd(42 );
@@ -777,7 +784,8 @@ public class NetworkManager : MonoBehaviour
 					if(req.State == HTTPRequestStates.Error)
 					{
 						Debug.Log("upgrade skill error");
-					}else if(res.IsSuccess)
+						UILobby.main.connectEnd(81);
+					}else if(res!=null && res.IsSuccess)
 					{
 						System.Collections.Hashtable msg = (System.Collections.Hashtable)JSONStream.Decode(res.DataAsText);
 						DataManager.dataAccount.beru = System.Convert.ToInt32(msg["beru"]);
@@ -953,7 +961,7 @@ public class NetworkManager : MonoBehaviour
 				}
 				if(UICustomize.main!=null)UICustomize.main.recDeleteItemUsable_UIUpdate_Inven();
 
-				UINotice.Open( UICustomize.main.canvas, "Notice", "Increase stamina to " + chaData.stv, this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, new object[3] );
+				if(UICustomize.main!=null)UINotice.Open( UICustomize.main.canvas, "Notice", "Increase stamina to " + chaData.stv, this, new bool[] {true, false, false}, new string[] {"OK", "", ""}, new string[] {"", "", ""}, new object[3] );
 			}
 		}else if(eventId==10)
 		{
@@ -1306,7 +1314,7 @@ public class NetworkManager : MonoBehaviour
 		}
 		if(msg.ContainsKey("data"))
 		{
-			DataManager.dataAccount.dataFriend = JsonUtility.FromJson<List<DataStateFriend>>( msg["data"] as string );
+			DataManager.dataAccount.dataFriend = JsonUtility.FromJson<DataManager.DataSet<DataStateFriend>>( "{\"data\":" + (msg["data"] as string) + "}" ).data;
 		}
 		if(UICustomize.main!=null)UICustomize.main.recFriendRequest_UIUpdate();
 	}
