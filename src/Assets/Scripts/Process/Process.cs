@@ -217,7 +217,7 @@ public class Process : MonoBehaviour
 			}
 		}
 
-		Application.CaptureScreenshot(capturePath+string.Format("{0:000}", captureFileId)+".png");
+		Application.CaptureScreenshot(captureFilePath+string.Format("{0:000}", captureFileId)+".png");
 		
 		captureFlagTime = false;
 		captureFlag = false;
@@ -234,7 +234,7 @@ public class Process : MonoBehaviour
 	public void timeScaleStart(AnimationCurve newTimeScaleCurve)
 	{
 		timeScaleStartTime = Time.realtimeSinceStartup;
-		timeScaleEndTime = timeScaleStartTime + newTimeScaleCurve.length;
+		timeScaleEndTime = timeScaleStartTime + (newTimeScaleCurve.length > 0 ? newTimeScaleCurve[newTimeScaleCurve.length - 1].time : 0f);
 		timeScaleCurve = newTimeScaleCurve;
 
 		Time.timeScale = (timeScaleCurve).Evaluate(0f);
