@@ -27,7 +27,6 @@ public class SkillObjTrig : MonoBehaviour
     {
         if (skillObj != null && skillObj.GetComponent<Rigidbody>().detectCollisions)
         {
-            skillObj.SendMessage("recTriggerExit", exitCollider, SendMessageOptions.DontRequireReceiver);
             skillObj.recTriggerExit(exitCollider);
             currentCollider.Remove(exitCollider);
         }
