@@ -343,6 +343,13 @@ namespace AssemblyCSharp.Tests
             roll.RolX = roll.RolZ = Linear(1f, 0f);
             roll.RolY = Linear(1f, 90f);
             roll.transform.SetParent(spinner);
+            Transform turned = new GameObject("turned").transform;
+            turned.localRotation = Quaternion.Euler(0f, 30f, 0f);
+            GameObject turning = new GameObject("turning");
+            turning.transform.SetParent(turned);
+            rolParentObj turn = turning.AddComponent<rolParentObj>();
+            turn.RolX = turn.RolZ = Linear(1f, 0f);
+            turn.RolY = Linear(1f, 90f);
             ChaDirector owner = Game.Inactive<ChaDirector>("owner");
             owner.unitBones = new[] { Game.At("B_Hand", 1f, 1f, 0f) };
             owner.unitBonesHash = new Dictionary<string, int> { { "B_Hand", 0 } };
@@ -364,6 +371,7 @@ namespace AssemblyCSharp.Tests
             Game.Frames(1);
             Assert.Equal(new Vector3(2f, 3f, 0f), glow.transform.position);
             Assert.InRange(spinner.localEulerAngles.y, 43f, 46f); // 90° a second, half a second on
+            Assert.InRange(turned.localEulerAngles.y, 74f, 78f); // on from where the parent stood
             Assert.Equal(new Vector3(4f, 2f, 0f), Assert.Single(Game.Live("summon(Clone)")).transform.position);
         }
 

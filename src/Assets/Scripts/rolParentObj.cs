@@ -7,6 +7,7 @@ public class rolParentObj : MonoBehaviour {
 	public AnimationCurve RolZ;
 	public float mulX = 1,mulY= 1,mulZ= 1;
 	Quaternion startRol;
+	bool startRolSet;
 	float startTime, t;
 	// Use this for initialization
 	void Start () {
@@ -17,7 +18,9 @@ public class rolParentObj : MonoBehaviour {
 		if (transform.parent != null) {
 				startRol = transform.parent.localRotation;
 				startTime = Time.time;
+				startRolSet = true;
 		} else {
+			startRolSet = false;
 			StartCoroutine(waitParent());
 		}
 	}
@@ -28,13 +31,14 @@ public class rolParentObj : MonoBehaviour {
 		if(transform.parent != null){
 			startRol = transform.parent.localRotation;
 			startTime = Time.time;
+			startRolSet = true;
 		}
 	}
 	// Update is called once per frame
 	void Update () {
-		if (transform.parent != null) {
+		if (transform.parent != null && startRolSet) {
 						t = Time.time - startTime;
-						transform.parent.localRotation = Quaternion.Euler(startRol * (new Vector3 (RolX.Evaluate (t) * mulX, RolY.Evaluate (t) * mulY, RolZ.Evaluate (t) * mulZ)));
+						transform.parent.localRotation = startRol * Quaternion.Euler(new Vector3 (RolX.Evaluate (t) * mulX, RolY.Evaluate (t) * mulY, RolZ.Evaluate (t) * mulZ));
 				}
 	}
 }
