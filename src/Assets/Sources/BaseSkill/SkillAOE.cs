@@ -93,6 +93,8 @@ public class SkillAOE : SkillBullet {
         else if (c.CompareTag("Creature") || c.CompareTag("Monster"))
         {
                 Type = UnitDirector.types.Monster;
+            if (chkHitCondition(info.targetType,info.ownerType,Type,OwnerCamp,TargetCamp))
+            {
             if (!HitUnit.Contains(c.GetInstanceID()))
             {
                 if (Time.time >= StartTime + AoeTime.x && Time.time <= StartTime + AoeTime.y)
@@ -105,6 +107,7 @@ public class SkillAOE : SkillBullet {
                 {
                     DetectUnit.Add(c);
                 }
+            }
         }
         else if (c.CompareTag("Prop") || c.CompareTag("Land"))
         {
