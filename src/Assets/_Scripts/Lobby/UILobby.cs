@@ -469,11 +469,13 @@ public class UILobby : MonoBehaviour
     }
     void battleUpdate() {
         UIX.groupLobbyBattle.update(hudGroup_FadeCurve);
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.N)) {
             NetworkManager.main.reqADSBoost(DataManager.dataAccount.chaPlayingSlot, 1);
         } else if (Input.GetKeyDown(KeyCode.M)) {
             NetworkManager.main.reqADSBoost(DataManager.dataAccount.chaPlayingSlot, 0);
         }
+#endif
     }
     public void battleDataViewADS() {
         DataStateCharacter charData = DataManager.dataAccount.getCurrentCharacter();
