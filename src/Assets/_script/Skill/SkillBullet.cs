@@ -792,9 +792,14 @@ public class SkillBullet : MonoBehaviour
             case SkillControl.SkillInfo.ChainOption.OnGroundPoint:
                 ray = new Ray(transform.position, Vector3.down);
                 mask = (int)LayerMaskX.prop();
-                Physics.Raycast(ray, out hit,10f, mask);
-
-                pos = hit.point;
+                if (Physics.Raycast(ray, out hit,10f, mask))
+                {
+                    pos = hit.point;
+                }
+                else
+                {
+                    pos = transform.position;
+                }
                 break;
             case SkillControl.SkillInfo.ChainOption.LastTransformPoint:
                 pos = transform.position;
