@@ -807,14 +807,16 @@ public class MonAnimation : MonoBehaviour
     private System.Collections.IEnumerator treadDisHitbox;
     bool _oldCastDamage;
     bool[] _oldCastDamageAry;
+    bool _treadDisAll;
 
     private void DisMainHitbox(float time)
     {
         if(treadDisHitbox != null){
             StopCoroutine(treadDisHitbox);
-            resetHitBox(false);
+            resetHitBox(_treadDisAll);
         } 
         treadDisHitbox = waitEnableMainCollider(time);
+        _treadDisAll = false;
         StartCoroutine(treadDisHitbox);
     }
 
@@ -823,9 +825,10 @@ public class MonAnimation : MonoBehaviour
         if (treadDisHitbox != null)
         {
             StopCoroutine(treadDisHitbox);
-            resetHitBox(true);
+            resetHitBox(_treadDisAll);
         } 
         treadDisHitbox = waitEnableAllCollider(time);
+        _treadDisAll = true;
         StartCoroutine(treadDisHitbox);
     }
 
