@@ -78,6 +78,35 @@ namespace AssemblyCSharp.Tests
             Assert.Equal("_NoAtkKey", ai.RandomAtkKey());
         }
 
+        [Fact]
+        public void MonsterCountsEachDetectedPlayerInRangeBeforeItHasATarget()
+        {
+            MonStats monster = Game.Add<MonStats>("Monster");
+            monster.DetectPlayer.Add(Game.Add<ChaDirector>("Near"));
+            monster.DetectPlayer.Add(Game.Add<ChaDirector>("Far"));
+            monster.DetectPlayer[0].transform.position = new Vector3(2f, 0f, 0f);
+            monster.DetectPlayer[1].transform.position = new Vector3(20f, 0f, 0f);
+            bool chk, ret;
+            AICondition.IF_Class more = new AICondition.IF_Class(AICondition.Conditions.Player_InDetectRange_MoreThan, 1, new[] { (int)AICondition.ConditionType.Once, 5, 0 });
+            more.CheckCondition(monster, false, out chk, out ret);
+            Assert.True(more.Prev); // the near one, in 5 m
+            AICondition.IF_Class less = new AICondition.IF_Class(AICondition.Conditions.Player_InDetectRange_LessThan, 2, new[] { (int)AICondition.ConditionType.Once, 5, 1 });
+            less.CheckCondition(monster, false, out chk, out ret);
+            Assert.False(less.Prev);
+        }
+
+        [Fact]
+        public void MonsterHitWithoutABreakReactsAfterItsUnhurtMinimumAndByItsMaximum()
+        {
+            AICondition.IF_Class unhurt = new AICondition.IF_Class(AICondition.Conditions.Recive_Hit_Random_Chance, 900, new[] { 0, 4500, 12000 }); // ms, as AICondition's default
+            float reacted = -1f;
+            for (float t = 0f; t < 13f && reacted < 0f; t += 0.5f)
+            {
+                if (unhurt.calReciveHitChance(0f, t, 4500, 12000)) reacted = t;
+            }
+            Assert.InRange(reacted, 4.5f, 12.5f);
+        }
+
         static DataBaseMonster.ActionData Attack(string key, int chance, float minRange, float maxRange)
         {
             return new DataBaseMonster.ActionData { actionKey = key, Chance = chance, State_minrange = minRange, State_maxrange = maxRange };

@@ -395,13 +395,13 @@ public class AICondition
 			case Conditions.Target_Sp_LessThan:
 				if(nTarget != null)
 				{
-					retCon = nTarget.chaStatus.HP 	< Parameter[1] * 0.01f * nTarget.chaStatus.GPMax;
+					retCon = nTarget.chaStatus.GP 	< Parameter[1] * 0.01f * nTarget.chaStatus.GPMax;
 				}
 				break;
 			case Conditions.Target_Sp_MoreThan:
 				if(nTarget != null)
 				{
-					retCon = nTarget.chaStatus.HP 	> Parameter[1] * 0.01f * nTarget.chaStatus.GPMax;
+					retCon = nTarget.chaStatus.GP 	> Parameter[1] * 0.01f * nTarget.chaStatus.GPMax;
 				}
 				break;
 
@@ -516,7 +516,7 @@ public class AICondition
 			
 					for(int i=0;i<monData.DetectPlayer.Count;i++)
 					{
-						tmpCount += !VectorX.stayInRange(nTarget.transform.position,monData.transform.position,Parameter[1]) ? 0 : 1;
+						tmpCount += !VectorX.stayInRange(monData.DetectPlayer[i].transform.position,monData.transform.position,Parameter[1]) ? 0 : 1;
 					}
 					retCon = tmpCount==0;
 				}
@@ -526,7 +526,7 @@ public class AICondition
 				tmpCount = 0;
 				for(int i=0;i<monData.DetectPlayer.Count;i++)
 				{
-					tmpCount += !VectorX.stayInRange(nTarget.transform.position,monData.transform.position,Parameter[1]) ? 0 : 1;
+					tmpCount += !VectorX.stayInRange(monData.DetectPlayer[i].transform.position,monData.transform.position,Parameter[1]) ? 0 : 1;
 				}
 				retCon = tmpCount < Parameter[2];
 				break;
@@ -534,7 +534,7 @@ public class AICondition
 				tmpCount = 0;
 				for(int i=0;i<monData.DetectPlayer.Count;i++)
 				{
-					tmpCount += !VectorX.stayInRange(nTarget.transform.position,monData.transform.position,Parameter[1]) ? 0 : 1;
+					tmpCount += !VectorX.stayInRange(monData.DetectPlayer[i].transform.position,monData.transform.position,Parameter[1]) ? 0 : 1;
 				}
 				retCon = tmpCount > Parameter[2];
 				break;
@@ -585,7 +585,7 @@ public class AICondition
 				LastStartHitTime = currentTime;
 			}
 			LastHitTime = currentTime;
-			float timeTolast = currentTime - LastStartHitTime - MinTime ;
+			float timeTolast = (currentTime - LastStartHitTime) * 1000f - MinTime ;
 			if(timeTolast > 0){
 				float chance = Random.value*(MaxTime-MinTime);
 				if(timeTolast > chance)
