@@ -121,17 +121,20 @@ public class SkillAura : SkillBullet
 		{
 			checkType = UnitDirector.types.Monster;
 
-			if (!HitUnit.Contains(c.GetInstanceID()) &&
-				Time.time >= StartTime+AoeTime.x &&
-				Time.time <= StartTime+AoeTime.y)
+			if (chkHitCondition(info.targetType, info.ownerType, checkType, ownerTeam, cTarget))
 			{
-				HitUnit.Add(c.GetInstanceID());
-				AOETrigger(c);
-			}
-			
-			if (!DetectUnit.Contains(c))
-			{
-				DetectUnit.Add(c);
+				if (!HitUnit.Contains(c.GetInstanceID()) &&
+					Time.time >= StartTime+AoeTime.x &&
+					Time.time <= StartTime+AoeTime.y)
+				{
+					HitUnit.Add(c.GetInstanceID());
+					AOETrigger(c);
+				}
+				
+				if (!DetectUnit.Contains(c))
+				{
+					DetectUnit.Add(c);
+				}
 			}
 		}
 		else if (c.CompareTag("Prop") || c.CompareTag("Land"))
