@@ -341,6 +341,7 @@ public class Cutscene : MonoBehaviour
 				}
 				else {
 					data.timelineActors[i].target = objSrc.AddComponent<TimelineActorControl>();
+					data.timelineActors[i].target.actorAnimation = objSrc.GetComponentInChildren<Animation>();
 				}
 				if(data.timelineActors[i].sourceGameObjectTag != string.Empty) {
 					Unit.timelineActors.Add(data.timelineActors[i].sourceGameObjectTag, data.timelineActors[i].target);

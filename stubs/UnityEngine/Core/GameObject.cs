@@ -199,6 +199,12 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        public T GetComponentInChildren<T>()
+        {
+            T[] found = GetComponentsInChildren<T>(false);
+            return found.Length > 0 ? found[0] : default(T);
+        }
+
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);
