@@ -30,7 +30,7 @@ public class ConditionManagement : ScriptableObject{
 		string					descript	= "";
 		ConditionManagement.conditonDraw	conDraw		= IF.Find(delegate(conditonDraw data){return data.conVal == c;});
 		descript					= conDraw.conVal + " ";
-		for( int i = 1; i < 4; i++ ) descript					+= conDraw.pLabel[i] + " " + cP[i] + " ";
+		for( int i = 1; i < conDraw.pLabel.Length; i++ ) descript					+= conDraw.pLabel[i] + " " + cP[i] + " ";
 
 		return descript;
 	}
