@@ -856,7 +856,7 @@ public class MonAI : MonoBehaviour
 
 				float detectRange = monStats.DetectRange;
 
-				if(SqrDis <  detectRange*detectRange && SqrDis<distance)
+				if(DisFlag && SqrDis <  detectRange*detectRange && SqrDis<distance)
 				{
 					distance = SqrDis;
 					IgnoreFlag = true;
@@ -962,7 +962,7 @@ public class MonAI : MonoBehaviour
 				dirToEnemy = VectorX.ClampYtoZero(monStats.DetectPlayer[i].transform.position - transform.position);
 				SqrDis = dirToEnemy.sqrMagnitude;
 				DisFlag = RemoveIgnorePlayer(monStats.DetectPlayer[i].uniqueId);
-				if(SqrDis <  monStats.DetectRange*monStats.DetectRange && SqrDis<distance)
+				if(DisFlag && SqrDis <  monStats.DetectRange*monStats.DetectRange && SqrDis<distance)
 				{
 					distance = SqrDis;
 					IgnoreFlag = true;
@@ -1053,6 +1053,7 @@ public class MonAI : MonoBehaviour
 		
 		if(monStats.DetectPlayer.Count>0)
 		{
+			bool detected = false;
 			monStats.DetectPlayer.ForEach((player)=>{
 				LookUpDir = (player.transform.position - transform.position).Yto0();
 				Distance = LookUpDir.sqrMagnitude;
@@ -1067,6 +1068,7 @@ public class MonAI : MonoBehaviour
 				{
 					
 					DetecteEnemy = true;
+					detected = true;
 
 					isMoveMax =true;
 					SetTargetPlayer(player, "Detect for runaway Player at");
@@ -1079,7 +1081,7 @@ public class MonAI : MonoBehaviour
 
 				}else{
 
-					DetecteEnemy = false;
+					DetecteEnemy = detected;
 				}
 				checkDistance = false;
 			});
@@ -1439,6 +1441,8 @@ public class MonAI : MonoBehaviour
 			if(!monStats.MonAtk.ContainsKey(monDirector.actCurrent_Key))
 			{
 				Debug.LogWarning(monDirector.actCurrent_Key+" not found");
+				applyAtkInterval(monStats.AtkDelay);
+				return;
 			}
 		
 		DataBaseMonster.ActionData atkData = monStats.MonAtk[monDirector.actCurrent_Key] ;
