@@ -60,7 +60,9 @@ public class XMLStream {
 		XmlElement root = xmlDoc.DocumentElement;
 		XmlNode tempNode = root.SelectSingleNode(dataPath);
 		
-		tempNode.InnerText = value;
+		if (tempNode != null) {
+			tempNode.InnerText = value;
+		}
 		
 		return xmlDoc;
 		

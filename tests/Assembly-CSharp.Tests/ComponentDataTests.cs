@@ -33,6 +33,7 @@ namespace AssemblyCSharp.Tests
             Assert.Equal("w", XMLStream.readData(xml, "a"));
             Assert.Equal("1", XMLStream.readAttribute(xml, "a")["x"]);
             Assert.Equal("Not found.", XMLStream.readData(xml, "b"));
+            Assert.Same(xml, XMLStream.editData(xml, "b", "w")); // no such node: the document as it was
         }
 
         [Fact]
