@@ -51,7 +51,7 @@ public class NpcCustom : MonoBehaviour
                 Debug.LogWarning("no material");
             }
 
-            for (int j = 0; j < preObj.Renderer.Length; j++)
+            for (int j = 0; npcMaterial != null && j < preObj.Renderer.Length && j < npcMaterial.Length; j++)
             {
                 npcRenderer[j].material = npcMaterial[j];
             }
