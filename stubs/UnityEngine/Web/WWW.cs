@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW (engine stand-in; no Unity here): http(s) fetched in the background through System.Net.Http, file:// read; yield it to wait.
+// Stand-in for UnityEngine.WWW (engine stand-in; no Unity here): http(s) fetched through System.Net.Http and file:// read before the constructor returns, so game time never outruns the answer; yield it to wait.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -28,7 +28,7 @@ namespace UnityEngine
             }
             else if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
-                Task.Run(Fetch);
+                Task.Run(Fetch).Wait();
             }
             else
             {

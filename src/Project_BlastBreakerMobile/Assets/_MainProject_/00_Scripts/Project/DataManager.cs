@@ -786,6 +786,8 @@ public class DataManager : MonoBehaviour
 
 	public static Dictionary<string, WWW> assetBundleStreamingList;
 
+	private static HashSet<string> assetBundleFailed = new HashSet<string>();
+
 	private static string[] accBatchName;
     private static string[] accBatchCha0;
     private static string[] accBatchCha1;
@@ -1925,6 +1927,7 @@ public class DataManager : MonoBehaviour
 			}
 			if (!complete2 && !assetBundleStreamingList.ContainsKey(assetBundleList[j]))
 			{
+				assetBundleFailed.Remove(assetBundleList[j]);
 				if (assetResourceType == AssetResourceTypes.OnlineBundle)
 				{
 					StartCoroutine(assetBundleStreamingAndCache(getAssetBundleLoad_OnlinePath(), assetBundleList[j]));
@@ -1947,7 +1950,7 @@ public class DataManager : MonoBehaviour
 			{
 				if (!complete[l])
 				{
-					if (assetBundleLoaded.ContainsKey(assetBundleList[l]))
+					if (assetBundleLoaded.ContainsKey(assetBundleList[l]) || assetBundleFailed.Contains(assetBundleList[l]))
 					{
 						complete[l] = true;
 					}
@@ -1983,6 +1986,7 @@ public class DataManager : MonoBehaviour
 			if (wWW2.error != null)
 			{
 				ClientManager.main.logs.Add("Error Download Asset Bundle from Local Storage (" + bundleName + "): " + wWW2.error);
+				assetBundleFailed.Add(bundleName);
 				yield return new WaitForSeconds(0.25f);
 				assetBundleStreamingList.Remove(bundleName);
 			}
@@ -1994,12 +1998,13 @@ public class DataManager : MonoBehaviour
 			}
 			yield break;
 		}
-		WWW wWW3 = WWW.LoadFromCacheOrDownload(url + bundleName, 0);
+		WWW wWW3 = new WWW(url + bundleName);
 		assetBundleStreamingList.Add(bundleName, wWW3);
 		yield return wWW3;
 		if (wWW3.error != null)
 		{
 			ClientManager.main.logs.Add("Error Download Asset Bundle (" + bundleName + "): " + wWW3.error);
+			assetBundleFailed.Add(bundleName);
 			yield return new WaitForSeconds(0.25f);
 			assetBundleStreamingList.Remove(bundleName);
 		}
