@@ -247,7 +247,7 @@ public class MonCustom : MonoBehaviour
 		for (int i = 0; i < preSetupMonster.WeaponNode.Length; i++) {
 			monDirector.monsterWeapon [i] = preSetupMonster.WeaponNode [i];
 			monDirector.monsterWeapon [i].MeshRender = monDirector.monsterWeapon [i].WeaponItem.GetComponent<MeshRenderer> ();
-			monDirector.monsterWeapon [i].MeshRender.enabled = monDirector.monsterWeapon [i].defultHide;
+			monDirector.monsterWeapon [i].MeshRender.enabled = !monDirector.monsterWeapon [i].defultHide;
 		}
 		//建立Script Function事件
 		if (!CsAnimEventList.Contains (monDirector.MonId)) {
