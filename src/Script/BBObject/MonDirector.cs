@@ -2442,7 +2442,7 @@ public class MonDirector : UnitDirector
 
         if (PullNode.Count > 0)
         {
-            PullNode.ForEach(node =>
+            new List<MathX.PullPoint>(PullNode).ForEach(node =>
             {
                 if (Time.time < node.EndTime)
                 {
@@ -2457,11 +2457,11 @@ public class MonDirector : UnitDirector
             float toDot = Vector3.Dot(moveWorldDirection, VectorX.ClampYtoZero(pullForce.normalized));
             pullForce = Vector3.MoveTowards(pullForcePrev, pullForce, 1f);
 
-            if (toDot >= 0.1f || toDot <= 0.1f)
+            if (toDot >= 0.1f || toDot <= -0.1f)
             {
                 if (pullForce.sqrMagnitude > 5)
                 {
-                    recTurn(-(int)toDot);
+                    recTurn(-(int)Mathf.Sign(toDot));
                 }
             }
 
