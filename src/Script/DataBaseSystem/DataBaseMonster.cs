@@ -286,7 +286,7 @@ newEditBehave_Base.flyhigh = 0f;
 newEditBehave_Base.takeoffspeed = 0f;
 }
 editData(BehaveData_Base, "detectrange", delegate (Hashtable data, string key) {
-newEditBehave_Base.detectrange = 30f;
+newEditBehave_Base.detectrange = (float) (double) data[key] * 0.001f;
 return;
 } );
 editData(BehaveData_Base, "maxatkrange", delegate (Hashtable data, string key) {
