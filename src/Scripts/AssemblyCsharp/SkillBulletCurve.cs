@@ -108,7 +108,7 @@ public class SkillBulletCurve : SkillBullet {
 		base.StartSkill(newInfo);
 		StartPos = transform.localPosition;
 		if(info.LockTarget != null) {
-			targetPos = transform.InverseTransformPoint(info.LockTarget.position);
+			targetPos = transform.parent.InverseTransformPoint(info.LockTarget.position);
 		}else {
 			targetPos = DefaultTargetPos;
 		}
