@@ -175,10 +175,13 @@ public class BGMControl : MonoBehaviour {
 		
 		if(activeSourceControl == 0)
 		{
-			sourceControlVolume[1] = 0;
-			sourceControl[1].Stop();
+			if(sourceControlProcess[1] != 0)
+			{
+				sourceControlVolume[1] = 0;
+				sourceControl[1].Stop();
+			}
 		}
-		else
+		else if(sourceControlProcess[0] != 0)
 		{
 			sourceControlVolume[0] = 0;
 			sourceControl[0].Stop();

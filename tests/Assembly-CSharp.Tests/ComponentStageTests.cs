@@ -207,6 +207,25 @@ namespace AssemblyCSharp.Tests
         // Job 4: sound.
 
         [Fact]
+        public void MusicCrossfadesFromOneTrackToTheNext()
+        {
+            BGMControl.sourceControl = new AudioSource[0];
+            BGMControl.activeSourceControl = -1;
+            BGMControl music = Game.Add<BGMControl>("BGM");
+            music.playBGM(BGMControl.Tracks.Track01, 0.5f);
+            BGMControl.sourceControl[0].clip = Clip("bgmTrack01_Login", 60f); // the track's sound, which the placeholder lacks
+            Game.Frames(60);
+            music.playBGM(BGMControl.Tracks.Track40, 1f);
+            Game.Frames(30);
+            Assert.True(BGMControl.sourceControl[0].isPlaying); // the login track fading out
+            Assert.InRange(BGMControl.sourceControlVolume[0], 0.1f, 0.9f);
+            Game.Frames(45);
+            Assert.False(BGMControl.sourceControl[0].isPlaying); // faded out
+            BGMControl.sourceControl = new AudioSource[0]; // as at launch, for a game played later in this process
+            BGMControl.activeSourceControl = -1;
+        }
+
+        [Fact]
         public void LaunchedSfxPlaysWithALinearRolloffForItsLengthAndNotWhenSfxIsOff()
         {
             Config.userConfig.sfxVolume = 0.5f;
