@@ -278,7 +278,7 @@ public class ClientManager : MonoBehaviour
         string equipID = string.Format("{0:000000}", equipmentId);
         pack[0] = "asb_eqm" + equipID + ".unity3d";
         pack[1] = "objEqm" + equipID;
-        pack[2] = "Assets/Bundles/Equipment/Eqm" + equipID + "/objEqm" + equipmentId + ".prefab";
+        pack[2] = "Assets/Bundles/Equipment/Eqm" + equipID + "/objEqm" + equipID + ".prefab";
         return pack;
     }
     //----------------------------------------------------------------------------------------------------------------*/
