@@ -40,7 +40,7 @@ public class AIOffsetArea : MonoBehaviour {
 		
 		MonDirector MonData = monster.GetComponent(typeof(MonDirector)) as MonDirector;
 		
-		if(checkEnterType(MonData)) {
+		if(MonData != null && checkEnterType(MonData)) {
 			monster.SendMessage("recOffSetArea", this.data, SendMessageOptions.DontRequireReceiver);
 		}
 	}
