@@ -1465,7 +1465,7 @@ public class ChaCustom : MonoBehaviour
         headObj.transform.localRotation = Quaternion.identity;
         headObj.transform.localScale = Vector3.one;
 
-        dbSocket temHeadSocket = Resources.Load("LocalData/Socket/HeadGear/dbSocket_Head" + string.Format("{0:000000}", (chaDirector.equipId[3]))) as dbSocket;
+        dbSocket temHeadSocket = Resources.Load("LocalData/Socket/HeadGear/dbSocket_Head" + string.Format("{0:000000}", (chaDirector.equipId[2]))) as dbSocket;
         if (temHeadSocket != null)
         {
             headSocketData = temHeadSocket.find_Person(chaDirector.chaPerson);
