@@ -148,7 +148,7 @@ public class UIX
 	}
 	private static bool checkClassReq(DataBaseCharacter.types charClass, DataBaseCharacter.types classReq)
 	{
-		if (classReq == DataBaseCharacter.types.AllClass) return true;
+		if (classReq == DataBaseCharacter.types.AllClass || charClass == DataBaseCharacter.types.AllClass) return true;
 		return (classReq == charClass) ? true : false;
 	}
 	public static List<InventorySlot> BuildInventorySlot(InventorySlot.enumType Type)
