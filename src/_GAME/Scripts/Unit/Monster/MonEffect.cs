@@ -114,6 +114,7 @@ public class MonEffect : MonoBehaviour {
 			
 			// Whether the monster are alive
 			else {
+				StartCoreBlend = false;
 				
 				// FadeIn effect
 				if (this.DeadBlend < 1.5f)
