@@ -330,11 +330,11 @@ public class ProcessManager
             }
         }
         //merc passive
-        int mercPassiveBonus = 0;
+        float mercPassiveBonus = 0f;
         if (includeMercPassive && DataManager.mercenaryEnabled && DataManager.mercenary.mercSkillPassiveSet > -1) {
             skillData = DataBase.AccessData<DataBaseSkill>(DataManager.mercenary.mercSkillPassiveSet);
             if (skillData != null) {
-                mercPassiveBonus = Mathf.FloorToInt(skillData.GetPassiveBasicParameterOperationValue(Result, DataBaseSkill.PassiveEffect.BasicParameters.Cooldown, DataManager.mercenary.GetSkillLevel(DataManager.mercenary.mercSkillPassiveSet)));
+                mercPassiveBonus = skillData.GetPassiveBasicParameterOperationValue(Result, DataBaseSkill.PassiveEffect.BasicParameters.Cooldown, DataManager.mercenary.GetSkillLevel(DataManager.mercenary.mercSkillPassiveSet));
             }
         }
         //return total
