@@ -136,7 +136,7 @@ public class DataBaseItemEquipment : DataBaseItem {
         /// <summary>Get and merge an effect details in StringBuilder object</summary>
         public StringBuilder getAttribteString() {
             StringBuilder sb = new StringBuilder(50);
-            sb.Append(this.getParameterDefineShort()).Append(" ").Append(this.value).Append(this.getValueDefine());
+            sb.Append(this.getParameterDefineShort()).Append(" ").Append(this.getOperationDefine()).Append(this.value).Append(this.getValueDefine());
             return sb;
         }
         #endregion RESOURCE REQUEST FORM
