@@ -200,5 +200,10 @@ namespace UnityEngine
         {
             PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
         }
+
+        public void CancelInvoke(string methodName)
+        {
+            PlayerLoop.CancelInvokes(this, methodName);
+        }
     }
 }

@@ -276,6 +276,11 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.owner == owner);
         }
 
+        internal static void CancelInvokes(MonoBehaviour owner, string method)
+        {
+            invokes.RemoveAll(i => i.owner == owner && i.method == method);
+        }
+
         static void RunInvokes()
         {
             foreach (InvokeEntry entry in invokes.ToArray())

@@ -63,6 +63,7 @@ public class EffectGenerateThunderLine : MonoBehaviour
 		line.material.SetFloat (GameManager.shaPropId_Alpha, 1);
 	}
 	void OnDisable(){
+		CancelInvoke ("StartEfx");
 		line.enabled = false;
 		line.material.SetFloat (GameManager.shaPropId_Alpha, 0);
 	}
