@@ -42,6 +42,7 @@ public class EffectShaderFloat : MonoBehaviour {
 		if (mode == Modes.Numeric) {
 			thisRenderer.material.SetFloat (propertyID, startValue);
 			valueBlend.x = 0;
+			CancelInvoke ("runEffect");
 			if (repeatTime > 0) {
 				InvokeRepeating ("runEffect", delayTime, repeatTime);
 			} else{
