@@ -33,6 +33,7 @@ public class EffectUVOffset : MonoBehaviour {
 			ren = GetComponent<Renderer> ();
 			ren.material.SetTextureOffset (propertyName, uvOffsetStart);
 			uvBlend.x = 0;
+			CancelInvoke ("runEffect");
 			if (repeatTime > 0)
 				InvokeRepeating ("runEffect", delayTime, repeatTime);
 			else
