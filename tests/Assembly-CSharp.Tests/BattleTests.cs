@@ -8,7 +8,7 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // Issue 8's jobs played as a user plays them, from the lobby: a new character, the server stand-in
+    // A battle's jobs played as a user plays them, from the lobby: a new character, the server stand-in
     // with its seeded players (the mercenaries), battle prep, then the battle's buttons.
     public class BattleTests : PlayedGame
     {

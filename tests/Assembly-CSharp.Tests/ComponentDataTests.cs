@@ -6,7 +6,7 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // Data helpers with no caller in the game yet (issue 10, job 9): the test is the caller.
+    // Data helpers with no caller in the game yet: the test is the caller.
     public class ComponentDataTests : IDisposable
     {
         readonly GameFiles files = new GameFiles();

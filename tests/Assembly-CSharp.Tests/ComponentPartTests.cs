@@ -21,7 +21,7 @@ namespace AssemblyCSharp.Tests
         void Leave(Collider other) => touched.Add("out " + other.name);
     }
 
-    // The parts a prefab or a screen carries (issue 10, jobs 6-8): bones, exceed, UI widgets, monster,
+    // The parts a prefab or a screen carries: bones, exceed, UI widgets, monster,
     // skill and effect parts; the test builds the object, sets its fields and runs the frames.
     public class ComponentPartTests
     {

@@ -15,7 +15,7 @@ namespace AssemblyCSharp.Tests
         void forceFieldExit(ForceField field) => heard.Add("exit");
     }
 
-    // The stage's designer parts (issue 10, jobs 3-5): weather, lights, camera, sound, paths, triggers and
+    // The stage's designer parts: weather, lights, camera, sound, paths, triggers and
     // fields, as a scene would carry them; the test sets what their fields point at and runs the frames.
     public class ComponentStageTests : IDisposable
     {

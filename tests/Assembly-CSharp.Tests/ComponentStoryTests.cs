@@ -54,7 +54,7 @@ namespace AssemblyCSharp.Tests
         void Say(string text) => said.Add(text);
     }
 
-    // NPCs, cutscenes and dialogs (issue 10, jobs 1-2): nothing in the game calls them yet; the test is the caller.
+    // NPCs, cutscenes and dialogs: nothing in the game calls them yet; the test is the caller.
     public class ComponentStoryTests : IDisposable
     {
         readonly GameFiles files = new GameFiles();

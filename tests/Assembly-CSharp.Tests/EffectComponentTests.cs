@@ -3,7 +3,7 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // The rest of the effect components (issue 2), as a prefab carries them, stepped frame by frame.
+    // The rest of the effect components, as a prefab carries them, stepped frame by frame.
     public class EffectComponentTests
     {
         const string Mat = "Efx/Shared/Materials/matEfx";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // Issue 7's jobs: the lobby's screens played by a guest (PlayedGame), a character of each class.
+    // The lobby's screens played by a guest (PlayedGame), a character of each class.
     public class LobbyTests : PlayedGame
     {
         [Theory]

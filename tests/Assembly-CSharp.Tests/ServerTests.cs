@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // Issue 9's jobs: a verified account's actions from its lobby, played as a user plays them (PlayedGame)
+    // A verified account's actions from its lobby, played as a user plays them (PlayedGame)
     // against a server seeded with stubs/GameServer/accounts.json, whose players act by their own devices.
     public class ServerTests : PlayedGame
     {

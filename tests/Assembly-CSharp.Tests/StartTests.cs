@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // Issue 4's jobs played as a user plays them (PlayedGame).
+    // The start's jobs played as a user plays them (PlayedGame).
     public class StartTests : PlayedGame
     {
         [Fact]
