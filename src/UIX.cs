@@ -146,10 +146,10 @@ public class UIX
 		HideAll = 0,
 		HideAll_ExceptSelf
 	}
-	private static bool checkClassReq(DataBaseCharacter.types charClass, DataBaseCharacter.types classReq)
+	private static bool checkClassReq(DataBaseCharacter.types requireClass, DataBaseCharacter.types classReq)
 	{
-		if (classReq == DataBaseCharacter.types.AllClass || charClass == DataBaseCharacter.types.AllClass) return true;
-		return (classReq == charClass) ? true : false;
+		if (classReq == DataBaseCharacter.types.AllClass || requireClass == DataBaseCharacter.types.AllClass) return true;
+		return (classReq == requireClass) ? true : false;
 	}
 	public static List<InventorySlot> BuildInventorySlot(InventorySlot.enumType Type)
 	{
