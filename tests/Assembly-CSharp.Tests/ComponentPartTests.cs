@@ -65,7 +65,7 @@ namespace AssemblyCSharp.Tests
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
-        // Job 6: bones, exceed.
+        // Bones, exceed.
 
         [Fact]
         public void SwingBonesTwistByTheirReferencesMoveCappedAtFour()
@@ -106,7 +106,7 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(AnimationCullingType.AlwaysAnimate, cha.chaAnimation.myAnimation.cullingType);
         }
 
-        // Job 7: UI widgets.
+        // UI widgets.
 
         [Fact]
         public void CanvasGroupsFadeInAndTheMenuTabSlidesIn()
@@ -236,7 +236,7 @@ namespace AssemblyCSharp.Tests
             Assert.Equal("Select a mercenary to assist you in battle.", label.text);
         }
 
-        // Job 8: monster, skill and effect parts.
+        // Monster, skill and effect parts.
 
         [Fact]
         public void MonsterPartsFollowStretchSpawnAndPassMessagesToBones()

@@ -69,7 +69,7 @@ namespace AssemblyCSharp.Tests
             return part;
         }
 
-        // Job 3: weather, lights, camera.
+        // Weather, lights, camera.
 
         [Fact]
         public void SnowStaysEightMetresAboveThePlayerUntilTheWeatherClears()
@@ -204,7 +204,7 @@ namespace AssemblyCSharp.Tests
             Assert.True(field == null); // at the curve's last key, 0.5 s
         }
 
-        // Job 4: sound.
+        // Sound.
 
         [Fact]
         public void MusicCrossfadesFromOneTrackToTheNext()
@@ -305,7 +305,7 @@ namespace AssemblyCSharp.Tests
             Assert.True(efx.isPlaying);
         }
 
-        // Job 5: paths, triggers, fields.
+        // Paths, triggers, fields.
 
         [Fact]
         public void PathNodesAndWaypointsGiveTheWayAlongThePath()
