@@ -96,6 +96,22 @@ namespace AssemblyCSharp.Tests
         }
 
         [Fact]
+        public void MonsterHPConditionsOnAnExtendedBarTakeTheirShareOfItsMaximum()
+        {
+            MonStats monster = Game.Add<MonStats>("Monster");
+            monster.HaveHpExtend = true;
+            monster.HpExtend = new[] { 30 };
+            monster.HpExtendMax = new[] { 100 };
+            bool chk, ret;
+            AICondition.IF_Class less = new AICondition.IF_Class(AICondition.Conditions.Self_HP_LessThan, 1, new[] { (int)AICondition.ConditionType.Once, 50, 1 });
+            less.CheckCondition(monster, false, out chk, out ret);
+            Assert.True(less.Prev); // 30 under half of 100
+            AICondition.IF_Class more = new AICondition.IF_Class(AICondition.Conditions.Self_Hp_MoreThan, 2, new[] { (int)AICondition.ConditionType.Once, 50, 1 });
+            more.CheckCondition(monster, false, out chk, out ret);
+            Assert.False(more.Prev);
+        }
+
+        [Fact]
         public void MonsterHitWithoutABreakReactsAfterItsUnhurtMinimumAndByItsMaximum()
         {
             AICondition.IF_Class unhurt = new AICondition.IF_Class(AICondition.Conditions.Recive_Hit_Random_Chance, 900, new[] { 0, 4500, 12000 }); // ms, as AICondition's default

@@ -360,7 +360,7 @@ public class AICondition
 				if(Parameter[2] == 0){
 					retCon = monData.Hp < Parameter[1] * 0.01f * monData.HpMax ;
 				}else if(monData.HaveHpExtend){
-					retCon = monData.HpExtend[Parameter[2]-1] < Parameter[1] * 0.01f * monData.HpExtend[Parameter[2]-1];
+					retCon = monData.HpExtend[Parameter[2]-1] < Parameter[1] * 0.01f * monData.HpExtendMax[Parameter[2]-1];
 				}
 				break;
 
@@ -368,7 +368,7 @@ public class AICondition
 				if(Parameter[2] == 0){
 					retCon = monData.Hp > Parameter[1] * 0.01f * monData.HpMax ;
 				}else if(monData.HaveHpExtend){
-					retCon = monData.HpExtend[Parameter[2]-1] > Parameter[1] * 0.01f * monData.HpExtend[Parameter[2]-1];
+					retCon = monData.HpExtend[Parameter[2]-1] > Parameter[1] * 0.01f * monData.HpExtendMax[Parameter[2]-1];
 				}
 				break;
 
