@@ -148,6 +148,20 @@ namespace AssemblyCSharp.Tests
         }
 
         [Fact]
+        public void CharactersBulletCountsItsHitOnACharacterOfAnotherTeam()
+        {
+            ChaDirector shooter = Game.Add<ChaDirector>("Shooter");
+            shooter.tag = "Character";
+            shooter.team = 1;
+            ChaDirector player = Game.Add<ChaDirector>("Player");
+            player.tag = "Player";
+            SkillBulletStraight bullet = new GameObject("Shot").AddComponent<SkillBulletStraight>();
+            bullet.setSkillInfo(new SkillControl.SkillInfo(0, 0, (Transform)null, shooter.transform, 1, 0f, 0f) { ownerType = UnitDirector.types.Character, targetType = Skill.targetTypes.Enemy });
+            bullet.ReactApply(new Action.ReactionInfo(0, shooter.transform, null, player.transform, true, false));
+            Assert.Equal(1, bullet.HitCount);
+        }
+
+        [Fact]
         public void PoolHandsOutItsObjectsTakesThemBackAfterTheirTimeAndGrowsOnlyIfAllowed()
         {
             GameObject source = PlayerLoop.BuildAsset(() => new GameObject("Spark"));

@@ -605,7 +605,7 @@ public class SkillBullet : MonoBehaviour
                 damageTypeTarget = UnitDirector.types.Character;
 
                 if (chkHitCondition(info.targetType, info.ownerType, damageTypeTarget, ownerTeam, hitTeam)) {
-                    if (ReactionInfo.damageApply)
+                    if (ReactionInfo.damageApply && info.OwnerDirector is MonDirector)
                     {
                         ChaDirector cha = ReactionInfo.reactorNode.GetComponent(typeof(ChaDirector)) as ChaDirector;
 
