@@ -17,6 +17,9 @@ public class VoiceSoundControl : MonoBehaviour
 		myAudio = GetComponent<AudioSource> ();
 		initialize ();
 		if (myAudio) {
+			if (delay == 0) {
+				startVoice ();
+			}
 			StartCoroutine (voiceUpdate ());
 		}
 	}
@@ -39,7 +42,7 @@ public class VoiceSoundControl : MonoBehaviour
 	void OnEnable ()
 	{
 		initialize ();
-		if (delay == 0) {
+		if (delay == 0 && myAudio) {
 			startVoice ();
 		}
 	}

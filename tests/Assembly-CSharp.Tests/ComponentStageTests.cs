@@ -295,9 +295,14 @@ namespace AssemblyCSharp.Tests
             AudioSource voice = Game.Inactive<AudioSource>("voice");
             voice.clip = Clip("voiCha0100_Atk@English", 1f);
             voice.gameObject.AddComponent<VoiceSoundControl>().delay = 0.2f;
+            AudioSource voiceNow = Game.Inactive<AudioSource>("voice now");
+            voiceNow.clip = Clip("voiCha0100_Hurt", 1f);
+            voiceNow.gameObject.AddComponent<VoiceSoundControl>();
             efx.gameObject.SetActive(true);
             voice.gameObject.SetActive(true);
+            voiceNow.gameObject.SetActive(true);
             Game.Frames(6);
+            Assert.True(voiceNow.isPlaying); // no delay: at its first enable
             Assert.False(efx.isPlaying);
             Assert.Equal(0.1f, efx.volume, 1);
             Assert.Equal("voiCha0100_Atk@Thai", voice.clip.name);
