@@ -169,6 +169,22 @@ namespace AssemblyCSharp.Tests
             Game.Frames(30);
             Assert.Equal(held, holds);
             Assert.Equal(50f, image.rectTransform.anchoredPosition.y, 1);
+
+            button.OnPointerDown(new PointerEventData(null)); // let go before the delay: no press, no hold
+            Game.Frames(3);
+            button.OnPointerUp(new PointerEventData(null));
+            Game.Frames(12);
+            Assert.Equal(new[] { 1, held }, new[] { downs, holds });
+
+            Game.Add<EventSystem>("events");
+            button.pointerUpRequireStationary = true;
+            button.pointerDownEventDelay = 0f;
+            button.OnPointerDown(new PointerEventData(null));
+            Game.Frames(3);
+            button.OnPointerUp(new PointerEventData(null) { position = new Vector2(40f, 0f) }); // dragged off: no click, no more hold
+            held = holds;
+            Game.Frames(12);
+            Assert.Equal(new[] { 2, held }, new[] { ups, holds });
         }
 
         [Fact]

@@ -71,7 +71,7 @@ public class UIButtonEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 		else
 		{
 			pointerDownEventDelayEndTime = Time.realtimeSinceStartup + pointerDownEventDelay;
-			StartCoroutine(OnPointerDownDelay(eventData));
+			StartCoroutine("OnPointerDownDelay", eventData);
 		}
 
 		if(animatePressButton)
@@ -105,6 +105,8 @@ public class UIButtonEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 
 	public void OnPointerUp(PointerEventData eventData)
 	{
+		StopCoroutine("OnPointerDownDelay");
+
 		if(!pointerUpRequireStationary ||
 			  (pointerUpRequireStationary &&
 				  Vector2.Distance(startPos, eventData.position) <=
@@ -133,10 +135,15 @@ public class UIButtonEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 				StartCoroutine(animatePressButtonProcess());
 			}
 		}
-		else if(animatePressButton)
+		else
 		{
-			StopCoroutine("animatePressButtonProcess");
-			StartCoroutine(animatePressButtonProcess());
+			pressing = false;
+
+			if(animatePressButton)
+			{
+				StopCoroutine("animatePressButtonProcess");
+				StartCoroutine(animatePressButtonProcess());
+			}
 		}
 	}
 
